@@ -1,0 +1,44 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using Raltador.Classroom.View;
+using Raltador.Classroom.Util;
+
+using Raltador.Classroom.ViewModel;
+using System.Text.RegularExpressions;
+
+namespace Raltador.Classroom.View
+{
+    /// <summary>
+    /// Interaction logic for ClassworkView.xaml
+    /// </summary>
+    public partial class ClassworkView 
+    {
+        private ClassworkViewModel _model;
+
+        /// <summary>
+        /// The view model becomes the DataContext before InitializeComponent. View holds the latest
+        /// instance.
+        /// </summary>
+        public ClassworkView()
+        {
+             _model = new ClassworkViewModel();
+            this.DataContext = _model;
+            InitializeComponent();
+            View = this;
+        }
+
+        #region 类静态变量
+        public static ClassworkView View { get; set; }
+        #endregion
+        #region textbox只能输入数字和小数点
+
+        //自定义输入只能是数字
+        private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
+        {
+            Regex re = new Regex("[^0-9.-]+");
+            e.Handled = re.IsMatch(e.Text);
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,41 @@
+using System.Text.RegularExpressions;
+using System.Windows.Controls;
+using System.Windows.Input;
+using Raltador.Classroom.ViewModel.IViewModel;
+
+namespace Raltador.Classroom.View.IView
+{
+    /// <summary>
+    /// iHomeWorkViewEdit.xaml 的交互逻辑
+    /// </summary>
+    public partial class IHomeWorkViewEdit : UserControl
+    {
+        /// <summary>
+        /// Created in the constructor before InitializeComponent, so bindings resolve against it
+        /// when the XAML loads.
+        /// </summary>
+        private IHomeWorkViewEditModel _model;
+
+        /// <summary>
+        /// Holds the most recently constructed instance; each new editor replaces it.
+        /// </summary>
+        public static IHomeWorkViewEdit View { get; set; }
+
+        public IHomeWorkViewEdit(string subject, string chapter, string point, string type, string gradeid)
+        {
+            _model = new IHomeWorkViewEditModel(subject, chapter, point, type, gradeid);
+            this.DataContext = _model;
+
+            InitializeComponent();
+            View = this;
+        }
+
+        private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
+        {
+            // Rejects any typed text containing a character other than digits, '.' or '-'; setting
+            // Handled stops the input reaching the box.
+            Regex re = new Regex("[^0-9.-]+");
+            e.Handled = re.IsMatch(e.Text);
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System.Windows.Controls;
+using Raltador.Classroom.ViewModel;
+
+namespace Raltador.Classroom.View
+{
+    /// <summary>
+    /// StudentView.xaml 的交互逻辑
+    /// </summary>
+    public partial class StudentView : UserControl
+    {
+        /// <summary>
+        /// model
+        /// </summary>
+        private StudentViewModel _model;
+
+        /// <summary>
+        /// 构造
+        /// </summary>
+        public StudentView()
+        {
+            // The view model is created before InitializeComponent so that bindings resolve on
+            // first load.
+            _model = new StudentViewModel();
+            this.DataContext = _model;
+            InitializeComponent();
+            // The static View holds the latest instance.
+            View = this;
+        }
+
+        public static StudentView View { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using Raltador.Classroom.Model.Rbac;
+using Raltador.Classroom.Model.Db;
+
+namespace Raltador.Classroom.DAL.Transfer_
+{
+    public class UserData : Raltador.Classroom.DAL.Base.BaseMessage
+    {
+        public User User { get; set; }
+        public Userinfo Userinfo { get; set; }
+        public List<Role> Role { get; set; }
+        public List<Permission> Permission { get; set; }
+    }
+}

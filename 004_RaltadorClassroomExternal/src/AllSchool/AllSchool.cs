@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+
+namespace Raltador.Classroom.External.AllSchool
+{
+    /// <summary>
+    /// Reply listing all schools; result may be null when retCode reports a failure.
+    /// </summary>
+    public class Response
+    {
+        public string retCode { get; set; }
+        public string retMsg { get; set; }
+        public List<SchoolOrigianl> result { get; set; }
+    }
+
+    /// <summary>
+    /// One school record; the type name is bound by property, so its spelling does not matter on
+    /// the wire.
+    /// </summary>
+    public class SchoolOrigianl
+    {
+        public string address { get; set; }
+        public string description { get; set; }
+        public string name { get; set; }
+        public string schoolId { get; set; }
+        public string schoolLogo { get; set; }
+        public string web { get; set; }
+    }
+
+}
