@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Raltador.DBHelpers.Implements;
 using Raltador.Classroom.Model;
 using Raltador.Classroom.Model.Biz;
 using Raltador.DBHelpers;
@@ -10,7 +9,6 @@ using Raltador.DBHelpers.Models;
 using MySql.Data.MySqlClient;
 using Raltador.DBHelpers.Interfaces;
 using Raltador.Classroom.DAL.Util;
-using Raltador.Classroom.DAL.Message;
 using Raltador.Classroom.Model.Db;
 using Raltador.SOA.Bridge;
 

@@ -1,6 +1,5 @@
 using System;
 using Raltador.Classroom.Model.Db;
-using Raltador.Classroom.Model.Util;
 using Raltador.Classroom.DAL.Util;
 using Raltador.Classroom.Model.Biz;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Raltador.Classroom.Model.Db;
-using Raltador.Classroom.Model.Util;
 namespace Raltador.Classroom.DAL.Db
 {
     public class GradeDAL : BaseDAL<Grade>

@@ -1,5 +1,4 @@
 using Raltador.Classroom.Model.Db;
-using Raltador.Classroom.Model.Util;
 using Raltador.Classroom.Model.Biz;
 using Raltador.Classroom.DAL.Util;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Raltador.Classroom.Model.Db;
 using System.Data;
-using Raltador.Classroom.Model.Util;
 using Raltador.Classroom.Model.Biz;
 using Raltador.Classroom.DAL.Transfer_;
 using Raltador.Classroom.DAL.Util;

@@ -95,9 +95,9 @@ namespace Raltador.DBHelpers.Interfaces
                         continue;
                     }
                     // A property counts as a child entity when its type comes from a module other
-                    // than mscorlib.dll. Each child adds a LEFT JOIN from this table's column,
+                    // than the core library (typeof(object)). Each child adds a LEFT JOIN from this table's column,
                     // named after the property, to the child table's key.
-                    if (property.DeclaringType.IsClass && property.PropertyType.Module.Name != "mscorlib.dll")
+                    if (property.DeclaringType.IsClass && property.PropertyType.Module.Name != typeof(object).Module.Name)
                     {
                         string ctableName = GetTableName(property.PropertyType);
                         string cKeyeName = GetKeyFieldName(ctableName);
@@ -177,7 +177,7 @@ namespace Raltador.DBHelpers.Interfaces
 
                 // Scalar members are copied directly. Any other class-typed member is treated as a
                 // joined child, and only its key is filled from this row's foreign-key column.
-                if (!property.DeclaringType.IsClass || property.PropertyType.Module.Name == "mscorlib.dll")
+                if (!property.DeclaringType.IsClass || property.PropertyType.Module.Name == typeof(object).Module.Name)
                 {
                     // The check is a loose name match: it passes when the CLR type name of the
                     // column value appears anywhere in the property's full type name. For example,
@@ -313,7 +313,7 @@ namespace Raltador.DBHelpers.Interfaces
                             // This test checks PropertyType.IsClass, while SetPropertity and
                             // GetSelectCommand check DeclaringType.IsClass. The same property can
                             // therefore be judged a child in one place but not the other.
-                            if (property.PropertyType.IsClass && property.PropertyType.Module.Name != "mscorlib.dll")
+                            if (property.PropertyType.IsClass && property.PropertyType.Module.Name != typeof(object).Module.Name)
                             {
                                 object objValue = entityType.GetProperty(property.Name).GetValue(entity, null);
                                 if (objValue != null)
@@ -410,7 +410,7 @@ namespace Raltador.DBHelpers.Interfaces
 
                 // A child object is sent as the value of its key property. Setting a different key
                 // property on the child changes which row is referenced.
-                if (property.DeclaringType.IsClass && property.PropertyType.Module.Name != "mscorlib.dll" && value != null)
+                if (property.DeclaringType.IsClass && property.PropertyType.Module.Name != typeof(object).Module.Name && value != null)
                 {
                     Type propertyValueType = value.GetType();
                     string pcName = GetTableName(propertyValueType);
