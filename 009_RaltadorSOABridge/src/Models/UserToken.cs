@@ -132,10 +132,9 @@ namespace Raltador.SOA.Bridge.Models
 
                 #endregion
 
-                // The body starts at offset 0 after the header, inside
-                // ReceivePackageBuffer.Buffer; doReceive must read it before the Clear below moves
-                // the bytes.
-                doReceive(this, 0, current); //触发读取
+                // The body starts right after the header, inside ReceivePackageBuffer.Buffer;
+                // doReceive must read it before the Clear below moves the bytes.
+                doReceive(this, PackageBuffer.PackageHeaderLength, current); //触发读取
 
                 // Removes the header and the body, moving the next packet to index 0.
                 this.ReceivePackageBuffer.Clear(current + PackageBuffer.PackageHeaderLength);
