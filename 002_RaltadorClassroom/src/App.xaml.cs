@@ -2,6 +2,7 @@ using System;
 using System.Management;
 using System.Windows;
 using Raltador.LogLibs;
+using Raltador.Classroom.DAL.Util;
 using Raltador.Classroom.Util;
 using Raltador.Classroom.View;
 using Raltador.Classroom.Model;

@@ -19,7 +19,7 @@ namespace Raltador.Classroom.View
         /// </summary>
         /// <param name="question"></param>
         /// <param name="list"></param>
-        public QuestionStatisticsView(Question question, List<ClassAnswer> list)
+        public QuestionStatisticsView(ClassQuestion question, List<ClassAnswer> list)
         {
             // The view model is built from the question and the class answers to chart.
             _model = new QuestionStatisticsViewModel(question, list);

@@ -1,4 +1,5 @@
 using Raltador.Classroom.Model.Db;
+using Raltador.Classroom.DAL.Util;
 using Raltador.Classroom.Util;
 using System;
 using System.Windows;

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 using Raltador.Classroom.ViewModel;
 using Raltador.Classroom.Model.Biz;
-using Group = Raltador.Classroom.Model.Biz.Group;
 using System.Windows.Controls;
 
 namespace Raltador.Classroom.View

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 using Raltador.Classroom.ViewModel;
 using Raltador.Classroom.Model.Biz;
-using Group = Raltador.Classroom.Model.Biz.Group;
 using System.Windows.Controls;
 using Raltador.Classroom.Model.Db;
 

@@ -4,6 +4,7 @@ using System.Net.NetworkInformation;
 using System.Windows;
 using Raltador.Classroom.Controls;
 using Raltador.Classroom.Model;
+using Raltador.Classroom.DAL.Util;
 using Raltador.Classroom.Util;
 using Raltador.Classroom.View;
 using Raltador.Mvvm;

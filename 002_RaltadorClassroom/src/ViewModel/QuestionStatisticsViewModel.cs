@@ -14,9 +14,9 @@ namespace Raltador.Classroom.ViewModel
     {
         private List<ClassAnswer> _list;
 
-        private Question _question;
+        private ClassQuestion _question;
 
-        public QuestionStatisticsViewModel(Question question, List<ClassAnswer> list)
+        public QuestionStatisticsViewModel(ClassQuestion question, List<ClassAnswer> list)
         {
             _question = question;
             _list = list;

@@ -62,9 +62,9 @@ namespace Raltador.Classroom.ViewModel
             }
         }
 
-        private Question _question;
+        private ClassQuestion _question;
 
-        public Question Question
+        public ClassQuestion Question
         {
             get { return _question; }
             set
@@ -198,7 +198,7 @@ namespace Raltador.Classroom.ViewModel
             Min = 0;
             Sen = 0;
             IsSelect = true;
-            Question = new Question();
+            Question = new ClassQuestion();
             InitCommand = new MvvmCommand(ExeInitCommand);
             PraiseCommand = new MvvmCommand(ExePraiseCommand);
             ExitCommand = new MvvmCommand(ExeExitCommand);
@@ -369,7 +369,7 @@ namespace Raltador.Classroom.ViewModel
     /// <summary>
     /// 基本类
     /// </summary>
-    public class Question : MvvmNotify
+    public class ClassQuestion : MvvmNotify
     {
         public int ClassWorkId { get; set; }
 

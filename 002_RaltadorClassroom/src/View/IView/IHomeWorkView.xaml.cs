@@ -1,15 +1,12 @@
 using System.Windows.Controls;
 using System.Windows;
 using Raltador.Classroom.ViewModel.WE;
-using Raltador.Classroom.ViewModel.WE.M;
-using Raltador.Classroom.ViewModel.BriefUI;
 using Raltador.Classroom.Controls;
 using Raltador.Classroom.Model.Biz;
 using Raltador.Classroom.Util;
 using Raltador.Classroom.Model;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.ViewModel.IViewModel;
-using Raltador.Classroom.Model.BizViewModel;
 
 namespace Raltador.Classroom.View.IView
 {

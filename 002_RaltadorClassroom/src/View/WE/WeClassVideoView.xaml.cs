@@ -1,8 +1,6 @@
 using System.Windows.Controls;
 using System.Windows;
 using Raltador.Classroom.ViewModel.WE;
-using Raltador.Classroom.ViewModel.WE.M;
-using Raltador.Classroom.ViewModel.BriefUI;
 using Raltador.Classroom.Controls;
 using Raltador.Classroom.Model.Biz;
 using Raltador.Classroom.Util;

@@ -135,7 +135,7 @@ namespace Raltador.Classroom.ViewModel.IViewModel
                 //年级
                 ComboxGradeDataList =
                     new ObservableCollection<Grade>(
-                        HttpUtil.Post<List<Grade>>("db/getgradebyschoolcode", new { SchoolCode = Global.SchoolCode })
+                        HttpUtil.Post<List<Grade>>("db/getgradebyschoolcode", Global.SchoolCode)
                         );
                 if (ComboxGradeDataList != null && ComboxGradeDataList.Count > 0)
                 {
@@ -144,7 +144,7 @@ namespace Raltador.Classroom.ViewModel.IViewModel
 
                 //课程
                 ComboxSubjectDataList = new ObservableCollection<Subject>(
-                HttpUtil.Post<List<Subject>>("db/getsubjectbysql", new { SQLString = string.Format("SchoolOriginalId ='{0}'", EscapeSql(Global.SchoolCode)) })
+                HttpUtil.Post<List<Subject>>("db/getsubjectbysql", string.Format("SchoolOriginalId ='{0}'", EscapeSql(Global.SchoolCode)))
                 );
                 if (ComboxSubjectDataList != null && ComboxSubjectDataList.Count > 0)
                 {
@@ -219,12 +219,8 @@ namespace Raltador.Classroom.ViewModel.IViewModel
                         new ObservableCollection<Chapter>(
                             HttpUtil.Post<List<Chapter>>(
                                 "db/getchapter",
-                                new
-                                {
-                                    SQLString =
                                         string.Format("SchoolId = '{0}' And GradeId = '{1}' And SubjectId ='{2}'",
-                                            EscapeSql(Global.SchoolCode), EscapeSql(grade.OriginalId), EscapeSql(SelectSubject.CourseId))
-                                }));
+                                            EscapeSql(Global.SchoolCode), EscapeSql(grade.OriginalId), EscapeSql(SelectSubject.CourseId))));
                 }
             });
             if (ComboxDataList != null && ComboxDataList.Count > 0)
@@ -247,12 +243,8 @@ namespace Raltador.Classroom.ViewModel.IViewModel
                         new ObservableCollection<Chapter>(
                             HttpUtil.Post<List<Chapter>>(
                                 "db/getchapter",
-                                new
-                                {
-                                    SQLString =
                                         string.Format("SchoolId = '{0}' And GradeId = '{1}' And SubjectId ='{2}'",
-                                            EscapeSql(Global.SchoolCode), EscapeSql(SelectGrade.OriginalId), EscapeSql(subject.CourseId))
-                                }));
+                                            EscapeSql(Global.SchoolCode), EscapeSql(SelectGrade.OriginalId), EscapeSql(subject.CourseId))));
                 }
             });
             if (ComboxDataList != null && ComboxDataList.Count > 0)
@@ -281,12 +273,8 @@ namespace Raltador.Classroom.ViewModel.IViewModel
             List<CoursePoint> coursePointList =
                 HttpUtil.Post<List<CoursePoint>>(
                     "db/getcoursepoint",
-                    new
-                    {
-                        SQLString =
                             string.Format("ChapterId = '{0}' And CourseId = '{1}' Order by PointId", EscapeSql(chapter.ChapterId),
-                                EscapeSql(SelectSubject.CourseId))
-                    });
+                                EscapeSql(SelectSubject.CourseId)));
             List<TreeListViewClass> tList = new List<TreeListViewClass>();
             foreach (CoursePoint item in coursePointList)
             {
