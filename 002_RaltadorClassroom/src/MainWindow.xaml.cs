@@ -7,7 +7,7 @@ using Raltador.Classroom.View;
 using Raltador.Classroom.SOA;
 using Raltador.Classroom.ViewModel;
 using Raltador.Classroom.Model;
-using Raltador.Classroom.Data;
+using Raltador.Classroom.DAL;
 using Raltador.Classroom.Model.Biz;
 
 namespace Raltador.Classroom

@@ -1,7 +1,7 @@
 using System.Windows;
 using Raltador.Classroom.ViewModel;
 using Raltador.Classroom.Util;
-using Raltador.Classroom.Data;
+using Raltador.Classroom.DAL;
 using Raltador.Classroom.Model.Db;
 using System.IO.Ports;
 using System.Windows.Threading;

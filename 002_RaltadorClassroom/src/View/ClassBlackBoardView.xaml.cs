@@ -7,7 +7,7 @@ using Raltador.Classroom.Util;
 using Raltador.Classroom.ViewModel;
 using System.Text.RegularExpressions;
 using Raltador.Classroom.Model.Db;
-using Raltador.Classroom.Data;
+using Raltador.Classroom.DAL;
 using Raltador.Classroom.External;
 
 namespace Raltador.Classroom.View

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows;
 using Raltador.Classroom.Controls;
-using Raltador.Classroom.Data;
+using Raltador.Classroom.DAL;
 using Raltador.Classroom.Model.Biz;
 using Raltador.Classroom.Util;
 using Raltador.Classroom.View;
@@ -181,7 +181,7 @@ namespace Raltador.Classroom.ViewModel
                     var sql = string.Format("Class = '{0}' And Type ='{1}' And CreateUser = '{2}' Order By CreateTime Desc",
                                       EscapeSqlValue(Global.ClassId), "BLACKBOARD", EscapeSqlValue(Global.Operator.User.OriginalId));
                     // Arguments are page size, page number (1-based) and the filter clause.
-                    var result = HttpUtil.Post<DataResult<Classwork>>("biz/getclassworkpagebysql",
+                    var result = HttpUtil.Post<DataResults<Classwork>>("biz/getclassworkpagebysql",
                                                                       Global.AllPageSize, NowPage, sql);
                     MaxPage = result.MaxPage;
                     // A new collection replaces the old one, so the whole list rebinds once per

@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 using Raltador.Classroom.Controls;
-using Raltador.Classroom.Data;
+using Raltador.Classroom.DAL;
 using Raltador.Classroom.Model.Biz;
 using Raltador.Classroom.Util;
 using Raltador.Classroom.View;
@@ -260,7 +260,7 @@ namespace Raltador.Classroom.ViewModel
                 this.NowPage = page;
 
                 var sql = string.Format("Class = '{0}' And Type ='{1}' And CreateUser = '{2}' Order By CreateTime Desc", EscapeSqlValue(Global.ClassId), "CLASSROOM", EscapeSqlValue(Global.Operator.User.OriginalId));
-                var result = HttpUtil.Post<DataResult<Classwork>>("biz/getclassworkpagebysql", Global.AllPageSize, this.NowPage, sql);
+                var result = HttpUtil.Post<DataResults<Classwork>>("biz/getclassworkpagebysql", Global.AllPageSize, this.NowPage, sql);
                 this.MaxPage = result.MaxPage;
                 foreach (var item in result.DataList)
                 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using Raltador.Classroom.Data;
+using Raltador.Classroom.DAL;
 using Raltador.Classroom.Model;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.View;
@@ -125,7 +125,7 @@ namespace Raltador.Classroom.ViewModel
             MenuData = new ObservableCollection<Menu>(list);
             if (Global.ClassId != 0)
             {
-                DataResult<Studend> studendResult = HttpUtil.Post<DataResult<Studend>>("db/getstudent", new object[] { 200, 1, Global.ClassId, null });
+                DataResults<Studend> studendResult = HttpUtil.Post<DataResults<Studend>>("db/getstudent", new object[] { 200, 1, Global.ClassId, null });
                 foreach (var item in studendResult.DataList)
                 {
                     // Pinyin initials are computed per student only to serve as the sort key

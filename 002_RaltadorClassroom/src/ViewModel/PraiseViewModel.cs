@@ -7,7 +7,7 @@ using Raltador.Mvvm;
 using Raltador.Mvvm.Command;
 using Raltador.Classroom.Util;
 using Raltador.Classroom.SOA;
-using Raltador.Classroom.Data;
+using Raltador.Classroom.DAL;
 using Raltador.Classroom.Controls;
 using System.Windows.Threading;
 
@@ -95,7 +95,7 @@ namespace Raltador.Classroom.ViewModel
                 {
                     // Requests up to 50 groups, page 1, for the current class; the rest of the
                     // class's groups are not loaded.
-                    var result = HttpUtil.Post<DataResult<Classgroup>>("db/getclassgroup", 50, 1, string.Empty, Global.ClassId);
+                    var result = HttpUtil.Post<DataResults<Classgroup>>("db/getclassgroup", 50, 1, string.Empty, Global.ClassId);
                     GroupData = new ObservableCollection<Classgroup>(result.DataList);
                     // StudentList must be set before a group is selected, because
                     // SetStudentToGroup and SetSelectedStudent search it.

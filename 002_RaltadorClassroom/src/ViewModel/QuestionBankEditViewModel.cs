@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using Raltador.Classroom;
 using Raltador.Classroom.Controls;
-using Raltador.Classroom.Data;
+using Raltador.Classroom.DAL;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.Util;
 using Raltador.Classroom.View;
@@ -453,7 +453,7 @@ namespace Raltador.Classroom.ViewModel
             {
                 this.NowPage = page;
 
-                var dataResult = HttpUtil.Post<DataResult<QuestionBank>>("db/getquestionbankbysql", Global.AllPageSize, this.NowPage, 
+                var dataResult = HttpUtil.Post<DataResults<QuestionBank>>("db/getquestionbankbysql", Global.AllPageSize, this.NowPage, 
                     string.Format("Name Like '%{0}%'  And CreateUser = '{1}' And SchoolId ='{2}' And GradeId = '{3}' Or IsShare ='1' And Name Like '%{0}%' And SchoolId ='{2}' And GradeId = '{3}' Or IsShare ='1' And Name Like '%{0}%' And CreateUser ='0' And SchoolId Like '%{4}%' ORDER BY Id Desc", safeText, Global.Operator.User.OriginalId, Global.SchoolCode, _gradeid, Global.SchoolCode.Split('_')[0]));
 
                 this.MaxPage = dataResult.MaxPage;
@@ -471,7 +471,7 @@ namespace Raltador.Classroom.ViewModel
                     //无章节
                     this.NowPage = page;
 
-                    var dataResult = HttpUtil.Post<DataResult<QuestionBank>>("db/getquestionbankbysql", Global.AllPageSize, this.NowPage,
+                    var dataResult = HttpUtil.Post<DataResults<QuestionBank>>("db/getquestionbankbysql", Global.AllPageSize, this.NowPage,
                         string.Format("Type = '{0}' And PointId is null And CreateUser = '{2}' And SubJectId ='{3}' And ChapterId is null And SchoolId ='{5}' And GradeId = '{6}' Or IsShare ='1' And Type = '{0}' And PointId is null And SubJectId ='{3}' And ChapterId is null And SchoolId ='{5}' And GradeId = '{6}' Or IsShare ='1' And Type = '{0}' And PointId is null And SubJectId ='{3}' And ChapterId is null And  CreateUser ='0' And SchoolId Like '%{7}%' ORDER BY Id Desc"
                         , _type, _pointId, Global.Operator.User.OriginalId, _subjectId, _chapterId, Global.SchoolCode, _gradeid, Global.SchoolCode.Split('_')[0]));
 
@@ -483,7 +483,7 @@ namespace Raltador.Classroom.ViewModel
                     //有章节
                     this.NowPage = page;
 
-                    var dataResult = HttpUtil.Post<DataResult<QuestionBank>>("db/getquestionbankbysql", Global.AllPageSize, this.NowPage,
+                    var dataResult = HttpUtil.Post<DataResults<QuestionBank>>("db/getquestionbankbysql", Global.AllPageSize, this.NowPage,
                         string.Format("Type = '{0}' And PointId = '{1}' And CreateUser = '{2}' And SubJectId ='{3}' And ChapterId ='{4}'  And SchoolId ='{5}' And GradeId = '{6}' Or IsShare ='1' And Type = '{0}' And PointId = '{1}' And SubJectId ='{3}' And ChapterId ='{4}'  And SchoolId ='{5}' And GradeId = '{6}' Or IsShare ='1' And Type = '{0}' And PointId = '{1}' And SubJectId ='{3}' And ChapterId ='{4}' And CreateUser ='0' And SchoolId Like '%{7}%' ORDER BY Id Desc"
                         , _type, _pointId, Global.Operator.User.OriginalId, _subjectId, _chapterId, Global.SchoolCode, _gradeid, Global.SchoolCode.Split('_')[0]));
 

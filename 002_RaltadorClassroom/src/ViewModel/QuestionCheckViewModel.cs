@@ -2,7 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Raltador.Classroom.Controls;
-using Raltador.Classroom.Data;
+using Raltador.Classroom.DAL;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.Util;
 using Raltador.Classroom.View;
@@ -40,7 +40,7 @@ namespace Raltador.Classroom.ViewModel
         {
             await Task.Factory.StartNew(() =>
                 {
-                    DataResult<Question> result = HttpUtil.Post<DataResult<Question>>("db/getquestionbysql", 200, 1, string.Format("QuestionBank = '{0}' ORDER BY Sort", Bank.Id));
+                    DataResults<Question> result = HttpUtil.Post<DataResults<Question>>("db/getquestionbysql", 200, 1, string.Format("QuestionBank = '{0}' ORDER BY Sort", Bank.Id));
                     foreach (var r in result.DataList)
                     {
                         r.ImagePath = Global.Url + r.Image;

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using Raltador.Classroom.Controls;
-using Raltador.Classroom.Data;
+using Raltador.Classroom.DAL;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.Util;
 using Raltador.Classroom.View;

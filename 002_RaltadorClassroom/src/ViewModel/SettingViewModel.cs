@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using Raltador.Classroom.Data;
+using Raltador.Classroom.DAL;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.Util;
 using Raltador.Mvvm;
@@ -232,7 +232,7 @@ namespace Raltador.Classroom.ViewModel
             // 获取班级学生
             if (Global.ClassId != 0)
             {
-                var students = HttpUtil.Post<DataResult<Studend>>("db/getstudent", 200, 1, Global.ClassId, null);
+                var students = HttpUtil.Post<DataResults<Studend>>("db/getstudent", 200, 1, Global.ClassId, null);
                 Global.StudentList = students.DataList;
             }
         }

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using System.Windows;
 using Raltador.Classroom.Controls;
-using Raltador.Classroom.Data;
+using Raltador.Classroom.DAL;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.Util;
 using Raltador.Classroom.View;
@@ -60,7 +60,7 @@ namespace Raltador.Classroom.ViewModel
         {
             await Task.Factory.StartNew(() =>
             {
-                DataResult<Classgroup> dataresult = HttpUtil.Post<DataResult<Classgroup>>("db/getclassgroup",
+                DataResults<Classgroup> dataresult = HttpUtil.Post<DataResults<Classgroup>>("db/getclassgroup",
                     50, 1, string.Empty, Global.ClassId);
                 ClassGroupData = new ObservableCollection<Classgroup>(dataresult.DataList);
             });

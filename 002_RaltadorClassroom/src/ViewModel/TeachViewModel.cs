@@ -7,7 +7,7 @@ using System.Windows.Ink;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using Raltador.Classroom.Controls;
-using Raltador.Classroom.Data;
+using Raltador.Classroom.DAL;
 using Raltador.Classroom.Model.Biz;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.Util;
