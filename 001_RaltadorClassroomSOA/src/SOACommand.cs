@@ -506,7 +506,7 @@ namespace Raltador.Classroom.SOA
                             resourceResourceWhere += string.Format(" And Classwork = '{0}'", FromJson<string>(aryParm[0]));
                         if (!string.IsNullOrEmpty(FromJson<string>(aryParm[1])))
                             resourceResourceWhere += string.Format(" And Studend = '{0}'", FromJson<string>(aryParm[1]));
-                        return ToJson(new ResourceDAL().GetBySQL(String.Format(resourceResourceWhere, true)));
+                        return ToJson(new ResourceDAL().GetBySQL(resourceResourceWhere, true));
                     case "biz/gethomeworkoverall":
                         return ToJson(new ClassworkDAL().GetClassOverAll(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1])));
                     case "biz/gethomeworkoverallquestion":

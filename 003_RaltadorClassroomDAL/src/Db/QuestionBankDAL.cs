@@ -23,7 +23,7 @@ namespace Raltador.Classroom.DAL.Db
         {
             string sql = string.Format("SELECT t2.Name FROM `rbac_user` as t1 LEFT JOIN db_userinfo as t2 ON t1.id = t2.User WHERE t1.OriginalId = '{0}' ", EscapeSql(UserOid));
 
-            return _dbh.ExecuteScalar(sql).ToString();
+            return Convert.ToString(_dbh.ExecuteScalar(sql));
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace Raltador.Classroom.DAL.Db
             {
                 where += string.Format(" And t1.Name Like '%{0}%' ", EscapeSql(name));
             }
-            string str_sql = "SELECT t1.* FROM `db_studend` as t1 LEFT JOIN `db_class` as t2 ON t1.Class = t2.Id LEFT JOIN `db_grade` as t3 ON t2.Grade = t3.Id WHERE " + where + " ORDER BY t3.Sort, t2.Sort";
+            string str_sql = "SELECT COUNT(*) FROM `db_studend` as t1 LEFT JOIN `db_class` as t2 ON t1.Class = t2.Id LEFT JOIN `db_grade` as t3 ON t2.Grade = t3.Id WHERE " + where + " ORDER BY t3.Sort, t2.Sort";
             res.RowCount = _dbh.ExecuteScalar(str_sql) == null ? 0 : int.Parse(_dbh.ExecuteScalar(str_sql).ToString());
             string str_sql_2 = "SELECT t1.* FROM `db_studend` as t1 LEFT JOIN `db_class` as t2 ON t1.Class = t2.Id LEFT JOIN `db_grade` as t3 ON t2.Grade = t3.Id WHERE " + where + " ORDER BY t3.Sort, t2.Sort LIMIT " + string.Format(" {0},{1} ", ((pageindex - 1) * pagesize).ToString(), pagesize.ToString());
             var studendlist = Studend.ToList(_dbh.ExecuteAsDataTable(str_sql_2));
