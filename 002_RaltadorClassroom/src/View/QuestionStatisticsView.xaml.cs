@@ -27,6 +27,7 @@ namespace Raltador.Classroom.View
             InitializeComponent();
             // The static View always holds the latest instance.
             View = this;
+            this.Loaded += (s, e) => _model.InitCommand.Execute(null);
         }
         public static QuestionStatisticsView View { get; set; }
     }
