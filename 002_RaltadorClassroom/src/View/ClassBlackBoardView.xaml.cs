@@ -31,6 +31,11 @@ namespace Raltador.Classroom.View
             View = this;
         }
 
+        private void ClassBlackBoardView_Loaded(object sender, RoutedEventArgs e)
+        {
+            _model.InitCommand.Execute(null);
+        }
+
        
 
         #region 类静态变量

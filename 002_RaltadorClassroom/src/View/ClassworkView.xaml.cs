@@ -28,6 +28,11 @@ namespace Raltador.Classroom.View
             View = this;
         }
 
+        private void ClassworkView_Loaded(object sender, RoutedEventArgs e)
+        {
+            _model.InitCommand.Execute(null);
+        }
+
         #region 类静态变量
         public static ClassworkView View { get; set; }
         #endregion

@@ -47,6 +47,7 @@ namespace Raltador.Classroom.View
             fix.Visibility = System.Windows.Visibility.Collapsed;
             this.Width = MainWindow.Wind.ActualWidth - 60;
             this.Height = MainWindow.Wind.ActualHeight - 60;
+            _model.InitCommand.Execute(null);
         }
 
         void ResourceChooseView_Loaded(object sender, RoutedEventArgs e)
@@ -54,6 +55,7 @@ namespace Raltador.Classroom.View
             // The view is sized to the main window less 60 units.
             this.Width = MainWindow.Wind.ActualWidth - 60;
             this.Height = MainWindow.Wind.ActualHeight - 60;
+            _model.InitCommand.Execute(null);
         }
 
         /// <summary>

@@ -27,6 +27,11 @@ namespace Raltador.Classroom.View
             View = this;
         }
 
+        private void StudentView_Loaded(object sender, System.Windows.RoutedEventArgs e)
+        {
+            _model.InitCommand.Execute(null);
+        }
+
         public static StudentView View { get; set; }
     }
 }

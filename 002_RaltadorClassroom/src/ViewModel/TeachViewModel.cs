@@ -262,7 +262,7 @@ namespace Raltador.Classroom.ViewModel
             }
         }
 
-        private void SaveToImage(FrameworkElement ui, string fileName)
+        internal static void SaveToImage(FrameworkElement ui, string fileName)
         {
             FileStream fileStream = new FileStream(fileName, FileMode.Create);
             //获取需要导出的控件  
