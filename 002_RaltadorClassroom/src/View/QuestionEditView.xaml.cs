@@ -45,6 +45,7 @@ namespace Raltador.Classroom.View
             // The view is sized to the main window less 60 units in each dimension.
             this.Width = MainWindow.Wind.ActualWidth - 60;
             this.Height = MainWindow.Wind.ActualHeight - 60;
+            _model.InitCommand.Execute(null);
         }
 
         public static QuestionEditView View { get; set; }
