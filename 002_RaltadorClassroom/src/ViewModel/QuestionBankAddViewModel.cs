@@ -59,7 +59,15 @@ namespace Raltador.Classroom.ViewModel
 
         private void ExeAddCommand()
         {
-            Alert alert = new Alert(new QuestionEditView(Bank));
+            ShowEdit(new QuestionEditView(Bank));
+        }
+
+        /// <summary>
+        /// 弹出题目编辑，保存后重新加载题目
+        /// </summary>
+        private void ShowEdit(QuestionEditView view)
+        {
+            Alert alert = new Alert(view);
             if (alert.ShowDialog() == true)
             {
                 ExeInitCommand();
@@ -74,11 +82,7 @@ namespace Raltador.Classroom.ViewModel
 
         private void ExeEditCommand(Question question)
         {
-            Alert alert = new Alert(new QuestionEditView(question.Clone()));
-            if (alert.ShowDialog() == true)
-            {
-                ExeInitCommand();
-            }
+            ShowEdit(new QuestionEditView(question.Clone()));
         }
 
         #endregion
