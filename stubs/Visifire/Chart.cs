@@ -1,5 +1,6 @@
-// Stand-in for Visifire.Charts (chart renderer): the chart QuestionStatisticsView shows and the
-// series/points QuestionStatisticsViewModel fills. It keeps the data and draws nothing.
+// Stand-in for Visifire.Charts (chart renderer): the chart QuestionStatisticsView and
+// HomeWorkCheckQuestionStatisticsHistogramView show and the series/points their view-models fill.
+// It keeps the data and draws nothing.
 using System.Collections.ObjectModel;
 using System.Windows.Controls;
 

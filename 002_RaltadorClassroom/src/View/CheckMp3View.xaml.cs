@@ -33,6 +33,7 @@ namespace Raltador.Classroom.View
         {
             this.Width = MainWindow.Wind.ActualWidth - 60;
             this.Height = MainWindow.Wind.ActualHeight - 60;
+            _model.InitCommand.Execute(null);
         }
         public CheckMp3View(Questionsend send)
         {

@@ -34,6 +34,7 @@ namespace Raltador.Classroom.View
         {
             this.Width = MainWindow.Wind.ActualWidth - 60;
             this.Height = MainWindow.Wind.ActualHeight - 60;
+            _model.InitCommand.Execute(null);
         }
         #region 类静态变量
         public static ChooseStatisticsView View { get; set; }

@@ -1,6 +1,7 @@
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.ViewModel;
 using System.Collections.Generic;
+using Raltador.Classroom.DAL.Biz;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -36,6 +37,7 @@ namespace Raltador.Classroom.View
             // resizes are not followed.
             this.Width = MainWindow.Wind.ActualWidth - 60;
             this.Height = MainWindow.Wind.ActualHeight - 60;
+            _model.InitCommand.Execute(null);
         }
         #endregion
     }

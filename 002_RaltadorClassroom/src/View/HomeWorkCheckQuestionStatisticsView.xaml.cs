@@ -36,6 +36,7 @@ namespace Raltador.Classroom.View
             // been laid out; the 60 px margin leaves the window edge visible.
             this.Width = MainWindow.Wind.ActualWidth - 60;
             this.Height = MainWindow.Wind.ActualHeight - 60;
+            _model.InitCommand.Execute(null);
         }
         #endregion
     }

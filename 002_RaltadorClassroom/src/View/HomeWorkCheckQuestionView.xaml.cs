@@ -36,6 +36,7 @@ namespace Raltador.Classroom.View
             // Fits the view to the main window minus a 60 px margin, measured once when loaded.
             this.Width = MainWindow.Wind.ActualWidth - 60;
             this.Height = MainWindow.Wind.ActualHeight - 60;
+            _model.InitCommand.Execute(null);
         }
         #endregion
         #region Method

@@ -32,6 +32,7 @@ namespace Raltador.Classroom.View
             // are not followed.
             this.Width = MainWindow.Wind.ActualWidth - 60;
             this.Height = MainWindow.Wind.ActualHeight - 60;
+            _model.InitCommand.Execute(null);
         }
 
         /// <summary>

@@ -47,6 +47,7 @@ namespace Raltador.Classroom.View
             // Sized 60 smaller than the main window in each direction, measured at load time.
             this.Width = MainWindow.Wind.ActualWidth - 60;
             this.Height = MainWindow.Wind.ActualHeight - 60;
+            _model.InitCommand.Execute(null);
         }
 
         private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)

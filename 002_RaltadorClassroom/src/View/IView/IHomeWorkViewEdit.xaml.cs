@@ -28,6 +28,7 @@ namespace Raltador.Classroom.View.IView
 
             InitializeComponent();
             View = this;
+            this.Loaded += (s, e) => _model.InitCommand.Execute(null);
         }
 
         private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)
