@@ -25,6 +25,7 @@ namespace Raltador.Classroom.View
             InitializeComponent();
             // The static View holds the latest instance.
             View = this;
+            this.Loaded += (s, e) => _model.InitCommand.Execute(null);
         }
         public static SettingView View { get; set; }
     }

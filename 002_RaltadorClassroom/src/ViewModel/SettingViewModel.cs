@@ -207,8 +207,8 @@ namespace Raltador.Classroom.ViewModel
             }
         }
 
-        // 获取班级数据
-        private void GetClass()
+        // 获取班级数据（登录时 LoginViewModel 也用它恢复本机班级）
+        internal static void GetClass()
         {
             var classmacData = HttpUtil.Post<List<Classmac>>("db/getclasspc", string.Format("PCMac = '{0}'", Global.Mac));
             if (classmacData != null && classmacData.Count != 0)
