@@ -26,7 +26,7 @@ namespace Raltador.Classroom.View
             this.DataContext = _model;
             InitializeComponent();
             View = this;
-            
+            this.Loaded += (s, e) => _model.InitCommand.Execute(null);
         }        
 
         #region 类静态变量

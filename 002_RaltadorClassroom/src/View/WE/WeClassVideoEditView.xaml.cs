@@ -19,6 +19,7 @@ namespace Raltador.Classroom.View.WE
             DataContext = _model;
             InitializeComponent();
             View = this;
+            this.Loaded += (s, e) => _model.InitCommand.Execute(null);
         }
 
 

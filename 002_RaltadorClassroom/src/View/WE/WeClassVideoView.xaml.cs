@@ -22,6 +22,7 @@ namespace Raltador.Classroom.View.WE
             DataContext = _model;
             InitializeComponent();
             View = this;
+            this.Loaded += (s, e) => _model.InitCommand.Execute(null);
         }
         private void tvProperties_SelectedItemChanged(object sender, RoutedPropertyChangedEventArgs<object> e)
         {
