@@ -6,7 +6,6 @@ using System.Windows;
 using Raltador.Classroom.DAL.Transfer_;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.Util;
-using Raltador.Mvvm;
 using Raltador.Mvvm.Command;
 
 namespace Raltador.Classroom.ViewModel
@@ -14,26 +13,16 @@ namespace Raltador.Classroom.ViewModel
     /// <summary>
     /// 设备管理：学校平板分页列出，新增、在表格中修改后保存、删除
     /// </summary>
-    internal class DeviceViewModel : MvvmNotify
+    internal class DeviceViewModel : PagingViewModel
     {
         private ObservableCollection<Device> _deviceData;
         private Device _newDevice = new Device();
-        private int _turnPage;
-        private int _nowPage;
-        private int _maxPage;
 
         public DeviceViewModel()
         {
-            InitCommand = new MvvmCommand(ExeInitCommand);
             AddCommand = new MvvmCommand(ExeAddCommand);
             SaveCommand = new MvvmCommand(ExeSaveCommand);
             DeleteCommand = new MvvmCommand<Device>(ExeDeleteCommand);
-
-            TurnPageCommand = new MvvmCommand<int>(ExeTurnPageCommand);
-            TurnFristPageCommand = new MvvmCommand(() => GetPageData(1));
-            TurnBeforePageCommand = new MvvmCommand(() => { if (NowPage > 1) GetPageData(NowPage - 1); });
-            TurnNextPageCommand = new MvvmCommand(() => { if (NowPage < MaxPage) GetPageData(NowPage + 1); });
-            TurnLastPageCommand = new MvvmCommand(() => GetPageData(MaxPage));
         }
 
         #region 属性
@@ -63,51 +52,7 @@ namespace Raltador.Classroom.ViewModel
             }
         }
 
-        /// <summary>
-        /// 目标页数
-        /// </summary>
-        public int TurnPage
-        {
-            get { return _turnPage; }
-            set
-            {
-                _turnPage = value;
-                RaisePropertyChanged("TurnPage");
-            }
-        }
-
-        /// <summary>
-        /// 当前页面
-        /// </summary>
-        public int NowPage
-        {
-            get { return _nowPage; }
-            set
-            {
-                _nowPage = value;
-                RaisePropertyChanged("NowPage");
-            }
-        }
-
-        /// <summary>
-        /// 最大页面
-        /// </summary>
-        public int MaxPage
-        {
-            get { return _maxPage; }
-            set
-            {
-                _maxPage = value;
-                RaisePropertyChanged("MaxPage");
-            }
-        }
         #endregion
-
-        public MvvmCommand InitCommand { get; private set; }
-        private void ExeInitCommand()
-        {
-            GetPageData(1);
-        }
 
         #region 新增、保存、删除
         public MvvmCommand AddCommand { get; private set; }
@@ -154,26 +99,10 @@ namespace Raltador.Classroom.ViewModel
         #endregion
 
         #region 翻页
-        public MvvmCommand<int> TurnPageCommand { get; private set; }
-        private void ExeTurnPageCommand(int turnPage)
-        {
-            if (turnPage < 1 || turnPage > MaxPage)
-            {
-                MessageBox.Show("请填写正确页数.", "系统提示", MessageBoxButton.OK, MessageBoxImage.Hand);
-                return;
-            }
-            GetPageData(turnPage);
-        }
-
-        public MvvmCommand TurnFristPageCommand { get; private set; }
-        public MvvmCommand TurnBeforePageCommand { get; private set; }
-        public MvvmCommand TurnNextPageCommand { get; private set; }
-        public MvvmCommand TurnLastPageCommand { get; private set; }
-
         /// <summary>
         /// db/getdevice 应答 RowCount（总行数），总页数按 Global.AllPageSize 算出，至少 1 页
         /// </summary>
-        private async void GetPageData(int page)
+        protected override async void GetPageData(int page)
         {
             await Task.Factory.StartNew(() =>
             {
