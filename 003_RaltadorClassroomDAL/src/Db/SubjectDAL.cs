@@ -25,13 +25,13 @@ namespace Raltador.Classroom.DAL.Db
         public void Upload()
         {
             string Savefilename = "Upload/json/" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".json";
-            if (HttpDownload(_jsonPath, Environment.CurrentDirectory + "\\" + Savefilename))
+            if (HttpDownload(_jsonPath, Environment.CurrentDirectory + "/" + Savefilename))
             {
                 try
                 {
                     //题库集合
                     //解析Json成指定的对象
-                    string json1 = System.IO.File.ReadAllText(Environment.CurrentDirectory + "\\" + Savefilename);
+                    string json1 = System.IO.File.ReadAllText(Environment.CurrentDirectory + "/" + Savefilename);
                     UploadModel uploadM = JsonConvert.DeserializeObject<UploadModel>(json1);
                     var bankstr = _dbh.GetBySQL<QuestionBank>(string.Format("CreateUser = '{0}' And SchoolId = '{1}' And GradeId = '{2}' And SubJectId = '{3}'", EscapeSql(uploadM.useroid), EscapeSql(uploadM.ShoolId), EscapeSql(uploadM.gradeId), EscapeSql(uploadM.subjectId)));
                     string bankids = string.Empty;
@@ -92,7 +92,7 @@ namespace Raltador.Classroom.DAL.Db
                                     question.Sort = item2.Sort;
                                     question.QuestionBank = new QuestionBank() { Id = _QuestionBank.Id };
                                     string ImagePath = "Upload/" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Path.GetExtension(item2.Image);
-                                    if (HttpDownload(item2.Image, Environment.CurrentDirectory + "\\" + ImagePath))
+                                    if (HttpDownload(item2.Image, Environment.CurrentDirectory + "/" + ImagePath))
                                     {
                                         question.Image = ImagePath;
                                     }
@@ -125,11 +125,11 @@ namespace Raltador.Classroom.DAL.Db
         public bool HttpDownload(string url, string path)
         {
             //零时文件夹
-            string tempPath = Path.GetDirectoryName(path) + @"\temp";
+            string tempPath = Path.GetDirectoryName(path) + "/temp";
             //创建文件夹
             Directory.CreateDirectory(tempPath);
             //存放于零时文件夹 + 文件名
-            string tempFile = tempPath + @"\" + Path.GetFileName(path) + ".temp";
+            string tempFile = tempPath + "/" + Path.GetFileName(path) + ".temp";
             //如果零时文件夹存在相同的文件名的话，删除该文件
             if (File.Exists(tempFile))
             {
