@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Xml.Linq;
 using Raltador.Classroom.DAL;
 using Raltador.Classroom.DAL.Db;
@@ -18,10 +17,7 @@ namespace Raltador.Classroom.Tests
 
         public ExternalPlatformFixture()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = SoaCommandTests.FreePort();
             _platform = ExternalPlatform.Program.Start(port, Path.Combine(AppContext.BaseDirectory, "ExternalPlatform.json"));
 
             XDocument config = XDocument.Load("config.xml");

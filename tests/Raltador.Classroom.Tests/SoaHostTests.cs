@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
 using System.Text;
+using System.Threading.Tasks;
 using Newtonsoft.Json;
 using Raltador.Classroom.DAL.Transfer_;
 using Xunit;
@@ -16,7 +17,7 @@ namespace Raltador.Classroom.Tests
     public class SoaHostTests
     {
         [Fact]
-        public void HostAnswersPostsAndServesUploads()
+        public async Task HostAnswersPostsAndServesUploads()
         {
             string dir = Directory.CreateTempSubdirectory("soahost").FullName;
             File.Copy("config.xml", Path.Combine(dir, "config.xml"));
@@ -30,12 +31,15 @@ namespace Raltador.Classroom.Tests
             {
                 Assert.StartsWith("SoaHost listening", host.StandardOutput.ReadLine());
                 var http = new HttpClient { BaseAddress = new Uri(url) };
-                Func<string, object[], string> post = (cmd, args) => http.PostAsync("soa/classroom/" + cmd,
-                    new StringContent(SoaCommandTests.Body(args), Encoding.UTF8)).Result.Content.ReadAsStringAsync().Result;
+                async Task<T> Post<T>(string cmd, params object[] args)
+                {
+                    var response = await http.PostAsync("soa/classroom/" + cmd, new StringContent(SoaCommandTests.Body(args), Encoding.UTF8));
+                    return JsonConvert.DeserializeObject<T>(await response.Content.ReadAsStringAsync());
+                }
 
-                Assert.InRange(DateTime.Parse(JsonConvert.DeserializeObject<string>(post("sys/gettime", new object[0]))), DateTime.Now.AddMinutes(-1), DateTime.Now);
-                Assert.True(JsonConvert.DeserializeObject<UserData>(post("rbac/login", new object[] { "admin", "123456" })).Result);
-                Assert.Equal("课件", http.GetStringAsync("Upload/a.txt").Result);
+                Assert.InRange(DateTime.Parse(await Post<string>("sys/gettime")), DateTime.Now.AddMinutes(-1), DateTime.Now);
+                Assert.True((await Post<UserData>("rbac/login", "admin", "123456")).Result);
+                Assert.Equal("课件", await http.GetStringAsync("Upload/a.txt"));
             }
             finally
             {
