@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Raltador.Classroom.ViewModel.IViewModel;
@@ -28,7 +29,10 @@ namespace Raltador.Classroom.View.IView
 
             InitializeComponent();
             View = this;
-            this.Loaded += (s, e) => _model.InitCommand.Execute(null);
+            //选项卡切换也会触发 Loaded，只在首次加载时取数据，保留当前页与搜索
+            RoutedEventHandler onLoaded = null;
+            onLoaded = (s, e) => { this.Loaded -= onLoaded; _model.InitCommand.Execute(null); };
+            this.Loaded += onLoaded;
         }
 
         private void TextBox_PreviewTextInput(object sender, TextCompositionEventArgs e)

@@ -19,7 +19,10 @@ namespace Raltador.Classroom.View.WE
             DataContext = _model;
             InitializeComponent();
             View = this;
-            this.Loaded += (s, e) => _model.InitCommand.Execute(null);
+            //选项卡切换也会触发 Loaded，只在首次加载时取数据，保留当前页与搜索
+            RoutedEventHandler onLoaded = null;
+            onLoaded = (s, e) => { this.Loaded -= onLoaded; _model.InitCommand.Execute(null); };
+            this.Loaded += onLoaded;
         }
 
 
