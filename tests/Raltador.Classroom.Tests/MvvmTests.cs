@@ -15,6 +15,8 @@ namespace Raltador.Classroom.Tests
             Assert.Equal(3, page);
             turnPage.Execute(5);
             Assert.Equal(5, page);
+            turnPage.Execute("");
+            Assert.Equal(0, page);
         }
     }
 }

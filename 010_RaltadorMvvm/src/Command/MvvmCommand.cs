@@ -17,7 +17,7 @@ namespace Raltador.Mvvm.Command
     }
 
     /// <summary>
-    /// 带参数命令，XAML 传入的字符串参数转换为 T
+    /// 带参数命令，XAML 传入的字符串参数转换为 T（空串为 T 的默认值）
     /// </summary>
     public class MvvmCommand<T> : ICommand
     {
@@ -28,7 +28,7 @@ namespace Raltador.Mvvm.Command
         public void Execute(object parameter)
         {
             if (parameter is string text && typeof(T) != typeof(string) && typeof(T) != typeof(object))
-                parameter = TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(text);
+                parameter = text == "" ? null : TypeDescriptor.GetConverter(typeof(T)).ConvertFromInvariantString(text);
             _execute(parameter == null ? default(T) : (T)parameter);
         }
     }
