@@ -503,9 +503,9 @@ namespace Raltador.Classroom.SOA
                     case "biz/gethomeworkresource":
                         string resourceResourceWhere = " 1=1 ";
                         if (!string.IsNullOrEmpty(FromJson<string>(aryParm[0])))
-                            resourceResourceWhere += string.Format(" And Classwork = '{0}'", FromJson<string>(aryParm[0]));
+                            resourceResourceWhere += string.Format(" And t_db_resource.Classwork = '{0}'", FromJson<string>(aryParm[0]));
                         if (!string.IsNullOrEmpty(FromJson<string>(aryParm[1])))
-                            resourceResourceWhere += string.Format(" And Studend = '{0}'", FromJson<string>(aryParm[1]));
+                            resourceResourceWhere += string.Format(" And t_db_resource.Studend = '{0}'", FromJson<string>(aryParm[1]));
                         return ToJson(new ResourceDAL().GetBySQL(resourceResourceWhere, true));
                     case "biz/gethomeworkoverall":
                         return ToJson(new ClassworkDAL().GetClassOverAll(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1])));

@@ -97,7 +97,9 @@ namespace Raltador.Classroom.DAL
             try
             {
                 if (!UpdateSchool()) return;
-                int schoolId = new SchoolDAL().GetBySQL("OriginalId = @OriginalId", _schoolCode)[0].Id;
+                List<School> schools = new SchoolDAL().GetBySQL("OriginalId = @OriginalId", _schoolCode);
+                if (schools.Count == 0) return;
+                int schoolId = schools[0].Id;
                 var grades = Items<External.GradeInfo.GradeOriginal>("grade/list", "schoolId", _schoolCode);
                 if (grades == null) return;
                 _state.GradeTotal = grades.Count;
@@ -157,7 +159,7 @@ namespace Raltador.Classroom.DAL
         }
 
         /// <summary>
-        /// 以平台名单替换班级学生
+        /// 以平台名单同步班级学生：已有的按 OriginalId 原行更新，新的添加，平台已无的删除
         /// </summary>
         /// <param name="classOid">平台班级编号</param>
         /// <param name="classId">班级Id</param>
@@ -166,12 +168,20 @@ namespace Raltador.Classroom.DAL
             var students = Items<External.Student.Stu>("student/list", "classId", classOid);
             if (students == null) return false;
             _state.StudentTotal += students.Count;
-            new StudendDAL().DeleteStudentByClassId(classId);
+            List<Studend> old = new StudendDAL().GetBySQL("Class = @Class", classId);
             foreach (var item in students)
             {
-                new StudendDAL().Add(new Studend { Name = item.name, Sex = item.sex, IcCardNo = item.icCardId, Class = new Class { Id = classId }, Mac = item.padMac, OriginalId = item.id });
+                Studend student = old.Find(e => e.OriginalId == item.id) ?? new Studend { OriginalId = item.id };
+                student.Name = item.name;
+                student.Sex = item.sex;
+                student.IcCardNo = item.icCardId;
+                student.Class = new Class { Id = classId };
+                student.Mac = item.padMac;
+                if (student.Id == 0) new StudendDAL().Add(student); else new StudendDAL().Update(student);
                 _state.StudentCount++;
             }
+            foreach (Studend student in old.FindAll(e => !students.Exists(s => s.id == e.OriginalId)))
+                new StudendDAL().Delete(student.Id);
             return true;
         }
 

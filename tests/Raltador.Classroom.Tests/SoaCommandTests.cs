@@ -29,7 +29,7 @@ namespace Raltador.Classroom.Tests
     /// on rows each test makes under its own tag. One class, so the pads' shared memory list is
     /// touched by one test at a time.
     /// </summary>
-    public class SoaCommandTests
+    public partial class SoaCommandTests
     {
         private readonly string _tag = Guid.NewGuid().ToString("N").Substring(0, 16);
 

@@ -208,7 +208,7 @@ namespace Raltador.Classroom.DAL.Db
                 if (row["resQuestionsend"] != DBNull.Value)
                     res.Questionsend = new Questionsend() { Id = (int)row["resQuestionsend"] };
                 if (row["resStudend"] != DBNull.Value)
-                    res.Studend = new Studend() { Id = (int)row["stuId"], Name = row["stuName"] == DBNull.Value ? null : (string)row["stuName"], OriginalId = (string)row["stuOId"] };
+                    res.Studend = new Studend() { Id = (int)row["stuId"], Name = row["stuName"] == DBNull.Value ? null : (string)row["stuName"], OriginalId = row["stuOId"] == DBNull.Value ? null : (string)row["stuOId"] };
                 if (row["resResourcePath"] != DBNull.Value)
                     res.ResourcePath = (string)row["resResourcePath"];
                 if (row["resCreateTime"] != DBNull.Value)
@@ -256,7 +256,7 @@ namespace Raltador.Classroom.DAL.Db
                 if (row["resQuestionsend"] != DBNull.Value)
                     res.Questionsend = new Questionsend() { Id = (int)row["resQuestionsend"] };
                 if (row["resStudend"] != DBNull.Value)
-                    res.Studend = new Studend() { Id = (int)row["stuId"], Name = row["stuName"] == DBNull.Value ? null : (string)row["stuName"], OriginalId = (string)row["stuOId"] };
+                    res.Studend = new Studend() { Id = (int)row["stuId"], Name = row["stuName"] == DBNull.Value ? null : (string)row["stuName"], OriginalId = row["stuOId"] == DBNull.Value ? null : (string)row["stuOId"] };
                 if (row["resResourcePath"] != DBNull.Value)
                     res.ResourcePath = (string)row["resResourcePath"];
                 if (row["resCreateTime"] != DBNull.Value)
@@ -304,7 +304,7 @@ namespace Raltador.Classroom.DAL.Db
                 if (row["resQuestionsend"] != DBNull.Value)
                     res.Questionsend = new Questionsend() { Id = (int)row["resQuestionsend"] };
                 if (row["resStudend"] != DBNull.Value)
-                    res.Studend = new Studend() { Id = (int)row["stuId"], Name = row["stuName"] == DBNull.Value ? null : (string)row["stuName"], OriginalId = (string)row["stuOId"] };
+                    res.Studend = new Studend() { Id = (int)row["stuId"], Name = row["stuName"] == DBNull.Value ? null : (string)row["stuName"], OriginalId = row["stuOId"] == DBNull.Value ? null : (string)row["stuOId"] };
                 if (row["resResourcePath"] != DBNull.Value)
                     res.ResourcePath = (string)row["resResourcePath"];
                 if (row["resCreateTime"] != DBNull.Value)
