@@ -1,10 +1,15 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
+using System.Threading;
 using System.Xml.Linq;
 using Raltador.Classroom.DAL;
-using Raltador.Classroom.DAL.Db;
+using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.Model.Db;
 using Xunit;
+using static Raltador.Classroom.Tests.SoaCommandTests;
 
 namespace Raltador.Classroom.Tests
 {
@@ -34,43 +39,62 @@ namespace Raltador.Classroom.Tests
         }
     }
 
+    /// <summary>
+    /// The outside platform's jobs through the commands: the school sync, the micro-lesson videos, the class SMS.
+    /// </summary>
     public class ExternalTests : IClassFixture<ExternalPlatformFixture>
     {
         public ExternalTests(ExternalPlatformFixture platform) { }
 
-        [Fact]
-        public void SyncWritesSchoolGradesClassesStudentsOnce()
+        /// <summary>Starts a sync run on its own thread, as the client does, and waits for the state it ends in.</summary>
+        private static UpdateCount Sync(string school, int gradeTotal)
         {
-            for (int run = 0; run < 2; run++)
+            Post("schooldataupdate/run", school);
+            UpdateCount state = null;
+            for (int i = 0; i < 200 && (state == null || state.IsUpdating || state.GradeTotal != gradeTotal); i++)
             {
-                new ExternalDAL("EXT01").UpdateRun();
-                Assert.Single(new SchoolDAL().GetBySQL("OriginalId = 'EXT01'"));
-                Assert.Equal(2, new GradeDAL().GetGradeBySchoolCode("EXT01").Count);
-                Assert.Equal(3, new ClassDAL().GetBySQL("OriginalId Like 'EXT01-C%'").Count);
-                var students = new StudendDAL().GetBySQL("OriginalId Like 'EXT01-S%'");
-                Assert.Equal(5, students.Count);
-                Assert.Contains(students, s => s.OriginalId == "EXT01-S2" && s.Mac == "00:11:22:33:44:02"
-                    && s.Class.Id == new ClassDAL().GetClassCode("EXT01-C11"));
-                Assert.Equal(5, new ExternalDAL(string.Empty).GetState().StudentCount);
+                Thread.Sleep(50);
+                state = Post<UpdateCount>("schooldataupdate/getstate");
             }
+            return state;
         }
 
         [Fact]
-        public void VideoListPages()
+        public void SyncKeepsStudentsWithTheirGroupsAndAnswersAndPassesOverAnUnknownSchool()
         {
-            var page = new ExternalDAL("EXT01").GetVideo("EXT01", "EXT01-T1", "1", "3", "2", "", "", "", "", "", "").result;
-            Assert.Equal(5, page.rowCount);
-            Assert.Equal(3, page.pageCount);
-            Assert.Equal("EXT01-V5", Assert.Single(page.Datas).fileId);
+            Assert.Equal(5, Sync("EXT01", 2).StudentCount);
+            Class cls = Post<List<Class>>("db/classgetbysql", "t_db_class.OriginalId = 'EXT01-C11'").Single();
+            Func<List<Studend>> students = () => Post<DataResult<Studend>>("db/getstudent", 10, 1, cls.Id, null).DataList.OrderBy(s => s.Id).ToList();
+            List<Studend> before = students();
+            Assert.Equal(new[] { "EXT01-S1王小明", "EXT01-S2李小红" }, before.Select(s => s.OriginalId + s.Name));
+            Assert.Equal("00:11:22:33:44:02", before[1].Mac);
+            string tag = Guid.NewGuid().ToString("N");
+            Assert.True(Post<bool>("db/addclassgroup", new Classgroup { Class = cls, Name = tag }));
+            Classgroup group = Post<DataResult<Classgroup>>("db/getclassgroup", 10, 1, tag, cls.Id).DataList.Single();
+            Assert.True(Post<bool>("db/addgroupstudent", new List<Groupstudend> { new Groupstudend { ClassGroup = group, Studend = before[0] } }));
+            Assert.True(Post<Bool>("db/addresources", new List<Resource> { new Resource { Studend = before[0], Answer = tag } }).Result);
+
+            Assert.Equal(0, Sync("NOSUCH", 0).StudentCount);
+            Assert.Equal(5, Sync("EXT01", 2).StudentCount);
+            Assert.Equal(before.Select(s => s.Id), students().Select(s => s.Id));
+            Assert.Equal("王小明", Post<List<Groupstudend>>("db/getstudentbygroup", group.Id).Single().Studend.Name);
+            Assert.Equal("王小明", Post<List<Resource>>("biz/gethomeworkresource", null, before[0].Id.ToString()).Single(r => r.Answer == tag).Studend.Name);
         }
 
         [Fact]
-        public void ClassSmsAnswersPlatformResult()
+        public void VideosOfAGradeAndTheirPlayAuth()
         {
-            var sent = new ExternalDAL(string.Empty).SendClassSms("EXT01", "EXT01", "EXT01-T1", "", "EXT01-S1,EXT01-S2", "请按时交作业");
-            Assert.Equal("0", sent.retCode);
-            Assert.Contains("2 students", sent.retMsg);
-            Assert.NotEqual("0", new ExternalDAL(string.Empty).SendClassSms("EXT01", "EXT01", "EXT01-T1", "", "", "请按时交作业").retCode);
+            var videos = Post<External.Video.Response>("biz/getalivideolist", "EXT01", "EXT01-T1", "1", "1", "10", "EXT01-G2", "", "", "", "", "");
+            Assert.Equal(new[] { "EXT01-V4", "EXT01-V5" }, videos.result.Datas.Select(v => v.fileId));
+            var auth = Post<External.VideoPlayAuth.Response>("biz/getalivideoplayauth", "EXT01", "EXT01-T1", "1", "EXT01-V4");
+            Assert.Equal("0", auth.retCode);
+            Assert.NotEmpty(auth.result.playAuth);
+        }
+
+        [Fact]
+        public void ClassSmsSentThroughThePlatform()
+        {
+            Assert.Equal("0", Post<External.SendClassSms.Response>("out_web/sendclasssms", "EXT01", "EXT01", "EXT01-T1", "", "EXT01-S1,EXT01-S2", "请按时交作业").retCode);
         }
     }
 }

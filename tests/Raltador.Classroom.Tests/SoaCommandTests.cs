@@ -39,12 +39,12 @@ namespace Raltador.Classroom.Tests
             return JsonConvert.SerializeObject(args.Select(a => JsonConvert.SerializeObject(a)));
         }
 
-        private static string Post(string cmd, params object[] args)
+        internal static string Post(string cmd, params object[] args)
         {
             return new SOACommand().ExecutePost("/soa/classroom/" + cmd, Body(args), null);
         }
 
-        private static T Post<T>(string cmd, params object[] args)
+        internal static T Post<T>(string cmd, params object[] args)
         {
             return JsonConvert.DeserializeObject<T>(Post(cmd, args));
         }
@@ -262,10 +262,11 @@ namespace Raltador.Classroom.Tests
         }
 
         [Fact]
-        public void QuestionBankJsonImportedFromAUrl()
+        public void QuestionBankJsonImportedFromAUrlKeepsEachBanksQuestions()
         {
-            var upload = new UploadModel { ShoolId = _tag, gradeId = "g", subjectId = "s", useroid = _tag, json = new JsonModel { DataList = new List<Bank> {
-                new Bank { Name = _tag, Type = "KTLX", child = new Child { DataList = new List<Item> { new Item { Name = "q1", Type = "判断题", JudgmentTrue = true, Point = 5, Sort = 1 } } } } } } };
+            Func<string, int, Bank> bank = (name, questions) => new Bank { Name = _tag + name, Type = "KTLX", child = new Child { DataList = Enumerable.Range(0, questions)
+                .Select(i => new Item { Name = "q" + name, Type = "判断题", JudgmentTrue = true, Point = 5, Sort = 1 }).ToList() } };
+            var upload = new UploadModel { ShoolId = _tag, gradeId = "g", subjectId = "s", useroid = _tag, json = new JsonModel { DataList = new List<Bank> { bank("A", 0), bank("B", 1), bank("C", 1) } } };
             string url = $"http://127.0.0.1:{FreePort()}/";
             var server = new HttpListener();
             server.Prefixes.Add(url);
@@ -281,19 +282,57 @@ namespace Raltador.Classroom.Tests
             {
                 Assert.True(Post<bool>("biz/uploadquestionbank", url + "bank.json"));
                 List<DbQuestion> questions = new List<DbQuestion>();
-                for (int i = 0; i < 100 && questions.Count == 0; i++)
+                for (int i = 0; i < 100 && questions.Count < 2; i++)
                 {
                     Thread.Sleep(100);
                     questions = new QuestionDAL().GetBySQL("t_db_question.QuestionBank In (Select Id From db_questionbank Where CreateUser = @user)", true, _tag);
                 }
-                DbQuestion question = Assert.Single(questions);
-                Assert.Equal(("q1", true, 5m), (question.Name, question.JudgmentTrue, question.Point));
-                Assert.Equal((_tag, "s"), (question.QuestionBank.Name, question.QuestionBank.SubJectId));
+                Assert.Equal(new[] { ("qB", _tag + "B"), ("qC", _tag + "C") }, questions.Select(q => (q.Name, q.QuestionBank.Name)).OrderBy(q => q.Item1));
+                DbQuestion question = questions[0];
+                Assert.Equal((true, 5m, "s"), (question.JudgmentTrue, question.Point, question.QuestionBank.SubJectId));
             }
             finally
             {
                 server.Close();
             }
+        }
+
+        /// <summary>A class work of a one-question bank, and the question as sent (biz_questionsend).</summary>
+        private (Classwork, Questionsend) Homework(Class cls)
+        {
+            Assert.True(Post<bool>("db/addqustionbank", new QuestionBank { Name = _tag, CreateUser = "0", Type = "KTLX" }));
+            QuestionBank bank = Post<DataResults<QuestionBank>>("db/getquestionbankbysql", 10, 1, $"Name = '{_tag}'").DataList.Single();
+            Assert.True(Post<bool>("db/addqustion", new DbQuestion { Name = "q1", Type = "选择题", ChooseTrue = "A", Point = 2, Sort = 1, QuestionBank = bank }));
+            EarlyInSecond();
+            Assert.True(Post<bool>("biz/addclassworkoverall", new Classwork { Class = cls, Name = _tag, CreateUser = _tag, Type = "OVERALL" }, bank));
+            Classwork work = Post<List<Classwork>>("biz/getglasswork", $"Name = '{_tag}'").Single();
+            return (work, Post<List<Questionsend>>("biz/getquestionsendby_tsql", $"Classwork = '{work.Id}'").Single());
+        }
+
+        [Fact]
+        public void HomeworkResourcesFoundByWorkAndStudent()
+        {
+            Class cls = NewClass();
+            List<Studend> students = AddStudents(cls, "甲", "乙");
+            (Classwork work, Questionsend send) = Homework(cls);
+            Assert.True(Post<Bool>("db/addresources", students.Select(s => new Resource { Classwork = work, Questionsend = send, Studend = s, Answer = s.Name }).ToList()).Result);
+
+            Assert.Equal(2, Post<List<Resource>>("biz/gethomeworkresource", work.Id.ToString(), null).Count);
+            Resource answer = Post<List<Resource>>("biz/gethomeworkresource", work.Id.ToString(), students[1].Id.ToString()).Single();
+            Assert.Equal(("乙", "乙"), (answer.Answer, answer.Studend.Name));
+        }
+
+        [Fact]
+        public void ClassScoresCountAStudentAddedWithoutPlatformId()
+        {
+            Class cls = NewClass();
+            Assert.True(Post<bool>("db/addstudent", new Studend { Name = "戊", Class = cls }));
+            Studend student = Post<DataResult<Studend>>("db/getstudent", 10, 1, cls.Id, null).DataList.Single();
+            (Classwork work, Questionsend send) = Homework(cls);
+            Assert.True(Post<Bool>("db/addresources", new List<Resource> { new Resource { Classwork = work, Questionsend = send, Studend = student, Answer = "A", GetPoint = 2 } }).Result);
+
+            StatisticsClass score = Post<List<StatisticsClass>>("biz/stclssworkscore", work.Id).Single();
+            Assert.Equal(("戊", 1, 2m), (score.Name, score.TrueCount, score.Point));
         }
 
         [Fact]
