@@ -148,6 +148,7 @@ namespace Raltador.Classroom.ViewModel
                     list = HttpUtil.Post<List<Resource>>("db/getresourcbysql", string.Format("t_db_resource.Classwork = '{0}' Order By t_db_resource.Id", _work.Id));
                     if (_work.QuestionType == "Choose")
                     {
+                        TrueAnswer = _work.ChooseTrue;
                         foreach (var item in list)
                         {
                             if (string.IsNullOrEmpty(item.Studend.Name))
@@ -170,6 +171,7 @@ namespace Raltador.Classroom.ViewModel
                     }
                     if (_work.QuestionType == "Judge")
                     {
+                        TrueAnswer = _work.JudgmentTrue ? "对" : "错";
                         foreach (var item in list)
                         {
                             if (string.IsNullOrEmpty(item.Studend.Name))

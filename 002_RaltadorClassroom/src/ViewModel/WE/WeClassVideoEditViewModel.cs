@@ -294,13 +294,13 @@ namespace Raltador.Classroom.ViewModel.WE
 
                 var Data = new External.Video.Response();
 
-                Data = HttpUtil.Post<External.Video.Response>("biz/getalivideolist", Global.SchoolCode, Global.Operator.User.OriginalId,"1",NowPage.ToString(), Global.AllPageSize, _gradeid, _subjectId, "", "", "", _type);
+                Data = HttpUtil.Post<External.Video.Response>("biz/getalivideolist", Global.SchoolCode, Global.Operator.User.OriginalId,"1",NowPage.ToString(), Global.AllPageSize, _gradeid, _subjectId, "", "", serchtext, _type);
 
                 if (Data.retCode == "0")
                 {
-                    // The page count comes from the server's pageNum on every fetch. DataList is
+                    // The page count comes from the server's pageCount on every fetch. DataList is
                     // replaced whole, not merged.
-                    MaxPage = Data.result.pageNum;
+                    MaxPage = Data.result.pageCount;
                     DataList = new ObservableCollection<DataItem>(Data.result.Datas);
                 }
             });
@@ -321,7 +321,7 @@ namespace Raltador.Classroom.ViewModel.WE
 
                 if (Data.retCode == "0")
                 {
-                    MaxPage = Data.result.pageNum;
+                    MaxPage = Data.result.pageCount;
                     DataList = new ObservableCollection<DataItem>(Data.result.Datas);
                 }
             });
