@@ -2,7 +2,8 @@
 // It issues an access token for the app key and secret of its data file (the request signed as
 // General.GetSign/Sha1HEx sign it), checks that token on every later call, and answers each request
 // of 004's shapes from its data file: the lists under their paths filtered by the query fields the
-// items carry, the video list paged, a play auth for a known video, and an SMS send by what was sent.
+// items carry, the video list also by a keyword in its titles and paged, a play auth for a known
+// video, and an SMS send by what was sent.
 // Start: dotnet run --project stubs/ExternalPlatform [port] [data file]; defaults: the data file's
 // port, ExternalPlatform.json beside the program.
 using System.Collections.Specialized;
@@ -79,7 +80,7 @@ public static class Program
         }
         if (path == "video/list")
         {
-            List<JsonNode> videos = Filter(data[path], query);
+            List<JsonNode> videos = Filter(data[path], query).Where(v => string.IsNullOrEmpty(query["keyword"]) || ((string?)v["videoTitle"] ?? "").Contains(query["keyword"]!)).ToList();
             int page = int.Parse(query["currentPage"] ?? "1"), size = int.Parse(query["pageSize"] ?? "10");
             return Reply("0", "ok", new JsonObject
             {
