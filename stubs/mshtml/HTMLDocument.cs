@@ -1,5 +1,7 @@
 // Stand-in for the COM interop assembly mshtml: only the document types the client casts
 // WebBrowser.Document to (QuestionEditMp3Win, WeClassPlayVideoView) and the members it calls.
+// The client references it only when not building on Windows; on Windows it references the MSHTML
+// interop assembly Microsoft.mshtml instead, as these plain interfaces can't take the COM document.
 namespace mshtml
 {
     public interface HTMLDocument
