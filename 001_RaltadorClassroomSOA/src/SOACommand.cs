@@ -645,7 +645,7 @@ namespace Raltador.Classroom.SOA
                         }
 
                         string outQbWhere = String.Format("Type = '{0}' And CreateUser = '{1}' And {2} Or IsShare ='1' And Type = '{0}' And {2} Or IsShare ='1' And Type = '{0}' And {3} And CreateUser ='0' And SchoolId Like '%{4}%' ORDER BY Id Desc",
-                            FromJson<string>(aryParm[2]), FromJson<string>(aryParm[4]), outQbqWhere, outQbEh, FromJson<string>(aryParm[8]).Split('_')[0]);
+                            FromJson<string>(aryParm[2]), FromJson<string>(aryParm[4]), outQbqWhere, outQbEh, (FromJson<string>(aryParm[8]) ?? String.Empty).Split('_')[0]);
                         DataResults<QuestionBank> outQbResult = new QuestionBankDAL().GetPageBySQL(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1]), "db_questionbank", outQbWhere);
                         return ToJson(outQbResult);
                     case "outweb/addhomework":
