@@ -78,6 +78,7 @@ namespace Raltador.Classroom.DAL.Db
             Bool boolean = new Bool();
             try
             {
+                boolean.Result = true;
                 foreach (Resource res in resource)
                 {
                     if (!string.IsNullOrEmpty(res.ResourcePath) && !string.IsNullOrEmpty(res.ResourceBase64))
@@ -99,7 +100,6 @@ namespace Raltador.Classroom.DAL.Db
                         }
                     }
                 }
-                boolean.Result = true;
             }
             catch (Exception ex)
             {
@@ -115,6 +115,7 @@ namespace Raltador.Classroom.DAL.Db
             Bool boolean = new Bool();
             try
             {
+                boolean.Result = true;
                 
                 foreach (Resource res in resource)
                 {
@@ -177,7 +178,6 @@ namespace Raltador.Classroom.DAL.Db
                         }
                     }
                 }
-                boolean.Result = true;
             }
             catch (Exception ex)
             {
