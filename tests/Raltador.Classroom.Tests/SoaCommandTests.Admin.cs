@@ -197,7 +197,7 @@ namespace Raltador.Classroom.Tests
         public void PortalListsATeachersBlackboardsWithTheirPages()
         {
             Class cls = NewClass();
-            Assert.True(Post<bool>("rbac/adduserbase", new User { Code = _tag, Pass = Md5.MD5("pw"), OriginalId = _tag, School = _tag, CreateTime = DateTime.Now }, new Userinfo { Name = "王老师" }));
+            AddTeacher();
             foreach (string type in new[] { "BLACKBOARD", "CLASSROOM" })
                 Assert.True(Post<bool>("biz/addclasswork", new Classwork { Class = cls, Name = type, CreateUser = _tag, Type = type }));
             Classwork board = Post<List<Classwork>>("biz/getglasswork", $"Class = '{cls.Id}' And Type = 'BLACKBOARD'").Single();

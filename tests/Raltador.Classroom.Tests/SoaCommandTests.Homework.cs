@@ -160,6 +160,23 @@ namespace Raltador.Classroom.Tests
         }
 
         [Fact]
+        public void PortalCountsChoicesAndListsMarkedAnswersAndStudentsWithout()
+        {
+            Class cls = NewClass();
+            List<Studend> students = AddStudents(cls, "甲", "乙", "丙");
+            var (work, sends) = SendOverall(cls);
+            Answer(new Resource { Classwork = work, Questionsend = sends[0], Studend = students[0], Answer = "A", GetPoint = 2, EditTime = DateTime.Now },
+                new Resource { Classwork = work, Questionsend = sends[1], Studend = students[0], Judge = false, GetPoint = 0, EditTime = DateTime.Now },
+                new Resource { Classwork = work, Questionsend = sends[0], Studend = students[1], Answer = "B" });
+
+            StatisticsClass choose = Post<List<StatisticsClass>>("outweb/stclssworkchoose", work.Id).Single();
+            Assert.Equal(("q1", 2, 1, 2m), (choose.Name, choose.Count, choose.TrueCount, choose.Point));
+            Assert.Equal(2, Post<List<Resource>>("outweb/pathclassworksource", students[0].OriginalId, work.Id).Count);
+            Assert.Empty(Post<List<Resource>>("outweb/pathclassworksource", students[1].OriginalId, work.Id));
+            Assert.Equal("丙", Post<List<Studend>>("outweb/stnothasresource", cls.OriginalId, work.Id).Single().Name);
+        }
+
+        [Fact]
         public void StudentWorkFromABankIsKeptPerStudentAndMarkedOnAnswer()
         {
             Class cls = NewClass();

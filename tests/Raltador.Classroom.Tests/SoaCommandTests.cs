@@ -229,7 +229,7 @@ namespace Raltador.Classroom.Tests
             string mac = AddStudents(cls, "丁").Single().Mac;
             Post("biz/getstudentbymac", mac);
             Post("biz/getstudentbymac", mac);
-            Assert.True(Post<bool>("rbac/adduserbase", new User { Code = _tag, Pass = Md5.MD5("pw"), OriginalId = _tag, School = _tag, CreateTime = DateTime.Now }, new Userinfo { Name = "王老师" }));
+            AddTeacher();
             Assert.True(Post<UserData>("rbac/login", _tag, "pw").Result);
 
             BySchoolData school = Post<List<BySchoolData>>("biz/getlogincountbyschool", new List<string> { _tag }).Single();
@@ -297,25 +297,13 @@ namespace Raltador.Classroom.Tests
             }
         }
 
-        /// <summary>A class work of a one-question bank, and the question as sent (biz_questionsend).</summary>
-        private (Classwork, Questionsend) Homework(Class cls)
-        {
-            Assert.True(Post<bool>("db/addqustionbank", new QuestionBank { Name = _tag, CreateUser = "0", Type = "KTLX" }));
-            QuestionBank bank = Post<DataResults<QuestionBank>>("db/getquestionbankbysql", 10, 1, $"Name = '{_tag}'").DataList.Single();
-            Assert.True(Post<bool>("db/addqustion", new DbQuestion { Name = "q1", Type = "选择题", ChooseTrue = "A", Point = 2, Sort = 1, QuestionBank = bank }));
-            EarlyInSecond();
-            Assert.True(Post<bool>("biz/addclassworkoverall", new Classwork { Class = cls, Name = _tag, CreateUser = _tag, Type = "OVERALL" }, bank));
-            Classwork work = Post<List<Classwork>>("biz/getglasswork", $"Name = '{_tag}'").Single();
-            return (work, Post<List<Questionsend>>("biz/getquestionsendby_tsql", $"Classwork = '{work.Id}'").Single());
-        }
-
         [Fact]
         public void HomeworkResourcesFoundByWorkAndStudent()
         {
             Class cls = NewClass();
             List<Studend> students = AddStudents(cls, "甲", "乙");
-            (Classwork work, Questionsend send) = Homework(cls);
-            Assert.True(Post<Bool>("db/addresources", students.Select(s => new Resource { Classwork = work, Questionsend = send, Studend = s, Answer = s.Name }).ToList()).Result);
+            var (work, sends) = SendOverall(cls);
+            Assert.True(Post<Bool>("db/addresources", students.Select(s => new Resource { Classwork = work, Questionsend = sends[0], Studend = s, Answer = s.Name }).ToList()).Result);
 
             Assert.Equal(2, Post<List<Resource>>("biz/gethomeworkresource", work.Id.ToString(), null).Count);
             Resource answer = Post<List<Resource>>("biz/gethomeworkresource", work.Id.ToString(), students[1].Id.ToString()).Single();
@@ -328,8 +316,8 @@ namespace Raltador.Classroom.Tests
             Class cls = NewClass();
             Assert.True(Post<bool>("db/addstudent", new Studend { Name = "戊", Class = cls }));
             Studend student = Post<DataResult<Studend>>("db/getstudent", 10, 1, cls.Id, null).DataList.Single();
-            (Classwork work, Questionsend send) = Homework(cls);
-            Assert.True(Post<Bool>("db/addresources", new List<Resource> { new Resource { Classwork = work, Questionsend = send, Studend = student, Answer = "A", GetPoint = 2 } }).Result);
+            var (work, sends) = SendOverall(cls);
+            Assert.True(Post<Bool>("db/addresources", new List<Resource> { new Resource { Classwork = work, Questionsend = sends[0], Studend = student, Answer = "A", GetPoint = 2 } }).Result);
 
             StatisticsClass score = Post<List<StatisticsClass>>("biz/stclssworkscore", work.Id).Single();
             Assert.Equal(("戊", 1, 2m), (score.Name, score.TrueCount, score.Point));
