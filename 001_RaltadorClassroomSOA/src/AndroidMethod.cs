@@ -161,6 +161,11 @@ namespace Raltador.Classroom.SOA
         /// 课堂的快速抢答
         /// </summary>
         public static List<AndroidClassQuickAnswer> ClassQuickAnswerList = new List<AndroidClassQuickAnswer>();
+
+        /// <summary>
+        /// 以上列表的锁：请求线程与Listener都在锁内读写
+        /// </summary>
+        public static readonly object SyncRoot = new object();
     }
 
     public class AndroidMethod
@@ -538,22 +543,20 @@ namespace Raltador.Classroom.SOA
         public bool SendClassWork(int classId, Classwork classwork)
         {
             AndroidClassWork finded = AndroidGlobal.ClassWorkList.Find(e => e.Class == classId);
-            if (finded == null)
+            ClassworkDAL dal = new ClassworkDAL();
+            DateTime now = DateTime.Now;
+            classwork.CreateTime = now;
+            bool flag = dal.Add(classwork);
+            if (flag)
             {
-                ClassworkDAL dal = new ClassworkDAL();
-                DateTime now = DateTime.Now;
-                classwork.CreateTime = now;
-                bool flag = dal.Add(classwork);
-                if (flag)
+                List<Classwork> classworkList = dal.GetBySQL(String.Format("Class = '{0}' And CreateTime = '{1}'",classId,now.ToString("yyyy-MM-dd HH:mm:ss")));
+                if (classworkList.Count > 0)
                 {
-                    List<Classwork> classworkList = dal.GetBySQL(String.Format("Class = '{0}' And CreateTime = '{1}'",classId,now.ToString("yyyy-MM-dd HH:mm:ss")));
-                    if (classworkList.Count > 0)
-                    {
-                        AndroidClassWork model = new AndroidClassWork();
-                        model.Class = classId;
-                        model.Work = classworkList[0];
-                        AndroidGlobal.ClassWorkList.Add(model);
-                    }
+                    AndroidGlobal.ClassWorkList.Remove(finded); //新作业替换课堂上仍开着的作业
+                    AndroidClassWork model = new AndroidClassWork();
+                    model.Class = classId;
+                    model.Work = classworkList[0];
+                    AndroidGlobal.ClassWorkList.Add(model);
                 }
             }
             List<AndroidMemory> findList = AndroidGlobal.MemoryList.FindAll(e => e.ClassId == classId);

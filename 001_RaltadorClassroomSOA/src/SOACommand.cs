@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 using Raltador.SOA.Bridge;
@@ -72,6 +73,7 @@ namespace Raltador.Classroom.SOA
                     case "rbac/getusercount": // 获取用户记录
                         //Where
                         String userWhere = " 1=1 ";
+                        List<object> userValues = new List<object>();
                         int? userSearchRole = FromJson<Nullable<int>>(aryParm[0]);
                         if (userSearchRole != null)
                         {
@@ -79,9 +81,10 @@ namespace Raltador.Classroom.SOA
                         }
                         if (FromJson<String>(aryParm[1]) != null)
                         {
-                            userWhere += String.Format(" AND Name Like '%{0}%' ", FromJson<String>(aryParm[1]));
+                            userWhere += " AND Name Like @name ";
+                            userValues.Add("%" + FromJson<String>(aryParm[1]) + "%");
                         }
-                        return ToJson(new UserinfoDAL().GetTableCount("db_userinfo", userWhere));
+                        return ToJson(new UserinfoDAL().GetTableCount("db_userinfo", userWhere, userValues.ToArray()));
                     case "rbac/getuserbysql": // 获取用户记录
                         return ToJson(new UserDAL().GetBySQL(FromJson<String>(aryParm[0])));
                     case "rbac/getuser": // 获取用户信息
@@ -117,15 +120,19 @@ namespace Raltador.Classroom.SOA
                     case "db/getschool": //获取学段列表
                         int schoolRows = 0;
                         string schoolWhere = " 1=1 ";
+                        List<object> schoolValues = new List<object>();
                         if (!string.IsNullOrEmpty(FromJson<string>(aryParm[2])))
-                            schoolWhere += string.Format(" And Name Like '%{0}%'", FromJson<string>(aryParm[2]));
+                        {
+                            schoolWhere += " And Name Like @name";
+                            schoolValues.Add("%" + FromJson<string>(aryParm[2]) + "%");
+                        }
                         schoolWhere += " ORDER BY Id DESC";
                         DataResult<School> schoolResult = new DataResult<School>();
-                        schoolResult.RowCount = Int32.Parse(new SchoolDAL().GetTableCount("db_school", schoolWhere));
-                        schoolResult.DataList = new SchoolDAL().GetPageBySQL(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1]), out schoolRows, schoolWhere);
+                        schoolResult.RowCount = Int32.Parse(new SchoolDAL().GetTableCount("db_school", schoolWhere, schoolValues.ToArray()));
+                        schoolResult.DataList = new SchoolDAL().GetPageBySQL(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1]), out schoolRows, schoolWhere, schoolValues.ToArray());
                         return ToJson(schoolResult);
                     case "db/getschoolbyoid": // 获取某一学校
-                        List<School> schoolList = new SchoolDAL().GetBySQL(String.Concat("OriginalId = '", FromJson<string>(aryParm[0]), "'"));
+                        List<School> schoolList = new SchoolDAL().GetBySQL("OriginalId = @oid", FromJson<string>(aryParm[0]));
                         if (schoolList.Count != 0)
                         {
                             return ToJson(schoolList[0]);
@@ -170,14 +177,21 @@ namespace Raltador.Classroom.SOA
                     case "db/getsubject": // 获取科目
                         int subjectRows = 0;
                         string subjectWhere = " 1=1 ";
+                        List<object> subjectValues = new List<object>();
                         if (!string.IsNullOrEmpty(FromJson<string>(aryParm[2])))
-                            subjectWhere += string.Format(" And SchoolOriginalId ='{0}'", FromJson<string>(aryParm[2]));
+                        {
+                            subjectWhere += " And SchoolOriginalId = @school";
+                            subjectValues.Add(FromJson<string>(aryParm[2]));
+                        }
                         if (!string.IsNullOrEmpty(FromJson<string>(aryParm[3])))
-                            subjectWhere += string.Format(" And CourseName Like '%{0}%'", FromJson<string>(aryParm[3]));
+                        {
+                            subjectWhere += " And CourseName Like @name";
+                            subjectValues.Add("%" + FromJson<string>(aryParm[3]) + "%");
+                        }
                         subjectWhere += " ORDER BY Id DESC";
                         DataResult<Subject> subjectResult = new DataResult<Subject>();
-                        subjectResult.RowCount = Int32.Parse(new SubjectDAL().GetTableCount("db_subject", subjectWhere));
-                        subjectResult.DataList = new SubjectDAL().GetPageBySQL(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1]), out subjectRows, subjectWhere);
+                        subjectResult.RowCount = Int32.Parse(new SubjectDAL().GetTableCount("db_subject", subjectWhere, subjectValues.ToArray()));
+                        subjectResult.DataList = new SubjectDAL().GetPageBySQL(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1]), out subjectRows, subjectWhere, subjectValues.ToArray());
                         return ToJson(subjectResult);
                     case "db/getsubjectbysql":
                         return ToJson(new SubjectDAL().GetBySQL(FromJson<string>(aryParm[0])));
@@ -205,7 +219,9 @@ namespace Raltador.Classroom.SOA
                         {
                             return ToJson(new List<Device>());
                         }
-                        return ToJson(new DeviceDAL().GetBySQL(String.Format("Mac in({0})", FromJson<string>(aryParm[0]))));
+                        // 列表如 'mac1','mac2'：每个Mac作为一个参数
+                        string[] deviceMacs = FromJson<string>(aryParm[0]).Split(',').Select(e => e.Trim().Trim('\'')).ToArray();
+                        return ToJson(new DeviceDAL().GetBySQL(String.Format("Mac in({0})", String.Join(",", deviceMacs.Select((e, i) => "@mac" + i))), deviceMacs));
                     case "db/getstudent": //获取学生列表
                         if (!String.IsNullOrEmpty(FromJson<string>(aryParm[2])))
                         {
@@ -247,12 +263,16 @@ namespace Raltador.Classroom.SOA
                     case "db/getgroupstudent": // 获取组内学生
                         int groupStudentRows = 0;
                         string groupStudentWhere = " 1=1 ";
+                        List<object> groupStudentValues = new List<object>();
                         if (!string.IsNullOrEmpty(FromJson<string>(aryParm[2])))
-                            groupStudentWhere += string.Format(" And ClassGroup = '{0}'", FromJson<string>(aryParm[2]));
+                        {
+                            groupStudentWhere += " And ClassGroup = @group";
+                            groupStudentValues.Add(FromJson<string>(aryParm[2]));
+                        }
                         groupStudentWhere += " ORDER BY Id DESC";
                         DataResult<Groupstudend> groupStudentResult = new DataResult<Groupstudend>();
-                        groupStudentResult.RowCount = Int32.Parse(new GroupstudendDAL().GetTableCount("db_groupstudend", groupStudentWhere));
-                        groupStudentResult.DataList = new GroupstudendDAL().GetPageBySQL(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1]), out groupStudentRows, groupStudentWhere, true);
+                        groupStudentResult.RowCount = Int32.Parse(new GroupstudendDAL().GetTableCount("db_groupstudend", groupStudentWhere, groupStudentValues.ToArray()));
+                        groupStudentResult.DataList = new GroupstudendDAL().GetPageBySQL(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1]), out groupStudentRows, groupStudentWhere, true, groupStudentValues.ToArray());
                         return ToJson(groupStudentResult);
                     case "db/addgroupstudent": // 新增组内学生
                         return ToJson(new GroupstudendDAL().Add(FromJson<List<Groupstudend>>(aryParm[0])));
@@ -266,14 +286,21 @@ namespace Raltador.Classroom.SOA
                     case "db/getresource":
                         int resourceRows = 0;
                         string resourceWhere = " 1=1 ";
+                        List<object> resourceValues = new List<object>();
                         if (!string.IsNullOrEmpty(FromJson<string>(aryParm[2])))
-                            resourceWhere += string.Format(" And Name Like '%{0}%'", FromJson<string>(aryParm[2]));
+                        {
+                            resourceWhere += " And Name Like @name";
+                            resourceValues.Add("%" + FromJson<string>(aryParm[2]) + "%");
+                        }
                         if (!string.IsNullOrEmpty(FromJson<string>(aryParm[3])))
-                            resourceWhere += string.Format(" And Studend = '{0}'", FromJson<string>(aryParm[3]));
+                        {
+                            resourceWhere += " And Studend = @student";
+                            resourceValues.Add(FromJson<string>(aryParm[3]));
+                        }
                         resourceWhere += " ORDER BY Id DESC";
                         DataResult<Resource> resourceResult = new DataResult<Resource>();
-                        resourceResult.RowCount = Int32.Parse(new ResourceDAL().GetTableCount("db_resource", resourceWhere));
-                        resourceResult.DataList = new ResourceDAL().GetPageBySQL(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1]), out resourceRows, resourceWhere);
+                        resourceResult.RowCount = Int32.Parse(new ResourceDAL().GetTableCount("db_resource", resourceWhere, resourceValues.ToArray()));
+                        resourceResult.DataList = new ResourceDAL().GetPageBySQL(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1]), out resourceRows, resourceWhere, resourceValues.ToArray());
                         return ToJson(resourceResult);
                     case "db/getresourcepagebysql":
                         string resourcePWhere = " 1=1 ";
@@ -409,51 +436,51 @@ namespace Raltador.Classroom.SOA
 
                     #region 班级大屏接口
                     case "biz/regionpc":
-                        return ToJson(new AndroidMethod(FromJson<String>(aryParm[0]), FromJson<String>(aryParm[1]), FromJson<int>(aryParm[2]), FromJson<String>(aryParm[3])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod(FromJson<String>(aryParm[0]), FromJson<String>(aryParm[1]), FromJson<int>(aryParm[2]), FromJson<String>(aryParm[3])));
                     case "biz/insertscreen":
-                        return ToJson(new AndroidMethod().InsertClassScreen(FromJson<int>(aryParm[0]), FromJson<Byte[]>(aryParm[1])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().InsertClassScreen(FromJson<int>(aryParm[0]), FromJson<Byte[]>(aryParm[1])));
                     case "biz/closescreen":
-                        return ToJson(new AndroidMethod().CloseClassScreen(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().CloseClassScreen(FromJson<int>(aryParm[0])));
                     case "biz/addpraise":
-                        return ToJson(new AndroidMethod().AddPraise(FromJson<List<String>>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().AddPraise(FromJson<List<String>>(aryParm[0])));
                     case "biz/addquestion":
-                        return ToJson(new AndroidMethod().AddQuestion(FromJson<int>(aryParm[0]), FromJson<Question>(aryParm[1])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().AddQuestion(FromJson<int>(aryParm[0]), FromJson<Question>(aryParm[1])));
                     case "biz/closequestion":
-                        return ToJson(new AndroidMethod().CloseQuestion(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().CloseQuestion(FromJson<int>(aryParm[0])));
                     case "biz/getanswer":
-                        return ToJson(new AndroidMethod().GetAnswer(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().GetAnswer(FromJson<int>(aryParm[0])));
                     case "biz/sendclasswork":
-                        return ToJson(new AndroidMethod().SendClassWork(FromJson<int>(aryParm[0]), FromJson<Classwork>(aryParm[1])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().SendClassWork(FromJson<int>(aryParm[0]), FromJson<Classwork>(aryParm[1])));
                     case "biz/closeclasswork":
-                        return ToJson(new AndroidMethod().CloseClassWork(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().CloseClassWork(FromJson<int>(aryParm[0])));
                     case "biz/lockclass":
-                        return ToJson(new AndroidMethod().LockOrUnLockClass(FromJson<int>(aryParm[0]), FromJson<List<string>>(aryParm[1]), FromJson<bool>(aryParm[2])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().LockOrUnLockClass(FromJson<int>(aryParm[0]), FromJson<List<string>>(aryParm[1]), FromJson<bool>(aryParm[2])));
                     case "biz/sendquickanswer":
-                        return ToJson(new AndroidMethod().SendQuickAnswer(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().SendQuickAnswer(FromJson<int>(aryParm[0])));
                     case "biz/getquickanswer":
-                        return ToJson(new AndroidMethod().GetQuickAnswer(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().GetQuickAnswer(FromJson<int>(aryParm[0])));
                     case "biz/openvideo":
-                        return ToJson(new AndroidMethod().OpenVideo(FromJson<string>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().OpenVideo(FromJson<string>(aryParm[0])));
                     case "biz/closevideo":
-                        return ToJson(new AndroidMethod().CloseVideo(FromJson<string>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().CloseVideo(FromJson<string>(aryParm[0])));
                     case "biz/openbroadcast":
-                        return ToJson(new AndroidMethod().OpenBroadcastVideo(FromJson<string>(aryParm[0]), FromJson<string>(aryParm[1])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().OpenBroadcastVideo(FromJson<string>(aryParm[0]), FromJson<string>(aryParm[1])));
                     case "biz/closebroadcast":
-                        return ToJson(new AndroidMethod().CloseBroadcastVideo(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().CloseBroadcastVideo(FromJson<int>(aryParm[0])));
                     case "biz/openclassvideo":
-                        return ToJson(new AndroidMethod().OpenClassVieo(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().OpenClassVieo(FromJson<int>(aryParm[0])));
                     case "biz/closeclassvideo":
-                        return ToJson(new AndroidMethod().CloseClassVieo(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().CloseClassVieo(FromJson<int>(aryParm[0])));
                     #endregion
 
                     #region 学生机接口
                     case "biz/checkupdate":
                         return ToJson(new DeviceDAL().CheckUpdate());
                     case "biz/getstudentbymac":
-                        List<Studend> studentList = new StudendDAL().GetBySQL(String.Format("Mac = '{0}'", FromJson<string>(aryParm[0])));
+                        List<Studend> studentList = new StudendDAL().GetBySQL("Mac = @mac", FromJson<string>(aryParm[0]));
                         if (studentList.Count != 0)
                         {
-                            List<Device> deviceLlist = new DeviceDAL().GetBySQL(String.Format("Mac = '{0}'", FromJson<string>(aryParm[0])));
+                            List<Device> deviceLlist = new DeviceDAL().GetBySQL("Mac = @mac", FromJson<string>(aryParm[0]));
                             if (deviceLlist.Count == 0)
                             {
                                 Device device = new Device();
@@ -473,7 +500,7 @@ namespace Raltador.Classroom.SOA
                             logincount.Code = studentList[0].OriginalId;
                             logincount.Class = studentList[0].Class.OriginalId;
                             new LogincountDAL().Add(logincount);
-                            AndroidMethod android = new AndroidMethod(studentList[0].Mac, studentList[0].OriginalId, studentList[0].Class.Id, studentList[0].Name);
+                            lock (AndroidGlobal.SyncRoot) new AndroidMethod(studentList[0].Mac, studentList[0].OriginalId, studentList[0].Class.Id, studentList[0].Name);
                             return ToJson(studentList[0]);
                         }
                         return ToJson(null);
@@ -482,31 +509,38 @@ namespace Raltador.Classroom.SOA
                     case "biz/resourceadd":
                         return ToJson(new ResourceDAL().AddResource(FromJson<Resource>(aryParm[0])));
                     case "biz/getmemory":
-                        return ToJson(new AndroidMethod().FindMemory(FromJson<String>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().FindMemory(FromJson<String>(aryParm[0])));
                     case "biz/getclassimage":
-                        return ToJson(new AndroidMethod().GetclassImage(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().GetclassImage(FromJson<int>(aryParm[0])));
                     case "biz/closepraise":
-                        return ToJson(new AndroidMethod().ClosePraise(FromJson<String>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().ClosePraise(FromJson<String>(aryParm[0])));
                     case "biz/getquestion":
-                        return ToJson(new AndroidMethod().GetQuestion(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().GetQuestion(FromJson<int>(aryParm[0])));
                     case "biz/addanswer":
-                        return ToJson(new AndroidMethod().AddAnswer(FromJson<int>(aryParm[0]), FromJson<ClassAnswer>(aryParm[1])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().AddAnswer(FromJson<int>(aryParm[0]), FromJson<ClassAnswer>(aryParm[1])));
                     case "biz/closeanswer":
-                       return ToJson(new AndroidMethod().CloseAnswer(FromJson<string>(aryParm[0])));
+                       lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().CloseAnswer(FromJson<string>(aryParm[0])));
                     case "biz/getclasswork":
-                        return ToJson(new AndroidMethod().AndroidGetClassWork(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().AndroidGetClassWork(FromJson<int>(aryParm[0])));
                     case "biz/closeclassworkresource":
-                        return ToJson(new AndroidMethod().AndroidCloseClassWork(FromJson<String>(aryParm[0]), FromJson<int>(aryParm[1]),
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().AndroidCloseClassWork(FromJson<String>(aryParm[0]), FromJson<int>(aryParm[1]),
                             FromJson<int>(aryParm[2]), FromJson<String>(aryParm[3]), FromJson<String>(aryParm[4])));
                     case "biz/gethomework":
                         return ToJson(new ClassworkDAL().AndroidGetClassWork(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1])));
                     case "biz/gethomeworkresource":
                         string resourceResourceWhere = " 1=1 ";
+                        List<object> resourceResourceValues = new List<object>();
                         if (!string.IsNullOrEmpty(FromJson<string>(aryParm[0])))
-                            resourceResourceWhere += string.Format(" And t_db_resource.Classwork = '{0}'", FromJson<string>(aryParm[0]));
+                        {
+                            resourceResourceWhere += " And t_db_resource.Classwork = @classwork";
+                            resourceResourceValues.Add(FromJson<string>(aryParm[0]));
+                        }
                         if (!string.IsNullOrEmpty(FromJson<string>(aryParm[1])))
-                            resourceResourceWhere += string.Format(" And t_db_resource.Studend = '{0}'", FromJson<string>(aryParm[1]));
-                        return ToJson(new ResourceDAL().GetBySQL(resourceResourceWhere, true));
+                        {
+                            resourceResourceWhere += " And t_db_resource.Studend = @student";
+                            resourceResourceValues.Add(FromJson<string>(aryParm[1]));
+                        }
+                        return ToJson(new ResourceDAL().GetBySQL(resourceResourceWhere, true, resourceResourceValues.ToArray()));
                     case "biz/gethomeworkoverall":
                         return ToJson(new ClassworkDAL().GetClassOverAll(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1])));
                     case "biz/gethomeworkoverallquestion":
@@ -518,7 +552,7 @@ namespace Raltador.Classroom.SOA
                     case "biz/gethomeworkoverallresource":
                         return ToJson(new ClassworkDAL().GetClassOverAllResource(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1]), FromJson<int>(aryParm[2])));
                     case "biz/closequickanswer":
-                        return ToJson(new AndroidMethod().AndroidGetQuickAnswer(FromJson<string>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().AndroidGetQuickAnswer(FromJson<string>(aryParm[0])));
                     case "db/deleteresource":
                         return ToJson(new ResourceDAL().Delete(FromJson<int>(aryParm[0])));
                     case "db/addresources":
@@ -532,9 +566,9 @@ namespace Raltador.Classroom.SOA
                     case "db/getclassworkbyclass":
                         return ToJson(new ClassworkDAL().GetclassworkbyStairs(FromJson<string>(aryParm[0])));
                     case "db/getschoolsubject":
-                        return ToJson(new SubjectDAL().GetBySQL(String.Format("SchoolOriginalId = '{0}'", FromJson<string>(aryParm[0]))));
+                        return ToJson(new SubjectDAL().GetBySQL("SchoolOriginalId = @school", FromJson<string>(aryParm[0])));
                     case "biz/androidopenvideo":
-                        return ToJson(new AndroidMethod().AndroidOpenVideo(FromJson<string>(aryParm[0]), FromJson<string>(aryParm[1])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().AndroidOpenVideo(FromJson<string>(aryParm[0]), FromJson<string>(aryParm[1])));
                     
                     //添加学生端作业
                     case "biz/addstudentworkall":
@@ -569,8 +603,8 @@ namespace Raltador.Classroom.SOA
                             case "ZKSJ":
                                 if (!string.IsNullOrEmpty(FromJson<string>(aryParm[5])))
                                 {
-                                    outQbqWhere += String.Format(" And SubJectId = '{0}' ", FromJson<string>(aryParm[5]));
-                                    outQbEh += String.Format(" And SubJectId = '{0}' ", FromJson<string>(aryParm[5]));
+                                    outQbqWhere += " And SubJectId = @subject ";
+                                    outQbEh += " And SubJectId = @subject ";
                                 }
                                 else
                                 {
@@ -579,7 +613,7 @@ namespace Raltador.Classroom.SOA
                                 }
                                 if (!string.IsNullOrEmpty(FromJson<string>(aryParm[8])))
                                 {
-                                    outQbqWhere += String.Format(" And SchoolId = '{0}' ", FromJson<string>(aryParm[8]));
+                                    outQbqWhere += " And SchoolId = @school ";
                                 }
                                 else
                                 {
@@ -587,7 +621,7 @@ namespace Raltador.Classroom.SOA
                                 }
                                 if (!string.IsNullOrEmpty(FromJson<string>(aryParm[9])))
                                 {
-                                    outQbqWhere += String.Format(" And GradeId = '{0}' ", FromJson<string>(aryParm[9]));
+                                    outQbqWhere += " And GradeId = @grade ";
                                 }
                                 else
                                 {
@@ -597,8 +631,8 @@ namespace Raltador.Classroom.SOA
                             default:
                                 if (!string.IsNullOrEmpty(FromJson<string>(aryParm[5])))
                                 {
-                                    outQbqWhere += String.Format(" And SubJectId = '{0}' ", FromJson<string>(aryParm[5]));
-                                    outQbEh += String.Format(" And SubJectId = '{0}' ", FromJson<string>(aryParm[5]));
+                                    outQbqWhere += " And SubJectId = @subject ";
+                                    outQbEh += " And SubJectId = @subject ";
                                 }
                                 else
                                 {
@@ -607,8 +641,8 @@ namespace Raltador.Classroom.SOA
                                 }
                                 if (!string.IsNullOrEmpty(FromJson<string>(aryParm[6])))
                                 {
-                                    outQbqWhere += String.Format(" And ChapterId = '{0}' ", FromJson<string>(aryParm[6]));
-                                    outQbEh += String.Format(" And ChapterId = '{0}' ", FromJson<string>(aryParm[6]));
+                                    outQbqWhere += " And ChapterId = @chapter ";
+                                    outQbEh += " And ChapterId = @chapter ";
                                 }
                                 else
                                 {
@@ -617,8 +651,8 @@ namespace Raltador.Classroom.SOA
                                 }
                                 if (!string.IsNullOrEmpty(FromJson<string>(aryParm[7])))
                                 {
-                                    outQbqWhere += String.Format(" And PointId = '{0}' ", FromJson<string>(aryParm[7]));
-                                    outQbEh += String.Format(" And PointId = '{0}' ", FromJson<string>(aryParm[7]));
+                                    outQbqWhere += " And PointId = @point ";
+                                    outQbEh += " And PointId = @point ";
                                 }
                                 else
                                 {
@@ -627,7 +661,7 @@ namespace Raltador.Classroom.SOA
                                 }
                                 if (!string.IsNullOrEmpty(FromJson<string>(aryParm[8])))
                                 {
-                                    outQbqWhere += String.Format(" And SchoolId = '{0}' ", FromJson<string>(aryParm[8]));
+                                    outQbqWhere += " And SchoolId = @school ";
                                 }
                                 else
                                 {
@@ -635,7 +669,7 @@ namespace Raltador.Classroom.SOA
                                 }
                                 if (!string.IsNullOrEmpty(FromJson<string>(aryParm[9])))
                                 {
-                                    outQbqWhere += String.Format(" And GradeId = '{0}' ", FromJson<string>(aryParm[9]));
+                                    outQbqWhere += " And GradeId = @grade ";
                                 }
                                 else
                                 {
@@ -644,13 +678,19 @@ namespace Raltador.Classroom.SOA
                                 break;
                         }
 
-                        string outQbWhere = String.Format("Type = '{0}' And CreateUser = '{1}' And {2} Or IsShare ='1' And Type = '{0}' And {2} Or IsShare ='1' And Type = '{0}' And {3} And CreateUser ='0' And SchoolId Like '%{4}%' ORDER BY Id Desc",
-                            FromJson<string>(aryParm[2]), FromJson<string>(aryParm[4]), outQbqWhere, outQbEh, (FromJson<string>(aryParm[8]) ?? String.Empty).Split('_')[0]);
-                        DataResults<QuestionBank> outQbResult = new QuestionBankDAL().GetPageBySQL(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1]), "db_questionbank", outQbWhere);
+                        string outQbWhere = String.Format("Type = @type And CreateUser = @user And {0} Or IsShare ='1' And Type = @type And {0} Or IsShare ='1' And Type = @type And {1} And CreateUser ='0' And SchoolId Like @schoolLike ORDER BY Id Desc",
+                            outQbqWhere, outQbEh);
+                        Dictionary<string, object> outQbValues = new Dictionary<string, object>() { { "type", FromJson<string>(aryParm[2]) }, { "user", FromJson<string>(aryParm[4]) },
+                            { "subject", FromJson<string>(aryParm[5]) }, { "chapter", FromJson<string>(aryParm[6]) }, { "point", FromJson<string>(aryParm[7]) }, { "school", FromJson<string>(aryParm[8]) },
+                            { "grade", FromJson<string>(aryParm[9]) }, { "schoolLike", "%" + (FromJson<string>(aryParm[8]) ?? String.Empty).Split('_')[0] + "%" } };
+                        // 条件中同名参数会重复出现，按出现顺序逐个改名为 @p1、@p2…
+                        List<object> outQbParams = new List<object>();
+                        outQbWhere = Regex.Replace(outQbWhere, "@(\\w+)", m => { outQbParams.Add(outQbValues[m.Groups[1].Value]); return "@p" + outQbParams.Count; });
+                        DataResults<QuestionBank> outQbResult = new QuestionBankDAL().GetPageBySQL(FromJson<int>(aryParm[0]), FromJson<int>(aryParm[1]), "db_questionbank", outQbWhere, outQbParams.ToArray());
                         return ToJson(outQbResult);
                     case "outweb/addhomework":
                         int outhomeworkClass = 0;
-                        List<Class> classList = new ClassDAL().GetBySQL(String.Format("OriginalId = '{0}'", FromJson<string>(aryParm[0])));
+                        List<Class> classList = new ClassDAL().GetBySQL("OriginalId = @oid", FromJson<string>(aryParm[0]));
                         if (classList != null && classList.Count != 0)
                         {
                             outhomeworkClass = classList[0].Id;
@@ -663,7 +703,7 @@ namespace Raltador.Classroom.SOA
                         return ToJson(new ClassworkDAL().Add(outHomeWork));
                     case "outweb/addhomeworkoverall":
                         int outhomeworkClassOverAll = 0;
-                        List<Class> classListoverall = new ClassDAL().GetBySQL(String.Format("OriginalId = '{0}'", FromJson<string>(aryParm[0])));
+                        List<Class> classListoverall = new ClassDAL().GetBySQL("OriginalId = @oid", FromJson<string>(aryParm[0]));
                         if (classListoverall != null && classListoverall.Count != 0)
                         {
                             outhomeworkClassOverAll = classListoverall[0].Id;
@@ -708,7 +748,7 @@ namespace Raltador.Classroom.SOA
 
                     #region// 测试模块
                     case "get/memory":
-                        return ToJson(AndroidGlobal.MemoryList);
+                        lock (AndroidGlobal.SyncRoot) return ToJson(AndroidGlobal.MemoryList);
                     case "check/check":
                         Thread.Sleep(10000);
                         return "线程:" + aryParm[0] + "完成";

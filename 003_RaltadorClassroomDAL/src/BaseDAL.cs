@@ -44,11 +44,11 @@ namespace Raltador.Classroom.DAL
         /// <param name="TableName"></param>
         /// <param name="SqlWhere"></param>
         /// <returns></returns>
-        public string GetTableCount(string TableName, string SqlWhere)
+        public string GetTableCount(string TableName, string SqlWhere, params object[] parameters)
         {
             string sql = "Select Count(*) From " + TableName + " Where " + SqlWhere;
 
-            return _dbh.ExecuteScalar(sql) == null ? "0" : _dbh.ExecuteScalar(sql).ToString();
+            return _dbh.ExecuteScalar(sql, parameters) == null ? "0" : _dbh.ExecuteScalar(sql, parameters).ToString();
         }
         /// <summary>
         /// 插入数据
@@ -204,9 +204,9 @@ namespace Raltador.Classroom.DAL
         /// <param name="rowCount">总记录数</param>
         /// <param name="sqlWhere">SQL条件</param>
         /// <returns></returns>
-        public List<T> GetPageBySQL(int pageSize, int pageIndex, out int rowCount, string sqlWhere)
+        public List<T> GetPageBySQL(int pageSize, int pageIndex, out int rowCount, string sqlWhere, params object[] parameters)
         {
-            return _dbh.GetPageBySQL<T>(pageSize, pageIndex, out rowCount, sqlWhere);
+            return _dbh.GetPageBySQL<T>(pageSize, pageIndex, out rowCount, sqlWhere, parameters);
         }
         /// <summary>
         /// 带子集查询并分页
@@ -217,9 +217,9 @@ namespace Raltador.Classroom.DAL
         /// <param name="sqlWhere"></param>
         /// <param name="getChild"></param>
         /// <returns></returns>
-        public List<T> GetPageBySQL(int pageSize, int pageIndex, out int rowCount, string sqlWhere, bool getChild)
+        public List<T> GetPageBySQL(int pageSize, int pageIndex, out int rowCount, string sqlWhere, bool getChild, params object[] parameters)
         {
-            return _dbh.GetPageBySQL<T>(pageSize, pageIndex, out rowCount, sqlWhere, getChild);
+            return _dbh.GetPageBySQL<T>(pageSize, pageIndex, out rowCount, sqlWhere, getChild, parameters);
         }
 
         /// <summary>
@@ -230,16 +230,16 @@ namespace Raltador.Classroom.DAL
         /// <param name="tablename">表名</param>
         /// <param name="sqlWhere">SQL条件</param>
         /// <returns></returns>
-        public DataResults<T> GetPageBySQL(int pageSize, int pageIndex, string tablename, string sqlWhere)
+        public DataResults<T> GetPageBySQL(int pageSize, int pageIndex, string tablename, string sqlWhere, params object[] parameters)
         {
             DataResults<T> dr = new DataResults<T>();
             int rowCount = 0;
             string counttablename = tablename;
 
-            int count = int.Parse(this.GetTableCount(counttablename, sqlWhere));
+            int count = int.Parse(this.GetTableCount(counttablename, sqlWhere, parameters));
             dr.MaxPage = count / pageSize + ((count % pageSize) == 0 ? 0 : 1);
 
-            var prd = this.GetPageBySQL(pageSize, pageIndex, out rowCount, sqlWhere);
+            var prd = this.GetPageBySQL(pageSize, pageIndex, out rowCount, sqlWhere, parameters);
             dr.DataList = prd;
             return dr;
         }

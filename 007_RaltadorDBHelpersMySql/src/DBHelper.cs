@@ -364,7 +364,7 @@ namespace Raltador.DBHelpers.MySql
         /// <param name="rowCount">返回总行数</param>
         /// <param name="sqlWhere">条件</param>
         /// <returns>返回结果集</returns>
-        public List<T> GetPageBySQL<T>(int pageSize, int pageIndex, out int rowCount, string sqlWhere) where T : class,new()
+        public List<T> GetPageBySQL<T>(int pageSize, int pageIndex, out int rowCount, string sqlWhere, params object[] parameters) where T : class,new()
         {
             lock (_connectionLock)
             {
@@ -375,7 +375,7 @@ namespace Raltador.DBHelpers.MySql
 
                 string sqlCount = "SELECT COUNT(*) FROM " + tableName + (string.IsNullOrEmpty(sqlWhere) ? string.Empty : " WHERE " + sqlWhere);
                 //总行数
-                rowCount = Convert.ToInt32(ExecuteScalar(sqlCount));
+                rowCount = Convert.ToInt32(ExecuteScalar(sqlCount, parameters));
 
                 //数据
                 Type t = typeof(T);
@@ -400,7 +400,7 @@ namespace Raltador.DBHelpers.MySql
                     " LIMIT " + ((pageIndex - 1) * pageSize) + "," + pageSize;
 
 
-                return ExecuteAsEntityList<T>(sql);
+                return ExecuteAsEntityList<T>(sql, parameters);
             }
 
 
@@ -413,7 +413,7 @@ namespace Raltador.DBHelpers.MySql
         /// <param name="rowCount">返回总行数</param>
         /// <param name="sqlWhere">条件</param>
         /// <returns>返回结果集</returns>
-        public List<T> GetPageBySQL<T>(int pageSize, int pageIndex, out int rowCount, string sqlWhere, bool getChildData) where T : class,new()
+        public List<T> GetPageBySQL<T>(int pageSize, int pageIndex, out int rowCount, string sqlWhere, bool getChildData, params object[] parameters) where T : class,new()
         {
             lock (_connectionLock)
             {
@@ -427,12 +427,12 @@ namespace Raltador.DBHelpers.MySql
                 string sqlCount = "SELECT count(*) FROM " + tableName + (string.IsNullOrEmpty(sqlWhere) ? string.Empty : " WHERE " + sqlWhere);
 
                 //总行数
-                rowCount = Convert.ToInt32(ExecuteScalar(sqlCount));
+                rowCount = Convert.ToInt32(ExecuteScalar(sqlCount, parameters));
 
                 //查询sql
                 string sqlBase = string.Format("SELECT {0} FROM {1} {2} {3}", keyName, tableName, string.IsNullOrEmpty(sqlWhere) ? string.Empty : " WHERE " + sqlWhere, sqlQuery);
 
-                DataTable dtKeys = ExecuteAsDataTable(sqlBase);
+                DataTable dtKeys = ExecuteAsDataTable(sqlBase, parameters);
 
                 string sqlIn = "";
                 for (int i = 0; i < dtKeys.Rows.Count; i++)

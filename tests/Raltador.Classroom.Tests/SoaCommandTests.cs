@@ -105,6 +105,7 @@ namespace Raltador.Classroom.Tests
             Assert.Equal(_tag, listed.Code);
             Assert.Equal(role.Name, listed.RoleList.Single().Name);
             Assert.Equal("1", Post<string>("rbac/getusercount", null, _tag));
+            Assert.Equal("0", Post<string>("rbac/getusercount", null, "O'" + _tag));
         }
 
         [Fact]
@@ -332,6 +333,16 @@ namespace Raltador.Classroom.Tests
 
             Assert.Null(Post<AndroidMemory>("biz/getmemory", _tag + "old"));
             Assert.NotNull(Post<AndroidMemory>("biz/getmemory", _tag + "new"));
+        }
+
+        [Fact]
+        public void BroadcastStartsWhilePadsRegister()
+        {
+            Post("biz/regionpc", _tag, _tag, -1, "pc");
+            var register = System.Threading.Tasks.Task.Run(() => { for (int i = 0; i < 3000; i++) Post("biz/regionpc", _tag + i, _tag, -1, "pad"); });
+            while (!register.IsCompleted)
+                Assert.Equal("true", Post("biz/openbroadcast", _tag, "rtsp://127.0.0.1/a"));
+            AndroidGlobal.MemoryList.RemoveAll(e => e.Oid == _tag);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace Raltador.Classroom.SOA.ICron
         {
             // Entries checked in exactly one minute ago are also removed; DateTime.Now is re-read
             // for each entry.
-            AndroidGlobal.MemoryList.RemoveAll(e=> e.CheckTime <= DateTime.Now.AddMinutes(-1));
+            lock (AndroidGlobal.SyncRoot) AndroidGlobal.MemoryList.RemoveAll(e=> e.CheckTime <= DateTime.Now.AddMinutes(-1));
         }
     }
 }
