@@ -55,10 +55,13 @@ namespace Raltador.Classroom.ViewModel
             set
             {
                 _selectGrade = value;
-                GetChapterData(value);
-                if (TreeList != null)
+                if (value != null)
                 {
-                    TreeList.Clear();
+                    GetChapterData(value);
+                    if (TreeList != null)
+                    {
+                        TreeList = new ObservableCollection<TreeListViewClass>();
+                    }
                 }
                 RaisePropertyChanged("SelectGrade");
             }
@@ -76,7 +79,7 @@ namespace Raltador.Classroom.ViewModel
                     GetChapterData(value);
                     if (TreeList != null)
                     {
-                        TreeList.Clear();
+                        TreeList = new ObservableCollection<TreeListViewClass>();
                     }
                 }
               

@@ -54,10 +54,13 @@ namespace Raltador.Classroom.ViewModel.IViewModel
             set
             {
                 _selectGrade = value;
-                GetChapterData(value);
-                if (TreeList != null)
+                if (value != null)
                 {
-                    TreeList.Clear();
+                    GetChapterData(value);
+                    if (TreeList != null)
+                    {
+                        TreeList = new ObservableCollection<TreeListViewClass>();
+                    }
                 }
                 RaisePropertyChanged("SelectGrade");
             }
@@ -78,7 +81,7 @@ namespace Raltador.Classroom.ViewModel.IViewModel
                     GetChapterData(value);
                     if (TreeList != null)
                     {
-                        TreeList.Clear();
+                        TreeList = new ObservableCollection<TreeListViewClass>();
                     }
                 }
                 RaisePropertyChanged("SelectSubject");

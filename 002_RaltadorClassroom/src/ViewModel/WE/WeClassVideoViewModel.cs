@@ -52,10 +52,13 @@ namespace Raltador.Classroom.ViewModel.WE
             set
             {
                 _selectGrade = value;
-                GetChapterData(value);
-                if (TreeList != null)
+                if (value != null)
                 {
-                    TreeList.Clear();
+                    GetChapterData(value);
+                    if (TreeList != null)
+                    {
+                        TreeList = new ObservableCollection<TreeListViewClass>();
+                    }
                 }
                 RaisePropertyChanged("SelectGrade");
             }
@@ -74,7 +77,7 @@ namespace Raltador.Classroom.ViewModel.WE
                     GetChapterData(value);
                     if (TreeList != null)
                     {
-                        TreeList.Clear();
+                        TreeList = new ObservableCollection<TreeListViewClass>();
                     }
                 }
                 RaisePropertyChanged("SelectSubject");
