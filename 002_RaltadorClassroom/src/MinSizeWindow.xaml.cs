@@ -53,7 +53,6 @@ namespace Raltador.Classroom
         }
         private void MinSizeWindow_Closed(object sender, EventArgs e)
         {
-            Close();
             MainWindow.Wind.Show();
         }
 
@@ -198,12 +197,14 @@ namespace Raltador.Classroom
             try
             {
                 var bounds = System.Windows.Forms.SystemInformation.VirtualScreen;
-                var bmp = new Bitmap(bounds.Width, bounds.Height, PixelFormat.Format64bppPArgb);
-                using (var g = System.Drawing.Graphics.FromImage(bmp))
+                using (var bmp = new Bitmap(bounds.Width, bounds.Height, PixelFormat.Format64bppPArgb))
                 {
-                    g.CopyFromScreen(bounds.X, bounds.Y, 0, 0, bounds.Size, System.Drawing.CopyPixelOperation.SourceCopy);
+                    using (var g = System.Drawing.Graphics.FromImage(bmp))
+                    {
+                        g.CopyFromScreen(bounds.X, bounds.Y, 0, 0, bounds.Size, System.Drawing.CopyPixelOperation.SourceCopy);
+                    }
+                    imgBuffer = Bitmap2Byte(bmp);
                 }
-                imgBuffer = Bitmap2Byte(bmp);
             }
             catch (Exception) { imgBuffer = null; }
             return imgBuffer;

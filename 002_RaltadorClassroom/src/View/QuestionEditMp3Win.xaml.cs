@@ -18,8 +18,8 @@ namespace Raltador.Classroom.View
     {
         Raltador.Classroom.Model.Db.QuestionBank _bank;
         /// <summary>
-        /// Created on each LoadCompleted to poll the upload page's DOM. Its loop has no exit
-        /// condition, so it runs until aborted on Unloaded.
+        /// Created on the first LoadCompleted to poll the upload page's DOM; a later load keeps the
+        /// running one. Its loop has no exit condition, so it runs until aborted on Unloaded.
         /// </summary>
         Thread thread;
         public QuestionEditMp3Win(Raltador.Classroom.Model.Db.QuestionBank bank)
@@ -97,9 +97,12 @@ namespace Raltador.Classroom.View
             dom.documentElement.style.overflow = "hidden";
             dom.body.setAttribute("scroll", "no", 1);
             // Polling starts only after the document has loaded, because it reads elements from
-            // it.
-            thread = new Thread(CheckUpload);
-            thread.Start();
+            // it. One poller reads whichever document is loaded, so a reload starts no other.
+            if (thread == null || !thread.IsAlive)
+            {
+                thread = new Thread(CheckUpload);
+                thread.Start();
+            }
         }
 
         

@@ -25,7 +25,7 @@ namespace Raltador.Classroom.View
             this.Height = MainWindow.Wind.ActualHeight;
             this.Left = MainWindow.Wind.Left;
             this.Top = MainWindow.Wind.Top;
-            this.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+            this.WindowStartupLocation = WindowStartupLocation.Manual;
             this.Loaded += new RoutedEventHandler(ShowWindow_Loaded);
         }
 
@@ -37,9 +37,16 @@ namespace Raltador.Classroom.View
                 string ip = xu.Read("ConnIn").Replace("http://", "").Replace(":1236/", "");
                 Ping pingSender = new Ping();
                 // The ping runs on a worker thread so the UI does not block. Playback starts only
-                // when the reply is Success.
-                PingReply reply = pingSender.Send(ip);
-                if (reply.Status == IPStatus.Success)
+                // when the reply is Success; an unknown host or no network closes the window.
+                PingReply reply = null;
+                try
+                {
+                    reply = pingSender.Send(ip);
+                }
+                catch (PingException)
+                {
+                }
+                if (reply != null && reply.Status == IPStatus.Success)
                 {
 
 

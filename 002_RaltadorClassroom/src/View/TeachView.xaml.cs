@@ -115,10 +115,11 @@ namespace Raltador.Classroom.View
 
         private void btnErasing_Click(object sender, RoutedEventArgs e)
         {
-            // The eraser reuses the pen's drawing attributes, so after erasing the pen size stays
-            // 10 until a size button is pressed.
+            // The eraser's size is its own shape, set here to 10; the pen size is also set to 10
+            // and stays so until a size button is pressed.
             InkCanvasList[SelectIndex].DefaultDrawingAttributes.Height = 10.0f;
             InkCanvasList[SelectIndex].DefaultDrawingAttributes.Width = 10.0f;
+            InkCanvasList[SelectIndex].EraserShape = new RectangleStylusShape(10.0, 10.0);
             InkCanvasList[SelectIndex].EditingMode = InkCanvasEditingMode.EraseByPoint;
         }
 
@@ -138,9 +139,8 @@ namespace Raltador.Classroom.View
 
         public void UploadImage_Click(object sender, RoutedEventArgs e)
         {
-            // The file name is relative, so it lands in the current working directory, while the
-            // path below is built from the application base directory; both must be the same
-            // folder for the upload to read the new render.
+            // SaveToImage writes the render into the application base directory, the folder the
+            // path below reads it from.
             SaveToImage(InkCanvasList[SelectIndex], "upload.png");
             string ImagePath = AppDomain.CurrentDomain.BaseDirectory + "\\" + "upload.png";
             byte[] thumbnailByte =ImageUtil.GetThumbnail(ImagePath,1);
@@ -181,8 +181,9 @@ namespace Raltador.Classroom.View
         /// <param name="fileName"></param>
         private void SaveToImage(FrameworkElement ui, string fileName)
         {
-            // FileMode.Create overwrites the previous render each time.
-            FileStream fs = new FileStream(fileName, FileMode.Create);
+            // FileMode.Create overwrites the previous render each time. The file lies in the
+            // application base directory, whatever the working directory is.
+            FileStream fs = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "\\" + fileName, FileMode.Create);
             // Renders at 96 DPI, so one pixel per device-independent unit; a canvas that is 800.6
             // wide gives an 800-pixel image because the size is truncated.
             RenderTargetBitmap bmp = new RenderTargetBitmap((int)ui.ActualWidth, (int)ui.ActualHeight, 96, 96, PixelFormats.Pbgra32);

@@ -37,10 +37,17 @@ namespace Raltador.Classroom.ViewModel
         {
             string ip = new XmlConfigUtil("config.xml").Read("ConnIn").Replace("http://", "").Replace(":1236/", "");
             Ping pingSender = new Ping();
-            PingReply reply = pingSender.Send(ip);
+            PingReply reply = null;
+            try
+            {
+                reply = pingSender.Send(ip);
+            }
+            catch (PingException)
+            {
+            }
             // Streaming only starts when the server host answers a ping, meaning it is reachable
-            // on the school network.
-            if (reply.Status == IPStatus.Success)
+            // on the school network; an unknown host or no network gets the warning below.
+            if (reply != null && reply.Status == IPStatus.Success)
             {
                 ConvertVideo(ip);
                 MainWindow.Wind.Hide();

@@ -96,11 +96,11 @@ namespace Raltador.Classroom.ViewModel
                         TrueAnswer = Send.ChooseTrue;
                         foreach (var item in list)
                         {
-                            if (string.IsNullOrEmpty(item.Studend.Name))
+                            if (item.Studend != null && string.IsNullOrEmpty(item.Studend.Name))
                             {
                                 item.Studend.Name = "NONE";
                             }
-                            else
+                            else if (item.Studend != null)
                             {
                                 item.Pinyin = PinYinLib.Pinyin.GetInitials(item.Studend.Name);
                             }
@@ -120,11 +120,11 @@ namespace Raltador.Classroom.ViewModel
                         TrueAnswer = Send.JudgmentTrue ? "对" : "错";
                         foreach (var item in list)
                         {
-                            if (string.IsNullOrEmpty(item.Studend.Name))
+                            if (item.Studend != null && string.IsNullOrEmpty(item.Studend.Name))
                             {
                                 item.Studend.Name = "NONE";
                             }
-                            else
+                            else if (item.Studend != null)
                             {
                                 item.Pinyin = PinYinLib.Pinyin.GetInitials(item.Studend.Name);
                             }
@@ -151,11 +151,11 @@ namespace Raltador.Classroom.ViewModel
                         TrueAnswer = _work.ChooseTrue;
                         foreach (var item in list)
                         {
-                            if (string.IsNullOrEmpty(item.Studend.Name))
+                            if (item.Studend != null && string.IsNullOrEmpty(item.Studend.Name))
                             {
                                 item.Studend.Name = "NONE";
                             }
-                            else
+                            else if (item.Studend != null)
                             {
                                 item.Pinyin = PinYinLib.Pinyin.GetInitials(item.Studend.Name);
                             }
@@ -174,11 +174,11 @@ namespace Raltador.Classroom.ViewModel
                         TrueAnswer = _work.JudgmentTrue ? "对" : "错";
                         foreach (var item in list)
                         {
-                            if (string.IsNullOrEmpty(item.Studend.Name))
+                            if (item.Studend != null && string.IsNullOrEmpty(item.Studend.Name))
                             {
                                 item.Studend.Name = "NONE";
                             }
-                            else
+                            else if (item.Studend != null)
                             {
                                 item.Pinyin = PinYinLib.Pinyin.GetInitials(item.Studend.Name);
                             }

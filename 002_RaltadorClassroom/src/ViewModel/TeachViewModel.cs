@@ -264,7 +264,8 @@ namespace Raltador.Classroom.ViewModel
 
         internal static void SaveToImage(FrameworkElement ui, string fileName)
         {
-            FileStream fileStream = new FileStream(fileName, FileMode.Create);
+            // The file lies in the application base directory, where the callers read it back.
+            FileStream fileStream = new FileStream(AppDomain.CurrentDomain.BaseDirectory + "\\" + fileName, FileMode.Create);
             //获取需要导出的控件  
             RenderTargetBitmap bmp = new RenderTargetBitmap((int)ui.ActualWidth, (int)ui.ActualHeight, 96, 96, PixelFormats.Pbgra32);
             bmp.Render(ui);
