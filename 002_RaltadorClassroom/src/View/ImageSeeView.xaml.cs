@@ -85,10 +85,11 @@ namespace Raltador.Classroom.View
 
         private void btnErasing_Click(object sender, RoutedEventArgs e)
         {
-            // The eraser leaves the attributes at 10×10; drawing afterwards without choosing a
-            // size uses that width.
+            // The eraser takes a 10×10 shape and leaves the attributes at 10×10; drawing
+            // afterwards without choosing a size uses that width.
             inkCanvas.DefaultDrawingAttributes.Height = 10;
             inkCanvas.DefaultDrawingAttributes.Width = 10;
+            inkCanvas.EraserShape = new System.Windows.Ink.RectangleStylusShape(10, 10);
             inkCanvas.EditingMode = InkCanvasEditingMode.EraseByPoint;
         }
 

@@ -95,10 +95,11 @@ namespace Raltador.Classroom.View
 
         private void btnErasing_Click(object sender, RoutedEventArgs e)
         {
-            // Sets the drawing size to 10 before switching to point erase; that size stays in
-            // place when Ink mode resumes, until a size button is pressed.
+            // Sets the eraser and the drawing size to 10 before switching to point erase; the
+            // drawing size stays in place when Ink mode resumes, until a size button is pressed.
             inkCanvas.DefaultDrawingAttributes.Height = 10;
             inkCanvas.DefaultDrawingAttributes.Width = 10;
+            inkCanvas.EraserShape = new System.Windows.Ink.RectangleStylusShape(10, 10);
             inkCanvas.EditingMode = InkCanvasEditingMode.EraseByPoint;
         }
 

@@ -137,10 +137,11 @@ namespace Raltador.Classroom.ViewModel
         {
             // Stops at the first page; no fetch happens.
             if (NowPage == 1) return;
+            // NowPage is changed here on the UI thread, so a second quick click already sees it,
+            // and then set again inside GetPageData to the same value.
+            NowPage = NowPage - 1;
             await Task.Factory.StartNew(() =>
             {
-                // NowPage is changed here and then set again inside GetPageData to the same value.
-                NowPage = NowPage - 1;
                 GetPageData(NowPage);
             });
         }
@@ -148,12 +149,11 @@ namespace Raltador.Classroom.ViewModel
         public MvvmCommand TurnNextPageCommand { get; private set; }
         private async void ExeTurnNextPageCommand()
         {
-            // Stops at the last page; when MaxPage is 0 and NowPage is 1 this check does not stop
-            // the step.
-            if (NowPage == MaxPage) return;
+            // Stops at the last page, and when MaxPage is 0 because nothing came back.
+            if (NowPage >= MaxPage) return;
+            NowPage = NowPage + 1;
             await Task.Factory.StartNew(() =>
             {
-                NowPage = NowPage + 1;
                 GetPageData(NowPage);
             });
         }
@@ -183,6 +183,8 @@ namespace Raltador.Classroom.ViewModel
                     // Arguments are page size, page number (1-based) and the filter clause.
                     var result = HttpUtil.Post<DataResults<Classwork>>("biz/getclassworkpagebysql",
                                                                       Global.AllPageSize, NowPage, sql);
+                    // A later page request has set NowPage since; its answer is the one kept.
+                    if (page != NowPage) return;
                     MaxPage = result.MaxPage;
                     // A new collection replaces the old one, so the whole list rebinds once per
                     // page.

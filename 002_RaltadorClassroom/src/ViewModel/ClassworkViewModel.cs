@@ -219,8 +219,9 @@ namespace Raltador.Classroom.ViewModel
         {
             if (NowPage == 1)
                 return;
+            this.NowPage -= 1;
 
-            await Task.Factory.StartNew(() => { this.NowPage -= 1; GetPageData(this.NowPage); });
+            await Task.Factory.StartNew(() => { GetPageData(this.NowPage); });
         }
         #endregion
 
@@ -231,10 +232,11 @@ namespace Raltador.Classroom.ViewModel
         /// </summary>
         private async void ExeTurnNextPageCommand()
         {
-            if (NowPage == MaxPage)
+            if (NowPage >= MaxPage)
                 return;
+            this.NowPage += 1;
 
-            await Task.Factory.StartNew(() => { this.NowPage += 1; GetPageData(this.NowPage); });
+            await Task.Factory.StartNew(() => { GetPageData(this.NowPage); });
         }
         #endregion
 
@@ -261,6 +263,8 @@ namespace Raltador.Classroom.ViewModel
 
                 var sql = string.Format("Class = '{0}' And Type ='{1}' And CreateUser = '{2}' Order By CreateTime Desc", EscapeSqlValue(Global.ClassId), "CLASSROOM", EscapeSqlValue(Global.Operator.User.OriginalId));
                 var result = HttpUtil.Post<DataResults<Classwork>>("biz/getclassworkpagebysql", Global.AllPageSize, this.NowPage, sql);
+                if (page != this.NowPage)
+                    return;
                 this.MaxPage = result.MaxPage;
                 foreach (var item in result.DataList)
                 {

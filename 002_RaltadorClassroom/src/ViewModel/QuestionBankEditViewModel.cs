@@ -186,6 +186,11 @@ namespace Raltador.Classroom.ViewModel
             }
 
             var res = HttpUtil.Post<bool>("db/addqustionbank", bank);
+            if (!res)
+            {
+                MessageBox.Show("新建失败.", "系统提示", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
+            }
 
             if (_isAllSerch)
             {
@@ -379,10 +384,11 @@ namespace Raltador.Classroom.ViewModel
         private async void ExeTurnBeforePageCommand()
         {
             if (this.NowPage == 1) return;
+            // Stepped here on the UI thread, so a second quick click already sees the new page.
+            this.NowPage = this.NowPage - 1;
 
             await Task.Factory.StartNew(() =>
             {
-                this.NowPage = this.NowPage - 1;
                 if (_isAllSerch)
                 {
                     GetPageDataSerch(this.NowPage, _serchText);
@@ -397,11 +403,11 @@ namespace Raltador.Classroom.ViewModel
 
         private async void ExeTurnNextPageCommand()
         {
-            if (this.NowPage == this.MaxPage) return;
+            if (this.NowPage >= this.MaxPage) return;
+            this.NowPage = this.NowPage + 1;
 
             await Task.Factory.StartNew(() =>
             {
-                this.NowPage = this.NowPage + 1;
                 if (_isAllSerch)
                 {
                     GetPageDataSerch(this.NowPage, _serchText);
@@ -429,13 +435,13 @@ namespace Raltador.Classroom.ViewModel
 
         public MvvmCommand<string> SerchCommand { get; private set; }
 
-        private void ExeSerchCommand(string serchtext)
+        private async void ExeSerchCommand(string serchtext)
         {
             _isAllSerch = true;
 
             Alert alert = new Alert(new MaskView());
             alert.Show();
-            GetPageDataSerch(1, serchtext);
+            await GetPageDataSerch(1, serchtext);
             alert.Close();
         }
 
@@ -444,7 +450,7 @@ namespace Raltador.Classroom.ViewModel
         /// </summary>
         /// <param name="page"></param>
         /// <param name="serchtext"></param>
-        private async void GetPageDataSerch(int page, string serchtext)
+        private async Task GetPageDataSerch(int page, string serchtext)
         {
             _serchText = serchtext;
             string safeText = (serchtext ?? string.Empty).Replace("'", "''");
@@ -455,6 +461,8 @@ namespace Raltador.Classroom.ViewModel
 
                 var dataResult = HttpUtil.Post<DataResults<QuestionBank>>("db/getquestionbankbysql", Global.AllPageSize, this.NowPage, 
                     string.Format("Name Like '%{0}%'  And CreateUser = '{1}' And SchoolId ='{2}' And GradeId = '{3}' Or IsShare ='1' And Name Like '%{0}%' And SchoolId ='{2}' And GradeId = '{3}' Or IsShare ='1' And Name Like '%{0}%' And CreateUser ='0' And SchoolId Like '%{4}%' ORDER BY Id Desc", safeText, Global.Operator.User.OriginalId, Global.SchoolCode, _gradeid, Global.SchoolCode.Split('_')[0]));
+                // A later page request has set NowPage since; its answer is the one kept.
+                if (page != this.NowPage) return;
 
                 this.MaxPage = dataResult.MaxPage;
                 this.DataList = new ObservableCollection<QuestionBank>(dataResult.DataList);
@@ -474,6 +482,7 @@ namespace Raltador.Classroom.ViewModel
                     var dataResult = HttpUtil.Post<DataResults<QuestionBank>>("db/getquestionbankbysql", Global.AllPageSize, this.NowPage,
                         string.Format("Type = '{0}' And PointId is null And CreateUser = '{2}' And SubJectId ='{3}' And ChapterId is null And SchoolId ='{5}' And GradeId = '{6}' Or IsShare ='1' And Type = '{0}' And PointId is null And SubJectId ='{3}' And ChapterId is null And SchoolId ='{5}' And GradeId = '{6}' Or IsShare ='1' And Type = '{0}' And PointId is null And SubJectId ='{3}' And ChapterId is null And  CreateUser ='0' And SchoolId Like '%{7}%' ORDER BY Id Desc"
                         , _type, _pointId, Global.Operator.User.OriginalId, _subjectId, _chapterId, Global.SchoolCode, _gradeid, Global.SchoolCode.Split('_')[0]));
+                    if (page != this.NowPage) return;
 
                     this.MaxPage = dataResult.MaxPage;
                     this.DataList = new ObservableCollection<QuestionBank>(dataResult.DataList);
@@ -486,6 +495,7 @@ namespace Raltador.Classroom.ViewModel
                     var dataResult = HttpUtil.Post<DataResults<QuestionBank>>("db/getquestionbankbysql", Global.AllPageSize, this.NowPage,
                         string.Format("Type = '{0}' And PointId = '{1}' And CreateUser = '{2}' And SubJectId ='{3}' And ChapterId ='{4}'  And SchoolId ='{5}' And GradeId = '{6}' Or IsShare ='1' And Type = '{0}' And PointId = '{1}' And SubJectId ='{3}' And ChapterId ='{4}'  And SchoolId ='{5}' And GradeId = '{6}' Or IsShare ='1' And Type = '{0}' And PointId = '{1}' And SubJectId ='{3}' And ChapterId ='{4}' And CreateUser ='0' And SchoolId Like '%{7}%' ORDER BY Id Desc"
                         , _type, _pointId, Global.Operator.User.OriginalId, _subjectId, _chapterId, Global.SchoolCode, _gradeid, Global.SchoolCode.Split('_')[0]));
+                    if (page != this.NowPage) return;
 
                     this.MaxPage = dataResult.MaxPage;
                     this.DataList = new ObservableCollection<QuestionBank>(dataResult.DataList);

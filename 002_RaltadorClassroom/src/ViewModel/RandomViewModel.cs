@@ -80,6 +80,8 @@ namespace Raltador.Classroom.ViewModel
 
         private void ExeRandomCommand()
         {
+            if (Global.StudentList == null || Global.StudentList.Count == 0)
+                return;
             Task.Factory.StartNew(() =>
             {
                 IsBegin = Visibility.Hidden;

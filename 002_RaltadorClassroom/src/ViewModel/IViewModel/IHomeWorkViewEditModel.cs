@@ -221,9 +221,10 @@ namespace Raltador.Classroom.ViewModel.IViewModel
         {
             if (this.NowPage == 1)
                 return;
+            // Stepped here on the UI thread, so a second quick click already sees the new page.
+            this.NowPage -= 1;
             await Task.Factory.StartNew(() =>
             {
-                this.NowPage -= 1;
                 if (_isAllSerch)
                 {
                     GetPageDataSerch(NowPage, _serchText);
@@ -236,11 +237,11 @@ namespace Raltador.Classroom.ViewModel.IViewModel
         public MvvmCommand TurnNextPageCommand { get; private set; }
         private async void ExeTurnNextPageCommand()
         {
-            if (this.NowPage == this.MaxPage)
+            if (this.NowPage >= this.MaxPage)
                 return;
+            this.NowPage += 1;
             await Task.Factory.StartNew(() =>
             {
-                this.NowPage += 1;
                 if (_isAllSerch)
                 {
                     GetPageDataSerch(NowPage, _serchText);
@@ -267,16 +268,16 @@ namespace Raltador.Classroom.ViewModel.IViewModel
         public MvvmCommand<string> SerchCommand { get; private set; }
         private bool _isAllSerch = false;
         private string _serchText = string.Empty;
-        private void ExeSerchCommand(string serchtext)
+        private async void ExeSerchCommand(string serchtext)
         {
             _isAllSerch = true;
             var alert = new Alert(new MaskView());
             alert.Show();
-            GetPageDataSerch(1, serchtext);
+            await GetPageDataSerch(1, serchtext);
             alert.Close();
         }
 
-        private async void GetPageDataSerch(int page, string serchtext)
+        private async Task GetPageDataSerch(int page, string serchtext)
         {
             _serchText = serchtext;
             var safeText = (serchtext ?? string.Empty).Replace("'", "''");
@@ -284,6 +285,8 @@ namespace Raltador.Classroom.ViewModel.IViewModel
             {
                 this.NowPage = page;
                 var result = HttpUtil.Post<DataResults<QuestionBank>>("db/getquestionbankbysql", Global.AllPageSize, this.NowPage, string.Format(@"Name Like '%{0}%'  And CreateUser = '{1}' And SchoolId ='{2}' And GradeId = '{3}' Or IsShare ='1' And Name Like '%{0}%' And SchoolId ='{2}' And GradeId = '{3}' Or IsShare ='1' And Name Like '%{0}%' And CreateUser ='0' And SchoolId Like '%{4}%' ORDER BY Id Desc", safeText, Global.Operator.User.OriginalId, Global.SchoolCode, _gradeid, Global.SchoolCode.Split('_')[0]));
+                // A later page request has set NowPage since; its answer is the one kept.
+                if (page != this.NowPage) return;
                 this.MaxPage = result.MaxPage;
                 this.DataList = new ObservableCollection<QuestionBank>(result.DataList);
             });
@@ -297,6 +300,7 @@ namespace Raltador.Classroom.ViewModel.IViewModel
                 {
                     this.NowPage = page;
                     var result = HttpUtil.Post<DataResults<QuestionBank>>("db/getquestionbankbysql", Global.AllPageSize, this.NowPage, string.Format(@"Type = '{0}' And PointId is null And CreateUser = '{2}' And SubJectId ='{3}' And ChapterId is null And SchoolId ='{5}' And GradeId = '{6}' Or IsShare ='1' And Type = '{0}' And PointId is null And SubJectId ='{3}' And ChapterId is null And SchoolId ='{5}' And GradeId = '{6}' Or IsShare ='1' And Type = '{0}' And PointId is null And SubJectId ='{3}' And ChapterId is null And  CreateUser ='0' And SchoolId Like '%{7}%' ORDER BY Id Desc", _type, _pointId, Global.Operator.User.OriginalId, _subjectId, _chapterId, Global.SchoolCode, _gradeid, Global.SchoolCode.Split('_')[0]));
+                    if (page != this.NowPage) return;
                     this.MaxPage = result.MaxPage;
                     this.DataList = new ObservableCollection<QuestionBank>(result.DataList);
                 }
@@ -304,6 +308,7 @@ namespace Raltador.Classroom.ViewModel.IViewModel
                 {
                     this.NowPage = page;
                     var result = HttpUtil.Post<DataResults<QuestionBank>>("db/getquestionbankbysql", Global.AllPageSize, this.NowPage, string.Format(@"Type = '{0}' And PointId = '{1}' And CreateUser = '{2}' And SubJectId ='{3}' And ChapterId ='{4}'  And SchoolId ='{5}' And GradeId = '{6}' Or IsShare ='1' And Type = '{0}' And PointId = '{1}' And SubJectId ='{3}' And ChapterId ='{4}'  And SchoolId ='{5}' And GradeId = '{6}' Or IsShare ='1' And Type = '{0}' And PointId = '{1}' And SubJectId ='{3}' And ChapterId ='{4}' And CreateUser ='0' And SchoolId Like '%{7}%' ORDER BY Id Desc", _type, _pointId, Global.Operator.User.OriginalId, _subjectId, _chapterId, Global.SchoolCode, _gradeid, Global.SchoolCode.Split('_')[0]));
+                    if (page != this.NowPage) return;
                     this.MaxPage = result.MaxPage;
                     this.DataList = new ObservableCollection<QuestionBank>(result.DataList);
                 }

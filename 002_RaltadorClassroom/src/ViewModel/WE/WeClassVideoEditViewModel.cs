@@ -216,13 +216,13 @@ namespace Raltador.Classroom.ViewModel.WE
         public MvvmCommand TurnBeforePageCommand { get; private set; }
         private async void ExeTurnBeforePageCommand()
         {
-            // No request is made at the first page. NowPage is changed on the worker before
-            // fetching, and the fetch sets it again.
+            // No request is made at the first page. NowPage is changed here on the UI thread, so a
+            // second quick click already sees it, and the fetch sets it again.
             if (NowPage == 1)
                 return;
+            NowPage -= 1;
             await Task.Factory.StartNew(() =>
             {
-                NowPage -= 1;
                 if (_isAllSerch)
                 {
                     GetPageDataSerch(NowPage, _serchText);
@@ -235,14 +235,13 @@ namespace Raltador.Classroom.ViewModel.WE
         public MvvmCommand TurnNextPageCommand { get; private set; }
         private async void ExeTurnNextPageCommand()
         {
-            // No request is made at the last page; this uses the same pattern as the previous-page
-            // command.
-            if (NowPage == MaxPage)
+            // No request is made at the last page, nor when MaxPage is 0 because nothing came
+            // back; this uses the same pattern as the previous-page command.
+            if (NowPage >= MaxPage)
                 return;
+            NowPage += 1;
             await Task.Factory.StartNew(() =>
             {
-                NowPage += 1;
-
                 if (_isAllSerch)
                 {
                     GetPageDataSerch(NowPage, _serchText);
@@ -268,7 +267,7 @@ namespace Raltador.Classroom.ViewModel.WE
 
 
         public MvvmCommand<string> SerchCommand { get; private set; }
-        private void ExeSerchCommand(string serchtext)
+        private async void ExeSerchCommand(string serchtext)
         {
             _serchText = serchtext;
             _isAllSerch = true;
@@ -276,7 +275,7 @@ namespace Raltador.Classroom.ViewModel.WE
             // A mask overlay covers the window while the first search page is requested.
             var al = new Alert(new MaskView());
             al.Show();
-            GetPageDataSerch(1, serchtext);
+            await GetPageDataSerch(1, serchtext);
             al.Close();
         }
 
@@ -284,7 +283,7 @@ namespace Raltador.Classroom.ViewModel.WE
         /// Search requests send empty chapter and point, so results cover the whole grade and
         /// subject rather than one chapter.
         /// </summary>
-        private async void GetPageDataSerch(int page,string serchtext)
+        private async Task GetPageDataSerch(int page,string serchtext)
         {
             await Task.Factory.StartNew(() =>
             {
@@ -296,7 +295,8 @@ namespace Raltador.Classroom.ViewModel.WE
 
                 Data = HttpUtil.Post<External.Video.Response>("biz/getalivideolist", Global.SchoolCode, Global.Operator.User.OriginalId,"1",NowPage.ToString(), Global.AllPageSize, _gradeid, _subjectId, "", "", serchtext, _type);
 
-                if (Data.retCode == "0")
+                // A later page request has set NowPage since; its answer is the one kept.
+                if (Data.retCode == "0" && page == NowPage)
                 {
                     // The page count comes from the server's pageCount on every fetch. DataList is
                     // replaced whole, not merged.
@@ -319,7 +319,8 @@ namespace Raltador.Classroom.ViewModel.WE
                 // the current list and MaxPage as they were.
                 Data = HttpUtil.Post<External.Video.Response>("biz/getalivideolist", Global.SchoolCode, Global.Operator.User.OriginalId, "1", NowPage.ToString(), Global.AllPageSize,_gradeid,_subjectId,_chapterId,_pointId,"",_type);
 
-                if (Data.retCode == "0")
+                // A later page request has set NowPage since; its answer is the one kept.
+                if (Data.retCode == "0" && page == NowPage)
                 {
                     MaxPage = Data.result.pageCount;
                     DataList = new ObservableCollection<DataItem>(Data.result.Datas);
