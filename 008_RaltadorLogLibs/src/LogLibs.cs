@@ -31,9 +31,9 @@ namespace Raltador.LogLibs
         #endregion
 
         /// <summary>
-        /// 静态变量存放全路径
+        /// 每个实例自己的全路径
         /// </summary>
-        private static string _filePath = string.Empty;
+        private string _filePath = string.Empty;
 
         /// <summary>
         /// 定义写入文件对象
@@ -124,8 +124,6 @@ namespace Raltador.LogLibs
                     stream.Close();
                 }
 
-                // The path is static, so every instance writes to the file chosen by the most
-                // recently constructed Log.
                 _filePath = fileDir;
             }
             else
@@ -196,7 +194,10 @@ namespace Raltador.LogLibs
         /// </summary>
         public void Close()
         {
-            _listQueue.Clear();
+            lock (logObj)
+            {
+                _listQueue.Clear();
+            }
             if (thread != null && thread.IsAlive)
             {
                 thread.Abort();
@@ -270,6 +271,10 @@ namespace Raltador.LogLibs
                     catch (Exception)
                     {
 
+                    }
+                    finally
+                    {
+                        if (_logStringWrite != null) _logStringWrite.Dispose();
                     }
 
                 }

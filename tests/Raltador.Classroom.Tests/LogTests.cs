@@ -12,6 +12,7 @@ namespace Raltador.Classroom.Tests
         public void AddedEntryIsInTheDaysFile()
         {
             var log = new Log("", "");
+            new Log("", "LogTests"); // another log, with its own file, keeps the first one's file
             log.Start();
             string message = Guid.NewGuid().ToString();
             log.AddLog("错误", "测试", message);
