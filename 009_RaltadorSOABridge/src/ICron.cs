@@ -34,7 +34,7 @@ namespace Raltador.SOA.Bridge
         public void RunStart()
         {
             // The loop keeps going until Stop clears this flag or Run throws; each pass sleeps
-            // about one second.
+            // until the next whole second, so no second goes unchecked.
             _isRuning = true;
             DateTime lastRunTime = DateTime.Now;
             while (_isRuning)
@@ -60,7 +60,7 @@ namespace Raltador.SOA.Bridge
 
                 // Example: with interval 60 and 20 s elapsed, the loop sleeps 40 s and then checks
                 // again without testing the calendar fields.
-                if (lastRunCha.HasValue && (int)timeSpan.TotalSeconds < lastRunCha) { Thread.Sleep((lastRunCha.Value - (int)timeSpan.TotalSeconds) * 1000); continue; }//运行时间少于设置时间 强行睡眠
+                if (lastRunCha.HasValue && (int)timeSpan.TotalSeconds < lastRunCha) { Thread.Sleep(TimeSpan.FromSeconds(lastRunCha.Value) - timeSpan); continue; }//运行时间少于设置时间 强行睡眠
 
                 // A field set to "*" matches any value; week uses 1 for Monday through 7 for
                 // Sunday.
@@ -87,7 +87,7 @@ namespace Raltador.SOA.Bridge
                     // Run finished.
                     lastRunTime = nowDateTime;
                 }
-                Thread.Sleep(1000);
+                Thread.Sleep(1000 - DateTime.Now.Millisecond);
             }
             _isRuning = false;
             // Set only after the loop exits, so a caller of Stop can poll this to know the loop

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -19,15 +20,15 @@ namespace Raltador.SOA.Bridge.Util
         /// <remarks>列表根据字段排序</remarks>
         public static void Sort<T>(List<T> list, string field, bool isDesc)
         {
-            // Values are compared as strings from ToString, so numbers sort in text order: "10"
-            // comes before "9".
+            // Values are compared as their own type: numbers and dates by value, strings as text,
+            // and a null value comes first.
             list.Sort(delegate(T info1, T info2)
             {
                 Type type = typeof(T);
-                // The property is looked up again on every comparison; an unknown field name or a
-                // null property value throws during the sort.
+                // The property is looked up again on every comparison; an unknown field name
+                // throws during the sort.
                 PropertyInfo pi = type.GetProperty(field);
-                return isDesc ? pi.GetValue(info2, null).ToString().CompareTo(pi.GetValue(info1, null).ToString()) : pi.GetValue(info1, null).ToString().CompareTo(pi.GetValue(info2, null).ToString());
+                return isDesc ? Comparer.Default.Compare(pi.GetValue(info2, null), pi.GetValue(info1, null)) : Comparer.Default.Compare(pi.GetValue(info1, null), pi.GetValue(info2, null));
             });
         }
     }

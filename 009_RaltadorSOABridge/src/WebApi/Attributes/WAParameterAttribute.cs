@@ -24,14 +24,12 @@ namespace Raltador.SOA.Bridge.WebApi.Attributes
         public string Description { get; set; }
 
         /// <summary>
-        /// Returns 0 when this Index is greater and 1 otherwise, never a negative value; a null or
-        /// different type for obj causes a NullReferenceException.
+        /// Orders by Index; a null or different type for obj causes a NullReferenceException.
         /// </summary>
         public int CompareTo(object obj)
         {
             WAParameterAttribute att = obj as WAParameterAttribute;
-            if (this.Index > att.Index) return 0;
-            return 1;
+            return this.Index.CompareTo(att.Index);
         }
     }
 }
