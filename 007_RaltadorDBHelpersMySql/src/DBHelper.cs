@@ -153,6 +153,7 @@ namespace Raltador.DBHelpers.MySql
                 AddParameter(cmd, parameters);
 
                 i = cmd.ExecuteNonQuery();
+                LastInsertedId = cmd.LastInsertedId;
 
                 conn.Close();
                 conn.Dispose();
@@ -170,6 +171,7 @@ namespace Raltador.DBHelpers.MySql
                 AddParameter(cmd, parameters);
 
                 i = cmd.ExecuteNonQuery();
+                LastInsertedId = cmd.LastInsertedId;
 
                 conn.Dispose();
 

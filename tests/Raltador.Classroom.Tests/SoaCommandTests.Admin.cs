@@ -180,7 +180,8 @@ namespace Raltador.Classroom.Tests
             };
             string first = answer(students[0], sends[0], new Resource { Answer = "B" }).Message;
             Assert.Equal(first, answer(students[0], sends[0], new Resource { Answer = "A" }).Message);
-            Assert.True(answer(students[0], sends[1], new Resource { Judge = false }).Result);
+            string second = answer(students[0], sends[1], new Resource { Judge = false }).Message;
+            Assert.Equal(Post<List<Resource>>("db/getresourcbysqlfalse", $"QuestionSend = '{sends[1].Id}'").Single().Id.ToString(), second);
             Assert.True(answer(students[1], sends[0], new Resource { Answer = "B" }).Result);
             Assert.True(Post<bool>("db/updateresourcelist", new List<UpdateResource> { new UpdateResource { Id = int.Parse(first), Point = 2 } }));
             Assert.Equal("编辑失败,此答案已批改", answer(students[0], sends[0], new Resource { Answer = "C" }).Message);

@@ -63,6 +63,11 @@ namespace Raltador.Classroom.Tests
             Assert.Equal(_tag, work.Mp3Path);
             Assert.Equal(new[] { "q1A", "q2True", "q3" }, sends.Select(e => e.Name + e.ChooseTrue + (e.JudgmentTrue ? "True" : "")));
             Assert.Equal(new[] { 2m, 3m, 5m }, sends.Select(e => e.Point));
+
+            // a second one from the same bank in the same second takes its own questions
+            QuestionBank bank = Post<DataResults<QuestionBank>>("db/getquestionbankbysql", 10, 1, $"Name = '{_tag}'").DataList.Single();
+            Assert.True(Post<bool>("biz/addclassworkoverall", new Classwork { Class = work.Class, Name = _tag, CreateUser = _tag, Type = "OVERALL" }, bank));
+            Assert.All(Post<List<Classwork>>("biz/getglasswork", $"Class = '{work.Class.Id}'"), w => Assert.Equal(3, Post<List<Questionsend>>("biz/getquestionsendby_tsql", $"Classwork = '{w.Id}'").Count));
         }
 
         [Fact]

@@ -58,8 +58,8 @@ namespace Raltador.Classroom.Tests
         }
 
         /// <summary>
-        /// Commands that find their new row again by its NOW() second need the insert to fall in
-        /// the second the program read.
+        /// Keeps the posts that follow in one second: biz/sendclasswork finds its new row again by
+        /// the second it read, and the cases for commands that once did so put two rows in one second.
         /// </summary>
         private static void EarlyInSecond()
         {
@@ -213,6 +213,7 @@ namespace Raltador.Classroom.Tests
 
             EarlyInSecond();
             Classwork work = Post<Classwork>("biz/addclassworkandreturn", new Classwork { Class = cls, Name = _tag, CreateUser = _tag, Type = "CLASSROOM" });
+            Assert.Equal("board", Post<Classwork>("biz/addclassworkandreturn", new Classwork { Class = cls, Name = "board", CreateUser = _tag, Type = "BLACKBOARD" }).Name);
             Assert.True(Post<bool>("biz/addquestion", cls.Id, new Raltador.Classroom.SOA.Question { ClassWorkId = work.Id, Type = "SELECT" }));
             Assert.True(Post<AndroidMemory>("biz/getmemory", mac).IsAnswer);
             Assert.True(Post<bool>("biz/addanswer", cls.Id, new ClassAnswer { ClassWorkId = work.Id, StudentId = student.Id, Mac = mac, Name = student.Name, Answer = "B" }));

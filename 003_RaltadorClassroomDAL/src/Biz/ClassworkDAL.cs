@@ -57,7 +57,7 @@ namespace Raltador.Classroom.DAL.Biz
             bool flag = _dbh.Insert<Classwork>(classwork);
             if (flag)
             {
-                List<Classwork> list = _dbh.GetBySQL<Classwork>(string.Format("Class = '{0}' And CreateTime = '{1}'", classwork.Class.Id , time.ToString("yyyy-MM-dd HH:mm:ss")));
+                List<Classwork> list = _dbh.GetBySQL<Classwork>("Id = @Id", classwork.Id);
                 if (list.Count != 0)
                 {
                     Classwork item = list[0];
@@ -90,8 +90,7 @@ namespace Raltador.Classroom.DAL.Biz
                 bool flag = _dbh.Insert<Classwork>(classwork);
                 if (flag)
                 {
-                    List<Classwork> list = _dbh.GetBySQL<Classwork>(string.Format("Class = '{0}' And CreateTime = '{1}'",
-                        classwork.Class.Id, time.ToString("yyyy-MM-dd HH:mm:ss")));
+                    List<Classwork> list = _dbh.GetBySQL<Classwork>("Id = @Id", classwork.Id);
                     if (list.Count != 0)
                     {
                         Classwork classworkitem = list[0];
@@ -1228,7 +1227,6 @@ Order By t1.CreateTime Desc";
                         resource.ResourcePath = FileUtil.UploadFile(resource.ResourceBase64, resource.ResourcePath);
 
                     DateTime time = DateTime.Now;
-                    string timest = time.ToString("yyyy-MM-dd HH:mm:ss");
                     
                     resource.CreateTime = time;
                     bool result = _dbh.Insert<Resource>(resource);
@@ -1240,7 +1238,7 @@ Order By t1.CreateTime Desc";
                     }
                     else
                     {
-                        List<Resource> resultlist = _dbh.GetBySQL<Resource>(string.Format("CreateTime = '{0}' And Studend = '{1}'", timest, studentId));
+                        List<Resource> resultlist = _dbh.GetBySQL<Resource>("Id = @Id", resource.Id);
                         dataResult.Result = true;
                         if (resultlist != null && resultlist.Count != 0)
                             dataResult.Message = resultlist[0].Id.ToString();

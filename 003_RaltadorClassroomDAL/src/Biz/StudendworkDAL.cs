@@ -25,7 +25,7 @@ namespace Raltador.Classroom.DAL.Biz
                 studendwork.Mp3Path = questionBank.Mp3Path;
                 if (!_dbh.Insert<Studendwork>(studendwork))
                     return false;
-                List<Studendwork> list = _dbh.GetBySQL<Studendwork>("CreateUser = @user Order By Id Desc", studendwork.CreateUser);
+                List<Studendwork> list = _dbh.GetBySQL<Studendwork>("Id = @id", studendwork.Id);
                 if (list.Count == 0)
                     return true;
                 foreach (var item in _dbh.GetBySQL<Question>("QuestionBank = @bank Order by Sort", questionBank.Id))

@@ -75,7 +75,7 @@ namespace Raltador.Classroom.DAL.Db
                         int q = _dbh.ExecuteNonQuery(sql);
                         if (q > 0)
                         {
-                            var bankstr11 = _dbh.GetBySQL<QuestionBank>(string.Format("CreateTime = '{0}' And CreateUser = '{1}' And SchoolId ='{2}' And SubjectId ='{3}' Order By Id Desc", now.ToString("yyyy-MM-dd HH:mm:ss"), EscapeSql(uploadM.useroid), EscapeSql(schoolId), EscapeSql(uploadM.subjectId)));
+                            var bankstr11 = _dbh.GetBySQL<QuestionBank>("Id = @Id", _dbh.LastInsertedId);
                             if (bankstr11 != null && bankstr11.Count != 0)
                             {
                                 var _QuestionBank = bankstr11[0];

@@ -55,6 +55,11 @@ namespace Raltador.DBHelpers.Interfaces
         public abstract object ExecuteScalar(string commandText, params Parameter[] parameters);
 
         /// <summary>
+        /// 最近一次执行的插入语句生成的自增主键值
+        /// </summary>
+        public long LastInsertedId { get; protected set; }
+
+        /// <summary>
         /// 测试数据库连接状态
         /// </summary>
         /// <returns></returns>
@@ -1046,7 +1051,12 @@ namespace Raltador.DBHelpers.Interfaces
 
             try
             {
-                return ExecuteNonQuery(sql, listValue.ToArray()) > 0;
+                bool inserted = ExecuteNonQuery(sql, listValue.ToArray()) > 0;
+                //将自增主键写回实体
+                PropertyInfo key = inserted && LastInsertedId > 0 ? typeof(T).GetProperty(GetKeyFieldName<T>()) : null;
+                if (key != null && key.PropertyType == typeof(int))
+                    key.SetValue(entity, (int)LastInsertedId, null);
+                return inserted;
             }
             catch (Exception ex)
             {
