@@ -183,6 +183,8 @@ namespace Raltador.Classroom.Tests
             string second = answer(students[0], sends[1], new Resource { Judge = false }).Message;
             Assert.Equal(Post<List<Resource>>("db/getresourcbysqlfalse", $"QuestionSend = '{sends[1].Id}'").Single().Id.ToString(), second);
             Assert.True(answer(students[1], sends[0], new Resource { Answer = "B" }).Result);
+            Assert.Equal("编辑失败,此答案不属于此学生", answer(students[1], sends[0], new Resource { Id = int.Parse(first), Answer = "C" }).Message);
+            Assert.False(Post<Bool>("outweb/updatereresource", new Resource { Id = int.Parse(first), ReAnswer = "C" }, students[1].OriginalId).Result);
             Assert.True(Post<bool>("db/updateresourcelist", new List<UpdateResource> { new UpdateResource { Id = int.Parse(first), Point = 2 } }));
             Assert.Equal("编辑失败,此答案已批改", answer(students[0], sends[0], new Resource { Answer = "C" }).Message);
             Assert.Equal("没有找到此学生", Post<Bool>("outweb/addresource", new Resource(), _tag).Message);
@@ -191,6 +193,7 @@ namespace Raltador.Classroom.Tests
             Assert.Equal(new[] { ("q1", 2, 1, 2m), ("q2", 1, 0, 0m) }, score.Select(e => (e.Name, e.Count, e.TrueCount, e.Point)));
             ClassworkDAL.OutWebAfertClass listed = Post<DataResult<ClassworkDAL.OutWebAfertClass>>("outweb/afterclasswork", 10, 1, _tag, _tag, null, 0).DataList.Single();
             Assert.Equal((5d, 2, 2, "1.00", "已批中"), (listed.Point, listed.QuestionCount, listed.PathCount, listed.AvgPoint, listed.Status));
+            Assert.Equal("0.00%", Post<DataResult<ClassworkDAL.OutWebAfertClass>>("outweb/afterclasswork", 10, 1, _tag, _tag, students[0].OriginalId, 1).DataList.Single().ReRate);
         }
 
         [Fact]

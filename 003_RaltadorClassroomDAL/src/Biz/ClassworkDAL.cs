@@ -1106,7 +1106,7 @@ Order By t1.CreateTime Desc";
                                     }
                                 }
                                 data.RePoint = double.Parse(thisget.ToString());
-                                data.ReRate = (double.Parse(thisget.ToString()) / double.Parse(thisre.ToString()) * 100).ToString("0.00") + "%";
+                                data.ReRate = thisre == 0 ? "0.00%" : (double.Parse(thisget.ToString()) / double.Parse(thisre.ToString()) * 100).ToString("0.00") + "%";
                             }
                             data.PathCount = pathnumber;
                             data.QuestionCount = questions.Count;
@@ -1251,6 +1251,12 @@ Order By t1.CreateTime Desc";
                     List<Resource> resultlist = _dbh.GetBySQL<Resource>(string.Format("Id ='{0}'", resource.Id));
                     if (resultlist != null && resultlist.Count != 0)
                     {
+                        if (resultlist[0].Studend == null || resultlist[0].Studend.Id != studentId)
+                        {
+                            dataResult.Result = false;
+                            dataResult.Message = "编辑失败,此答案不属于此学生";
+                            return dataResult;
+                        }
                         if (resultlist[0].EditTime != null)
                         {
                             dataResult.Result = false;
@@ -1304,7 +1310,7 @@ Order By t1.CreateTime Desc";
                 }
                 resource.Studend = new Studend() { Id = studentId };
                 List<Resource> resultlist = _dbh.GetBySQL<Resource>(string.Format("Id ='{0}'", resource.Id));
-                if (resultlist != null && resultlist.Count != 0)
+                if (resultlist != null && resultlist.Count != 0 && resultlist[0].Studend != null && resultlist[0].Studend.Id == studentId)
                 {
                     resultlist[0].ReAnswer = resource.ReAnswer;
                     resultlist[0].ReJudge = resource.ReJudge;
