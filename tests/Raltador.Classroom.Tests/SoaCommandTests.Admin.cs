@@ -68,9 +68,9 @@ namespace Raltador.Classroom.Tests
             Assert.Equal((_tag + "乙", role.Id), (user.Userinfo.Name, user.Role.Single().Id));
             Assert.Equal("管理员账户不允许修改", Post<Bool>("rbac/updateuser", "admin", "", new Userinfo(), new List<int>(), new List<int>()).Message);
 
-            Assert.True(Post<Bool>("rbac/startorstopuser", user.User.Id, true).Result);
-            Assert.Equal("您的账号已被禁用", Post<UserData>("rbac/login", _tag, "pw").Message);
             Assert.True(Post<Bool>("rbac/startorstopuser", user.User.Id, false).Result);
+            Assert.Equal("您的账号已被禁用", Post<UserData>("rbac/login", _tag, "pw").Message);
+            Assert.True(Post<Bool>("rbac/startorstopuser", user.User.Id, true).Result);
             Assert.True(Post<UserData>("rbac/login", _tag, "pw").Result);
             Assert.False(Post<Bool>("rbac/startorstopuser", 0, true).Result);
 

@@ -380,7 +380,7 @@ namespace Raltador.Classroom.DAL.Rbac
         {
             Transfer_.Bool data = new Transfer_.Bool();
 
-            string sql = string.Format("UPDATE `db_userinfo` SET `IsDisabled`='{0}' WHERE User ='{1}'", startorstop ? 1 : 0, userid);
+            string sql = string.Format("UPDATE `db_userinfo` SET `IsDisabled`='{0}' WHERE User ='{1}'", startorstop ? 0 : 1, userid);
             if (_dbh.ExecuteNonQuery(sql)>0)
             {               
                 data.Result = true;
