@@ -243,22 +243,34 @@ namespace Raltador.Classroom.Tests
         public void ExcelSheetRowsBecomeStudents()
         {
             Class cls = NewClass();
-            var book = new XSSFWorkbook();
-            var sheet = book.CreateSheet();
-            string[][] rows = { new[] { "姓名", "性别", "卡号" }, new[] { "张三", "男", "01" }, new[] { "李四", "女", "02" } };
-            for (int i = 0; i < rows.Length; i++)
+            Func<int, object[][], string> excel = (column, rows) =>
             {
-                var row = sheet.CreateRow(i);
-                for (int j = 0; j < 3; j++)
-                    row.CreateCell(j).SetCellValue(rows[i][j]);
-            }
-            var excel = new MemoryStream();
-            book.Write(excel);
+                var book = new XSSFWorkbook();
+                var sheet = book.CreateSheet();
+                for (int i = 0; i < rows.Length; i++)
+                {
+                    var row = sheet.CreateRow(i);
+                    for (int j = 0; j < rows[i].Length; j++)
+                    {
+                        var cell = row.CreateCell(column + j);
+                        if (rows[i][j] is bool flag) cell.SetCellValue(flag);
+                        else if (((string)rows[i][j]).StartsWith("=")) cell.SetCellFormula(((string)rows[i][j]).Substring(1));
+                        else cell.SetCellValue((string)rows[i][j]);
+                    }
+                }
+                XSSFFormulaEvaluator.EvaluateAllFormulaCells(book);
+                var stream = new MemoryStream();
+                book.Write(stream);
+                return Convert.ToBase64String(stream.ToArray());
+            };
+            object[] header = { "姓名", "性别", "卡号" };
             Directory.CreateDirectory("temp");
 
-            Assert.True(Post<Bool>("db/addstudentexcel", cls.Id, Convert.ToBase64String(excel.ToArray())).Result);
+            Assert.True(Post<Bool>("db/addstudentexcel", cls.Id, excel(0, new[] { header, new object[] { "张三", "男", "01" }, new object[] { "李四", "女", "02" } })).Result);
+            // a sheet from column B, a card number by formula and one true/false cell
+            Assert.True(Post<Bool>("db/addstudentexcel", cls.Id, excel(1, new[] { header, new object[] { "王五", "男", "=1000+3" }, new object[] { "赵六", "女", true } })).Result);
             List<Studend> students = Post<DataResult<Studend>>("db/getstudent", 10, 1, cls.Id, null).DataList;
-            Assert.Equal(new[] { "张三男01", "李四女02" }, students.OrderBy(s => s.IcCardNo).Select(s => s.Name + s.Sex + s.IcCardNo));
+            Assert.Equal(new[] { "张三男01", "李四女02", "王五男1003", "赵六女True" }, students.OrderBy(s => s.Id).Select(s => s.Name + s.Sex + s.IcCardNo));
         }
 
         [Fact]

@@ -83,8 +83,10 @@ namespace Raltador.Classroom.DAL.Db
             var filePath = "temp/" + "class_" + classid + "_" + DateTime.Now.ToString("yyyyMMddHHmmssffff") + ".xlsx";
             File.WriteAllBytes(filePath, Convert.FromBase64String(base64Excel));
             var dt = ExcelUtil.ExcelToDataTable(filePath, false);
+            File.Delete(filePath);
             #region 插入数据库
-            // 执行插入
+            // 执行插入，全部成功才提交
+            _dbh.TransactionBegin();
             try
             {
                 for (int i = 1; i <= dt.Rows.Count - 1; i++)
@@ -103,6 +105,7 @@ namespace Raltador.Classroom.DAL.Db
                 res.Result = false;
                 res.Message = "[ 发生异常 ]:" + vEx.Message + "\r\n" + vEx.StackTrace;
             }
+            if (res.Result) _dbh.TransactionCommit(); else _dbh.TransactionRollBack();
             #endregion;
 
             return res;

@@ -1,6 +1,7 @@
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.XSSF.UserModel;
+using Raltador.SOA.Bridge;
 using System;
 using System.Data;
 using System.IO;
@@ -56,15 +57,9 @@ namespace Raltador.Classroom.DAL.Util
                                     for(int j= firstCellNum;j < cellCount;++j)
                                     {
                                         cell = firstRow.GetCell(j);
-                                        if (cell != null)
-                                        {
-                                            if(cell.StringCellValue!=null)
-                                            {
-                                                column = new System.Data.DataColumn(cell.StringCellValue);
-                                                dataTable.Columns.Add(column);
-                                            }
-                                                
-                                        }
+                                        //空表头也占一列（自动命名），列序与表格列对应
+                                        column = new System.Data.DataColumn(cell == null ? null : cell.StringCellValue);
+                                        dataTable.Columns.Add(column);
                                     }
                                 }                                
                                 else
@@ -78,7 +73,8 @@ namespace Raltador.Classroom.DAL.Util
                                     }
                                 }
 
-                                //填充行
+                                //填充行，DataTable的列从第一行的首列算起
+                                int offset = firstRow.FirstCellNum;
                                 for (int i = startRow; i <= rowCount; ++i)
                                 {
                                     row = sheet.GetRow(i);
@@ -86,12 +82,12 @@ namespace Raltador.Classroom.DAL.Util
                                         continue;
 
                                     dataRow = dataTable.NewRow();
-                                    for (int j = row.FirstCellNum; j < cellCount; ++j)
+                                    for (int j = offset; j < cellCount; ++j)
                                     {
                                         cell = row.GetCell(j);
                                         if (cell == null)
                                         {
-                                            dataRow[j] = "";
+                                            dataRow[j - offset] = "";
                                         }
                                         else
                                         {
@@ -99,18 +95,30 @@ namespace Raltador.Classroom.DAL.Util
                                             switch (cell.CellType)
                                             {
                                                 case CellType.Blank:
-                                                    dataRow[j] = "";
+                                                    dataRow[j - offset] = "";
                                                     break;
                                                 case CellType.Numeric:
                                                     short format = cell.CellStyle.DataFormat;
                                                     //对时间格式（2015.12.5、2015/12/5、2015-12-5等）的处理
                                                     if (format == 14 || format == 31 || format == 57 || format == 58)
-                                                        dataRow[j] = cell.DateCellValue;
+                                                        dataRow[j - offset] = cell.DateCellValue;
                                                     else
-                                                        dataRow[j] = cell.NumericCellValue;
+                                                        dataRow[j - offset] = cell.NumericCellValue;
                                                     break;
                                                 case CellType.String:
-                                                    dataRow[j] = cell.StringCellValue;
+                                                    dataRow[j - offset] = cell.StringCellValue;
+                                                    break;
+                                                case CellType.Boolean:
+                                                    dataRow[j - offset] = cell.BooleanCellValue;
+                                                    break;
+                                                case CellType.Formula:
+                                                    //公式取其缓存的计算结果
+                                                    if (cell.CachedFormulaResultType == CellType.Numeric)
+                                                        dataRow[j - offset] = cell.NumericCellValue;
+                                                    else if (cell.CachedFormulaResultType == CellType.Boolean)
+                                                        dataRow[j - offset] = cell.BooleanCellValue;
+                                                    else if (cell.CachedFormulaResultType == CellType.String)
+                                                        dataRow[j - offset] = cell.StringCellValue;
                                                     break;
                                             }
                                         }
@@ -123,8 +131,9 @@ namespace Raltador.Classroom.DAL.Util
                 }
                 return dataTable;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Debuger.Print(ex.Message + "\r\n" + ex.StackTrace);
                 if (fs != null)
                 {
                     fs.Close();
@@ -168,7 +177,7 @@ namespace Raltador.Classroom.DAL.Util
                     }
 
                     //将excel 的 workbook 写到file中
-                    using (fs = File.OpenWrite(filePath))
+                    using (fs = File.Create(filePath))
                     {
                         workbook.Write(fs);
                     }
@@ -180,6 +189,7 @@ namespace Raltador.Classroom.DAL.Util
                 {
                     fs.Close();
                 }
+                throw;
             }           
         }
     }
