@@ -279,16 +279,20 @@ namespace Raltador.Classroom.Tests
             Func<string, int, Bank> bank = (name, questions) => new Bank { Name = _tag + name, Type = "KTLX", child = new Child { DataList = Enumerable.Range(0, questions)
                 .Select(i => new Item { Name = "q" + name, Type = "判断题", JudgmentTrue = true, Point = 5, Sort = 1 }).ToList() } };
             var upload = new UploadModel { ShoolId = _tag, gradeId = "g", subjectId = "s", useroid = _tag, json = new JsonModel { DataList = new List<Bank> { bank("A", 0), bank("B", 1), bank("C", 1) } } };
+            var broken = new UploadModel { ShoolId = _tag, gradeId = "g", subjectId = "s", useroid = _tag, json = new JsonModel { DataList = new List<Bank> { new Bank { Name = _tag + "D", Type = "KTLX" } } } };
             string url = $"http://127.0.0.1:{FreePort()}/";
             var server = new HttpListener();
             server.Prefixes.Add(url);
             server.Start();
             new Thread(() =>
             {
-                HttpListenerContext context = server.GetContext();
-                byte[] body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(upload));
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
+                foreach (UploadModel served in new[] { upload, broken })
+                {
+                    HttpListenerContext context = server.GetContext();
+                    byte[] body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(served));
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
             }) { IsBackground = true }.Start();
             try
             {
@@ -302,6 +306,15 @@ namespace Raltador.Classroom.Tests
                 Assert.Equal(new[] { ("qB", _tag + "B"), ("qC", _tag + "C") }, questions.Select(q => (q.Name, q.QuestionBank.Name)).OrderBy(q => q.Item1));
                 DbQuestion question = questions[0];
                 Assert.Equal((true, 5m, "s"), (question.JudgmentTrue, question.Point, question.QuestionBank.SubJectId));
+
+                // an import failing midway (a bank without its question list) keeps the banks it would replace
+                Assert.True(Post<bool>("biz/uploadquestionbank", url + "broken.json"));
+                for (int i = 0; i < 20 && questions.Count == 2; i++)
+                {
+                    Thread.Sleep(100);
+                    questions = new QuestionDAL().GetBySQL("t_db_question.QuestionBank In (Select Id From db_questionbank Where CreateUser = @user)", true, _tag);
+                }
+                Assert.Equal(2, questions.Count);
             }
             finally
             {

@@ -33,6 +33,8 @@ namespace Raltador.Classroom.DAL.Db
                     //解析Json成指定的对象
                     string json1 = System.IO.File.ReadAllText(Environment.CurrentDirectory + "/" + Savefilename);
                     UploadModel uploadM = JsonConvert.DeserializeObject<UploadModel>(json1);
+                    //旧题库的删除与新题库的导入同在一个事务中，中途失败则全部回滚
+                    _dbh.TransactionBegin();
                     var bankstr = _dbh.GetBySQL<QuestionBank>(string.Format("CreateUser = '{0}' And SchoolId = '{1}' And GradeId = '{2}' And SubJectId = '{3}'", EscapeSql(uploadM.useroid), EscapeSql(uploadM.ShoolId), EscapeSql(uploadM.gradeId), EscapeSql(uploadM.subjectId)));
                     string bankids = string.Empty;
                     foreach (var item in bankstr)
@@ -103,10 +105,12 @@ namespace Raltador.Classroom.DAL.Db
                         }
                         System.Threading.Thread.Sleep(300);
                     }
+                    _dbh.TransactionCommit();
                 }
                 catch (Exception e1)
                 {
                     Debuger.Print(e1.Message+"\r\n"+e1.StackTrace);
+                    try { _dbh.TransactionRollBack(); } catch (Exception) { }
                 }
 
             }
@@ -137,10 +141,10 @@ namespace Raltador.Classroom.DAL.Db
             }
             try
             {
-                FileStream fs = new FileStream(tempFile, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
+                using FileStream fs = new FileStream(tempFile, FileMode.Append, FileAccess.Write, FileShare.ReadWrite);
                 HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
-                HttpWebResponse response = request.GetResponse() as HttpWebResponse;
-                System.IO.Stream stream = response.GetResponseStream();
+                using HttpWebResponse response = request.GetResponse() as HttpWebResponse;
+                using System.IO.Stream stream = response.GetResponseStream();
                 byte[] bs = new byte[1024];
                 int num1 = stream.Read(bs, 0, bs.Length);
                 while (num1 > 0)
