@@ -2,6 +2,7 @@ using Raltador.Classroom.DAL.Util;
 using Raltador.DBHelpers.Interfaces;
 using Raltador.DBHelpers.Models;
 using Raltador.DBHelpers.MySql;
+using Raltador.SOA.Bridge;
 using System;
 using System.Collections.Generic;
 
@@ -100,6 +101,8 @@ namespace Raltador.Classroom.DAL
         /// <returns></returns>
         public bool Deletes(List<string> keyValueList)
         {
+            //全部成功才提交，否则回滚
+            _dbh.TransactionBegin();
             try
             {
                 if (keyValueList.Count > 0)
@@ -112,6 +115,7 @@ namespace Raltador.Classroom.DAL
                         }
                         else
                         {
+                            _dbh.TransactionRollBack();
                             return false;
                         }
                     }
@@ -119,8 +123,11 @@ namespace Raltador.Classroom.DAL
             }
             catch (Exception ex)
             {
+                Debuger.Print(ex.Message + "\r\n" + ex.StackTrace);
+                _dbh.TransactionRollBack();
                 return false;
             }
+            _dbh.TransactionCommit();
             return true;
         }
 
@@ -141,6 +148,8 @@ namespace Raltador.Classroom.DAL
         /// <returns></returns>
         public virtual bool Updates(List<T> modelList)
         {
+            //全部成功才提交，否则回滚
+            _dbh.TransactionBegin();
             try
             {
                 if (modelList.Count > 0)
@@ -153,6 +162,7 @@ namespace Raltador.Classroom.DAL
                         }
                         else
                         {
+                            _dbh.TransactionRollBack();
                             return false;
                         }
                     }
@@ -160,8 +170,11 @@ namespace Raltador.Classroom.DAL
             }
             catch (Exception ex)
             {
+                Debuger.Print(ex.Message + "\r\n" + ex.StackTrace);
+                _dbh.TransactionRollBack();
                 return false;
             }
+            _dbh.TransactionCommit();
             return true;
         }
 

@@ -79,7 +79,7 @@ namespace Raltador.Classroom.DAL.Db
         public List<Class> GetClassByGradeAndUserId(int userId)
         {
             List<User> us =_dbh.GetBySQL<User>(string.Format("Id = '{0}'", userId));
-            string filter = string.Empty;
+            string filter = "1=2";
             if (us.Count != 0)
             {
                 if (us[0].Code == "admin")

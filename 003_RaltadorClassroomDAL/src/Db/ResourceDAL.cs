@@ -5,6 +5,7 @@ using System.Data;
 using Raltador.Classroom.Model.Biz;
 using Raltador.Classroom.DAL.Transfer_;
 using Raltador.Classroom.DAL.Util;
+using Raltador.SOA.Bridge;
 
 namespace Raltador.Classroom.DAL.Db
 {
@@ -45,8 +46,9 @@ namespace Raltador.Classroom.DAL.Db
                 }
                 result = _dbh.Insert<Resource>(resource);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Debuger.Print(ex.Message + "\r\n" + ex.StackTrace);
                 return false;
             }
             
@@ -65,8 +67,9 @@ namespace Raltador.Classroom.DAL.Db
                 resource.EditTime = DateTime.Now;
                 result = _dbh.Update<Resource>(resource);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Debuger.Print(ex.Message + "\r\n" + ex.StackTrace);
                 return false;
             }
             

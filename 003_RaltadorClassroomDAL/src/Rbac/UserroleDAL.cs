@@ -9,6 +9,8 @@ namespace Raltador.Classroom.DAL.Rbac
         public Transfer_.Bool UpdateUserRole(int id, List<int> roleList)
         {
             Transfer_.Bool data = new Transfer_.Bool();
+            //删除与重新添加同在一个事务中
+            _dbh.TransactionBegin();
             try
             {
                 _dbh.ExecuteNonQuery(string.Format("Delete From rbac_userrole Where User = '{0}'", id));
@@ -28,6 +30,7 @@ namespace Raltador.Classroom.DAL.Rbac
                 data.Result = false;
                 data.Message = "[ 发生异常 ]:" + e.Message + "\r\n" + e.StackTrace;
             }
+            if (data.Result) _dbh.TransactionCommit(); else _dbh.TransactionRollBack();
 
             return data;
         }
