@@ -58,8 +58,8 @@ namespace Raltador.Classroom.Tests
         }
 
         /// <summary>
-        /// Commands that find their new row again by its NOW() second need the insert to fall in
-        /// the second the program read.
+        /// Keeps the posts that follow in one second: biz/sendclasswork finds its new row again by
+        /// the second it read, and the cases for commands that once did so put two rows in one second.
         /// </summary>
         private static void EarlyInSecond()
         {
@@ -214,6 +214,7 @@ namespace Raltador.Classroom.Tests
 
             EarlyInSecond();
             Classwork work = Post<Classwork>("biz/addclassworkandreturn", new Classwork { Class = cls, Name = _tag, CreateUser = _tag, Type = "CLASSROOM" });
+            Assert.Equal("board", Post<Classwork>("biz/addclassworkandreturn", new Classwork { Class = cls, Name = "board", CreateUser = _tag, Type = "BLACKBOARD" }).Name);
             Assert.True(Post<bool>("biz/addquestion", cls.Id, new Raltador.Classroom.SOA.Question { ClassWorkId = work.Id, Type = "SELECT" }));
             Assert.True(Post<AndroidMemory>("biz/getmemory", mac).IsAnswer);
             Assert.True(Post<bool>("biz/addanswer", cls.Id, new ClassAnswer { ClassWorkId = work.Id, StudentId = student.Id, Mac = mac, Name = student.Name, Answer = "B" }));
@@ -243,22 +244,34 @@ namespace Raltador.Classroom.Tests
         public void ExcelSheetRowsBecomeStudents()
         {
             Class cls = NewClass();
-            var book = new XSSFWorkbook();
-            var sheet = book.CreateSheet();
-            string[][] rows = { new[] { "姓名", "性别", "卡号" }, new[] { "张三", "男", "01" }, new[] { "李四", "女", "02" } };
-            for (int i = 0; i < rows.Length; i++)
+            Func<int, object[][], string> excel = (column, rows) =>
             {
-                var row = sheet.CreateRow(i);
-                for (int j = 0; j < 3; j++)
-                    row.CreateCell(j).SetCellValue(rows[i][j]);
-            }
-            var excel = new MemoryStream();
-            book.Write(excel);
+                var book = new XSSFWorkbook();
+                var sheet = book.CreateSheet();
+                for (int i = 0; i < rows.Length; i++)
+                {
+                    var row = sheet.CreateRow(i);
+                    for (int j = 0; j < rows[i].Length; j++)
+                    {
+                        var cell = row.CreateCell(column + j);
+                        if (rows[i][j] is bool flag) cell.SetCellValue(flag);
+                        else if (((string)rows[i][j]).StartsWith("=")) cell.SetCellFormula(((string)rows[i][j]).Substring(1));
+                        else cell.SetCellValue((string)rows[i][j]);
+                    }
+                }
+                XSSFFormulaEvaluator.EvaluateAllFormulaCells(book);
+                var stream = new MemoryStream();
+                book.Write(stream);
+                return Convert.ToBase64String(stream.ToArray());
+            };
+            object[] header = { "姓名", "性别", "卡号" };
             Directory.CreateDirectory("temp");
 
-            Assert.True(Post<Bool>("db/addstudentexcel", cls.Id, Convert.ToBase64String(excel.ToArray())).Result);
+            Assert.True(Post<Bool>("db/addstudentexcel", cls.Id, excel(0, new[] { header, new object[] { "张三", "男", "01" }, new object[] { "李四", "女", "02" } })).Result);
+            // a sheet from column B, a card number by formula and one true/false cell
+            Assert.True(Post<Bool>("db/addstudentexcel", cls.Id, excel(1, new[] { header, new object[] { "王五", "男", "=1000+3" }, new object[] { "赵六", "女", true } })).Result);
             List<Studend> students = Post<DataResult<Studend>>("db/getstudent", 10, 1, cls.Id, null).DataList;
-            Assert.Equal(new[] { "张三男01", "李四女02" }, students.OrderBy(s => s.IcCardNo).Select(s => s.Name + s.Sex + s.IcCardNo));
+            Assert.Equal(new[] { "张三男01", "李四女02", "王五男1003", "赵六女True" }, students.OrderBy(s => s.Id).Select(s => s.Name + s.Sex + s.IcCardNo));
         }
 
         [Fact]
@@ -267,16 +280,20 @@ namespace Raltador.Classroom.Tests
             Func<string, int, Bank> bank = (name, questions) => new Bank { Name = _tag + name, Type = "KTLX", child = new Child { DataList = Enumerable.Range(0, questions)
                 .Select(i => new Item { Name = "q" + name, Type = "判断题", JudgmentTrue = true, Point = 5, Sort = 1 }).ToList() } };
             var upload = new UploadModel { ShoolId = _tag, gradeId = "g", subjectId = "s", useroid = _tag, json = new JsonModel { DataList = new List<Bank> { bank("A", 0), bank("B", 1), bank("C", 1) } } };
+            var broken = new UploadModel { ShoolId = _tag, gradeId = "g", subjectId = "s", useroid = _tag, json = new JsonModel { DataList = new List<Bank> { new Bank { Name = _tag + "D", Type = "KTLX" } } } };
             string url = $"http://127.0.0.1:{FreePort()}/";
             var server = new HttpListener();
             server.Prefixes.Add(url);
             server.Start();
             new Thread(() =>
             {
-                HttpListenerContext context = server.GetContext();
-                byte[] body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(upload));
-                context.Response.OutputStream.Write(body, 0, body.Length);
-                context.Response.Close();
+                foreach (UploadModel served in new[] { upload, broken })
+                {
+                    HttpListenerContext context = server.GetContext();
+                    byte[] body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(served));
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }
             }) { IsBackground = true }.Start();
             try
             {
@@ -290,6 +307,15 @@ namespace Raltador.Classroom.Tests
                 Assert.Equal(new[] { ("qB", _tag + "B"), ("qC", _tag + "C") }, questions.Select(q => (q.Name, q.QuestionBank.Name)).OrderBy(q => q.Item1));
                 DbQuestion question = questions[0];
                 Assert.Equal((true, 5m, "s"), (question.JudgmentTrue, question.Point, question.QuestionBank.SubJectId));
+
+                // an import failing midway (a bank without its question list) keeps the banks it would replace
+                Assert.True(Post<bool>("biz/uploadquestionbank", url + "broken.json"));
+                for (int i = 0; i < 20 && questions.Count == 2; i++)
+                {
+                    Thread.Sleep(100);
+                    questions = new QuestionDAL().GetBySQL("t_db_question.QuestionBank In (Select Id From db_questionbank Where CreateUser = @user)", true, _tag);
+                }
+                Assert.Equal(2, questions.Count);
             }
             finally
             {

@@ -57,7 +57,7 @@ namespace Raltador.Classroom.DAL.Biz
             bool flag = _dbh.Insert<Classwork>(classwork);
             if (flag)
             {
-                List<Classwork> list = _dbh.GetBySQL<Classwork>(string.Format("Class = '{0}' And CreateTime = '{1}'", classwork.Class.Id , time.ToString("yyyy-MM-dd HH:mm:ss")));
+                List<Classwork> list = _dbh.GetBySQL<Classwork>("Id = @Id", classwork.Id);
                 if (list.Count != 0)
                 {
                     Classwork item = list[0];
@@ -90,8 +90,7 @@ namespace Raltador.Classroom.DAL.Biz
                 bool flag = _dbh.Insert<Classwork>(classwork);
                 if (flag)
                 {
-                    List<Classwork> list = _dbh.GetBySQL<Classwork>(string.Format("Class = '{0}' And CreateTime = '{1}'",
-                        classwork.Class.Id, time.ToString("yyyy-MM-dd HH:mm:ss")));
+                    List<Classwork> list = _dbh.GetBySQL<Classwork>("Id = @Id", classwork.Id);
                     if (list.Count != 0)
                     {
                         Classwork classworkitem = list[0];
@@ -1107,7 +1106,7 @@ Order By t1.CreateTime Desc";
                                     }
                                 }
                                 data.RePoint = double.Parse(thisget.ToString());
-                                data.ReRate = (double.Parse(thisget.ToString()) / double.Parse(thisre.ToString()) * 100).ToString("0.00") + "%";
+                                data.ReRate = thisre == 0 ? "0.00%" : (double.Parse(thisget.ToString()) / double.Parse(thisre.ToString()) * 100).ToString("0.00") + "%";
                             }
                             data.PathCount = pathnumber;
                             data.QuestionCount = questions.Count;
@@ -1228,7 +1227,6 @@ Order By t1.CreateTime Desc";
                         resource.ResourcePath = FileUtil.UploadFile(resource.ResourceBase64, resource.ResourcePath);
 
                     DateTime time = DateTime.Now;
-                    string timest = time.ToString("yyyy-MM-dd HH:mm:ss");
                     
                     resource.CreateTime = time;
                     bool result = _dbh.Insert<Resource>(resource);
@@ -1240,7 +1238,7 @@ Order By t1.CreateTime Desc";
                     }
                     else
                     {
-                        List<Resource> resultlist = _dbh.GetBySQL<Resource>(string.Format("CreateTime = '{0}' And Studend = '{1}'", timest, studentId));
+                        List<Resource> resultlist = _dbh.GetBySQL<Resource>("Id = @Id", resource.Id);
                         dataResult.Result = true;
                         if (resultlist != null && resultlist.Count != 0)
                             dataResult.Message = resultlist[0].Id.ToString();
@@ -1253,6 +1251,12 @@ Order By t1.CreateTime Desc";
                     List<Resource> resultlist = _dbh.GetBySQL<Resource>(string.Format("Id ='{0}'", resource.Id));
                     if (resultlist != null && resultlist.Count != 0)
                     {
+                        if (resultlist[0].Studend == null || resultlist[0].Studend.Id != studentId)
+                        {
+                            dataResult.Result = false;
+                            dataResult.Message = "编辑失败,此答案不属于此学生";
+                            return dataResult;
+                        }
                         if (resultlist[0].EditTime != null)
                         {
                             dataResult.Result = false;
@@ -1306,7 +1310,7 @@ Order By t1.CreateTime Desc";
                 }
                 resource.Studend = new Studend() { Id = studentId };
                 List<Resource> resultlist = _dbh.GetBySQL<Resource>(string.Format("Id ='{0}'", resource.Id));
-                if (resultlist != null && resultlist.Count != 0)
+                if (resultlist != null && resultlist.Count != 0 && resultlist[0].Studend != null && resultlist[0].Studend.Id == studentId)
                 {
                     resultlist[0].ReAnswer = resource.ReAnswer;
                     resultlist[0].ReJudge = resource.ReJudge;
