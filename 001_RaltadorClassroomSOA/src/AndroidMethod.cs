@@ -549,7 +549,7 @@ namespace Raltador.Classroom.SOA
             bool flag = dal.Add(classwork);
             if (flag)
             {
-                List<Classwork> classworkList = dal.GetBySQL(String.Format("Class = '{0}' And CreateTime = '{1}'",classId,now.ToString("yyyy-MM-dd HH:mm:ss")));
+                List<Classwork> classworkList = dal.GetBySQL("Id = @Id", classwork.Id);
                 if (classworkList.Count > 0)
                 {
                     AndroidGlobal.ClassWorkList.Remove(finded); //新作业替换课堂上仍开着的作业

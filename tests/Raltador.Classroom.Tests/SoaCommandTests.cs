@@ -58,8 +58,8 @@ namespace Raltador.Classroom.Tests
         }
 
         /// <summary>
-        /// Keeps the posts that follow in one second: biz/sendclasswork finds its new row again by
-        /// the second it read, and the cases for commands that once did so put two rows in one second.
+        /// Keeps the posts that follow in one second: the cases for commands that once found their
+        /// new row again by the second they read put two rows in one second.
         /// </summary>
         private static void EarlyInSecond()
         {
@@ -195,8 +195,9 @@ namespace Raltador.Classroom.Tests
             Class cls = NewClass();
             EarlyInSecond();
             Assert.True(Post<bool>("biz/sendclasswork", cls.Id, new Classwork { Class = cls, Name = _tag, CreateUser = _tag, Type = "CLASSROOM" }));
+            Assert.True(Post<bool>("biz/sendclasswork", cls.Id, new Classwork { Class = cls, Name = _tag + "2", CreateUser = _tag, Type = "CLASSROOM" }));
             Classwork sent = Post<Classwork>("biz/getclasswork", cls.Id);
-            Assert.Equal(_tag, sent.Name);
+            Assert.Equal(_tag + "2", sent.Name);
 
             Assert.True(Post<bool>("biz/closeclasswork", cls.Id));
             Assert.Null(Post<Classwork>("biz/getclasswork", cls.Id));
