@@ -255,7 +255,7 @@ namespace Raltador.DBHelpers.MySql
                 conn.Open();
             try
             {
-                MySqlCommand cmd = new MySqlCommand("SELECT * FROM " + tableName + " WHERE 1=2", conn);
+                MySqlCommand cmd = new MySqlCommand("SELECT * FROM `" + tableName + "` WHERE 1=2", conn);
                 MySqlDataAdapter myda = new MySqlDataAdapter(cmd);
                 myda.MissingSchemaAction = MissingSchemaAction.AddWithKey;
                 myda.Fill(dt);//这里将创建数据表dt的架构

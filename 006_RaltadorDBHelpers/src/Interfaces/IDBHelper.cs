@@ -1102,7 +1102,7 @@ namespace Raltador.DBHelpers.Interfaces
             // The WHERE clause binds the key through a parameter named after the key field. That
             // only works if GetParaemters produced a parameter with that name, meaning the key
             // property is named exactly like the key field.
-            string sql = string.Format("Update {0} SET {1} WHERE " + this._leftParentheses + "{2}" + this._rightParentheses + " = " + this._parameterSymbol + "{2}", tableName, strValue, GetKeyFieldName<T>());
+            string sql = string.Format("Update " + this._leftParentheses + "{0}" + this._rightParentheses + " SET {1} WHERE " + this._leftParentheses + "{2}" + this._rightParentheses + " = " + this._parameterSymbol + "{2}", tableName, strValue, GetKeyFieldName<T>());
             //替换SQL中的参数为实体类中的值
             List<Models.Parameter> listValue = GetParaemters<T>(entity, true);
             try
