@@ -432,15 +432,18 @@ namespace Raltador.DBHelpers.Interfaces
                     }
                 }
 
+                // The parameter is named after the column, as GetFieldNames names its marker.
+                string name = (fieldInfo == null || string.IsNullOrEmpty(fieldInfo.Name)) ? property.Name : fieldInfo.Name;
+
                 // byte[] values are typed as Binary explicitly, so providers do not infer a string
                 // or other type.
                 if (property.PropertyType == typeof(byte[]))
                 {
-                    listValue.Add(new Models.Parameter(this._parameterSymbol + property.Name.ToString(), value, System.Data.DbType.Binary));
+                    listValue.Add(new Models.Parameter(this._parameterSymbol + name, value, System.Data.DbType.Binary));
                     continue;
                 }
 
-                listValue.Add(new Models.Parameter(this._parameterSymbol + property.Name.ToString(), value));
+                listValue.Add(new Models.Parameter(this._parameterSymbol + name, value));
             }
 
             SortReverser<Models.Parameter> sort = new SortReverser<Models.Parameter>(typeof(Models.Parameter), "Name", SortReverserInfo.Direction.ASC);
@@ -746,10 +749,8 @@ namespace Raltador.DBHelpers.Interfaces
             try
             {
                 DataTable dt = ExecuteAsDataTable(commandText, false, parameters);
-                // The table name is passed as the entity name so that columns are read through
-                // their generated aliases. A hand-written query must therefore use those same
-                // aliases, and the alias map must already have been filled by a generated SELECT.
-                return DataTableToEntity<T>(dt, this.GetTableName<T>(), false);
+                // With no entity name, columns are matched directly by property name.
+                return DataTableToEntity<T>(dt, null, false);
             }
             catch (Exception ex)
             {
@@ -1101,7 +1102,7 @@ namespace Raltador.DBHelpers.Interfaces
             strValue = strValue.Substring(0, strValue.Length - 1);
             // The WHERE clause binds the key through a parameter named after the key field. That
             // only works if GetParaemters produced a parameter with that name, meaning the key
-            // property is named exactly like the key field.
+            // property or its FieldInfo Name is named exactly like the key field.
             string sql = string.Format("Update " + this._leftParentheses + "{0}" + this._rightParentheses + " SET {1} WHERE " + this._leftParentheses + "{2}" + this._rightParentheses + " = " + this._parameterSymbol + "{2}", tableName, strValue, GetKeyFieldName<T>());
             //替换SQL中的参数为实体类中的值
             List<Models.Parameter> listValue = GetParaemters<T>(entity, true);
