@@ -26,7 +26,7 @@ namespace Raltador.DBHelpers.MySql
 
         #region==============属性
 
-        private static string _connStr = null;
+        private string _connStr = null;
 
         private static object _connectionLock = new object();
 
@@ -91,23 +91,28 @@ namespace Raltador.DBHelpers.MySql
             if (_sqlTran == null)
             {
                 conn.Open();
-                //命令
-                MySqlCommand cmd = new MySqlCommand(sqlCommand, conn);
+                try
+                {
+                    //命令
+                    MySqlCommand cmd = new MySqlCommand(sqlCommand, conn);
 
-                cmd.CommandTimeout = 80000;
-                //设置存储过程
-                if (isStoredProcedure) cmd.CommandType = CommandType.StoredProcedure;
-                //添加参数
-                AddParameter(cmd, parameters);
+                    cmd.CommandTimeout = 80000;
+                    //设置存储过程
+                    if (isStoredProcedure) cmd.CommandType = CommandType.StoredProcedure;
+                    //添加参数
+                    AddParameter(cmd, parameters);
 
-                //适配器
-                MySqlDataAdapter adapter = new MySqlDataAdapter(cmd);
+                    //适配器
+                    MySqlDataAdapter adapter = new MySqlDataAdapter(cmd);
 
-                adapter.Fill(dataTable);
-                adapter.Dispose();
-
-                conn.Close();
-                conn.Dispose();
+                    adapter.Fill(dataTable);
+                    adapter.Dispose();
+                }
+                finally
+                {
+                    conn.Close();
+                    conn.Dispose();
+                }
 
                 return dataTable;
 
@@ -193,15 +198,19 @@ namespace Raltador.DBHelpers.MySql
             {
                 object obj = null;
                 conn.Open();
+                try
+                {
+                    MySqlCommand cmd = new MySqlCommand(commandText, conn);
 
-                MySqlCommand cmd = new MySqlCommand(commandText, conn);
+                    AddParameter(cmd, parameters);
 
-                AddParameter(cmd, parameters);
-
-                obj = cmd.ExecuteScalar();
-
-                conn.Close();
-                conn.Dispose();
+                    obj = cmd.ExecuteScalar();
+                }
+                finally
+                {
+                    conn.Close();
+                    conn.Dispose();
+                }
                 return obj;
             }
             else
@@ -343,7 +352,7 @@ namespace Raltador.DBHelpers.MySql
             }
             catch (Exception)
             {
-                //do nothing
+                throw;
             }
             finally
             {
