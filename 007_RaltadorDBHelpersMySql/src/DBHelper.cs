@@ -153,15 +153,20 @@ namespace Raltador.DBHelpers.MySql
             {
                 int i = 0;
                 conn.Open();
-                MySqlCommand cmd = new MySqlCommand(commandText, conn);
+                try
+                {
+                    MySqlCommand cmd = new MySqlCommand(commandText, conn);
 
-                AddParameter(cmd, parameters);
+                    AddParameter(cmd, parameters);
 
-                i = cmd.ExecuteNonQuery();
-                LastInsertedId = cmd.LastInsertedId;
-
-                conn.Close();
-                conn.Dispose();
+                    i = cmd.ExecuteNonQuery();
+                    LastInsertedId = cmd.LastInsertedId;
+                }
+                finally
+                {
+                    conn.Close();
+                    conn.Dispose();
+                }
 
                 return i;
 
