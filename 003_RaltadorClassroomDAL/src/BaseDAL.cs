@@ -49,7 +49,8 @@ namespace Raltador.Classroom.DAL
         {
             string sql = "Select Count(*) From " + TableName + " Where " + SqlWhere;
 
-            return _dbh.ExecuteScalar(sql, parameters) == null ? "0" : _dbh.ExecuteScalar(sql, parameters).ToString();
+            object count = _dbh.ExecuteScalar(sql, parameters);
+            return count == null ? "0" : count.ToString();
         }
         /// <summary>
         /// 插入数据
