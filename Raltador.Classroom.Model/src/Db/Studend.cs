@@ -97,7 +97,7 @@ namespace Raltador.Classroom.Model.Db
         /// </summary>
         public static List<Studend> ToList(DataTable dt)
         {
-            List<Studend> st = new List<Studend>();
+            List<Studend> students = new List<Studend>();
             foreach (DataRow dr in dt.Rows)
             {
                 Studend model = new Studend();
@@ -115,9 +115,9 @@ namespace Raltador.Classroom.Model.Db
                 model.OriginalId = dr["OriginalId"] == DBNull.Value ? null : (string)dr["OriginalId"];
                 // Selected and Pinyin are not read from the row and keep their defaults, false and
                 // null.
-                st.Add(model);
+                students.Add(model);
             }
-            return st;
+            return students;
         }
     }
 }
