@@ -76,7 +76,7 @@ namespace Raltador.Classroom.DAL
         /// </summary>
         public bool UpdateSchool()
         {
-            var schools = Items<External.AllSchool.SchoolOrigianl>("school/list");
+            var schools = Items<External.AllSchool.SchoolOriginal>("school/list");
             if (schools == null) return false;
             foreach (var item in schools)
             {

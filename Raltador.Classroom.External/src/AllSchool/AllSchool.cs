@@ -9,14 +9,13 @@ namespace Raltador.Classroom.External.AllSchool
     {
         public string retCode { get; set; }
         public string retMsg { get; set; }
-        public List<SchoolOrigianl> result { get; set; }
+        public List<SchoolOriginal> result { get; set; }
     }
 
     /// <summary>
-    /// One school record; the type name is bound by property, so its spelling does not matter on
-    /// the wire.
+    /// One school record.
     /// </summary>
-    public class SchoolOrigianl
+    public class SchoolOriginal
     {
         public string address { get; set; }
         public string description { get; set; }
