@@ -219,7 +219,7 @@ namespace Raltador.Classroom.SOA
         /// <summary>
         /// 获取课堂截屏
         /// </summary>
-        public byte[] GetclassImage(int classid)
+        public byte[] GetClassImage(int classid)
         {
             AndroidClassScreen finded = AndroidGlobal.ClassScreenList.Find(e => e.Class == classid);
             if (finded != null)
@@ -281,8 +281,8 @@ namespace Raltador.Classroom.SOA
                     res.Judge = answer.Answer == "对" ? true :false;
                 }
 
-                bool flag = new ResourceDAL().AddResource(res);
-                if (flag)
+                bool added = new ResourceDAL().AddResource(res);
+                if (added)
                 {
                     finded.AnswerList.Add(answer);
                     return true;
@@ -344,8 +344,8 @@ namespace Raltador.Classroom.SOA
                 res.Studend = new Studend() { Id = stuId };
                 res.ResourcePath = imagepath;
                 res.ResourceBase64 = imageBase64;
-                bool flag = new ResourceDAL().AddResource(res);
-                if (flag)
+                bool added = new ResourceDAL().AddResource(res);
+                if (added)
                 {
                     anfinded.IsClasswork = false;
                     return true;
@@ -384,14 +384,14 @@ namespace Raltador.Classroom.SOA
             else
             {
                 finded.IsQuickAnswer = false;
-                AndroidClassQuickAnswer list = AndroidGlobal.ClassQuickAnswerList.Find(e => e.Class == finded.ClassId);
-                if (list == null)
+                AndroidClassQuickAnswer quickAnswer = AndroidGlobal.ClassQuickAnswerList.Find(e => e.Class == finded.ClassId);
+                if (quickAnswer == null)
                 {
                     return false;
                 }
                 else
                 {
-                    list.StudentList.Add(finded.Name);
+                    quickAnswer.StudentList.Add(finded.Name);
                     return true;
                 }
             }
@@ -544,10 +544,9 @@ namespace Raltador.Classroom.SOA
         {
             AndroidClassWork finded = AndroidGlobal.ClassWorkList.Find(e => e.Class == classId);
             ClassworkDAL dal = new ClassworkDAL();
-            DateTime now = DateTime.Now;
-            classwork.CreateTime = now;
-            bool flag = dal.Add(classwork);
-            if (flag)
+            classwork.CreateTime = DateTime.Now;
+            bool added = dal.Add(classwork);
+            if (added)
             {
                 List<Classwork> classworkList = dal.GetBySQL("Id = @Id", classwork.Id);
                 if (classworkList.Count > 0)
@@ -576,8 +575,8 @@ namespace Raltador.Classroom.SOA
             if (finded != null)
             {
                 finded.Work.EndTime = DateTime.Now;
-                bool flag = new ClassworkDAL().Update(finded.Work);
-                if (flag)
+                bool updated = new ClassworkDAL().Update(finded.Work);
+                if (updated)
                 {
                     AndroidGlobal.ClassWorkList.Remove(finded);
                     List<AndroidMemory> findList = AndroidGlobal.MemoryList.FindAll(e => e.ClassId == classId);
@@ -609,8 +608,8 @@ namespace Raltador.Classroom.SOA
             {
                 model.IsQuickAnswer = true;
             }
-            AndroidClassQuickAnswer list = AndroidGlobal.ClassQuickAnswerList.Find(e => e.Class == classId);
-            if (list == null)
+            AndroidClassQuickAnswer quickAnswer = AndroidGlobal.ClassQuickAnswerList.Find(e => e.Class == classId);
+            if (quickAnswer == null)
             {
                 AndroidClassQuickAnswer model = new AndroidClassQuickAnswer();
                 model.Class = classId;
@@ -619,7 +618,7 @@ namespace Raltador.Classroom.SOA
             }
             else
             {
-                list.StudentList = new List<string>();
+                quickAnswer.StudentList = new List<string>();
             }
             return true;
         }
@@ -732,7 +731,7 @@ namespace Raltador.Classroom.SOA
         /// <summary>
         /// 点击视频图标
         /// </summary>
-        public bool OpenClassVieo(int classid)
+        public bool OpenClassVideo(int classid)
         {
             List<AndroidMemory> findList = AndroidGlobal.MemoryList.FindAll(e => e.ClassId == classid);
             if (findList == null || findList.Count == 0)
@@ -752,7 +751,7 @@ namespace Raltador.Classroom.SOA
         /// <summary>
         /// 关闭所有视频弹窗
         /// </summary>
-        public bool CloseClassVieo(int classid)
+        public bool CloseClassVideo(int classid)
         {
             List<AndroidMemory> findList = AndroidGlobal.MemoryList.FindAll(e => e.ClassId == classid);
             if (findList == null || findList.Count == 0)

@@ -55,11 +55,11 @@ namespace Raltador.Classroom.SOA
 
                 List<string> aryParm = FromJson<List<string>>(postData);
                 //去掉SOA头
-                String urlTrimSda = url.Substring(url.IndexOf("/", 14) + 1);
+                String urlTrimSoa = url.Substring(url.IndexOf("/", 14) + 1);
 
-                urlTrimSda = urlTrimSda.ToLower();
+                urlTrimSoa = urlTrimSoa.ToLower();
 
-                switch (urlTrimSda)
+                switch (urlTrimSoa)
                 {
                     #region ====== 不需要token的方法 ======
                     case "sys/nettest":     //返回客户端信息
@@ -279,8 +279,7 @@ namespace Raltador.Classroom.SOA
                     case "db/deletegroupstudent": //删除组内学生
                         return ToJson(new GroupstudendDAL().Deletes(FromJson<List<String>>(aryParm[0])));
                     case "db/getstudentbygroup": // 获取组内学生
-                        List<Groupstudend> groupstudString = new GroupstudendDAL().GetBySQL(String.Format("t_db_groupstudend.ClassGroup = '{0}'", FromJson<int>(aryParm[0])), true);
-                        return ToJson(groupstudString);
+                        return ToJson(new GroupstudendDAL().GetBySQL(String.Format("t_db_groupstudend.ClassGroup = '{0}'", FromJson<int>(aryParm[0])), true));
                     case "db/getstudentgroupbysql": // 获取组内学生
                         return ToJson(new GroupstudendDAL().GetBySQL(FromJson<string>(aryParm[0])));
                     case "db/getresource":
@@ -383,9 +382,9 @@ namespace Raltador.Classroom.SOA
 
                     #region// Ext 同步模块
                     case "schooldataupdate/run":
-                        Thread updateRunThead = new Thread(new ThreadStart(new ExternalDAL(FromJson<String>(aryParm[0])).UpdateRun));
-                        updateRunThead.IsBackground = true;
-                        updateRunThead.Start();
+                        Thread updateRunThread = new Thread(new ThreadStart(new ExternalDAL(FromJson<String>(aryParm[0])).UpdateRun));
+                        updateRunThread.IsBackground = true;
+                        updateRunThread.Start();
                         return ToJson(null);
                     case "schooldataupdate/getstate":
                         return ToJson(new ExternalDAL(String.Empty).GetState());
@@ -468,9 +467,9 @@ namespace Raltador.Classroom.SOA
                     case "biz/closebroadcast":
                         lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().CloseBroadcastVideo(FromJson<int>(aryParm[0])));
                     case "biz/openclassvideo":
-                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().OpenClassVieo(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().OpenClassVideo(FromJson<int>(aryParm[0])));
                     case "biz/closeclassvideo":
-                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().CloseClassVieo(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().CloseClassVideo(FromJson<int>(aryParm[0])));
                     #endregion
 
                     #region 学生机接口
@@ -480,8 +479,8 @@ namespace Raltador.Classroom.SOA
                         List<Studend> studentList = new StudendDAL().GetBySQL("Mac = @mac", FromJson<string>(aryParm[0]));
                         if (studentList.Count != 0)
                         {
-                            List<Device> deviceLlist = new DeviceDAL().GetBySQL("Mac = @mac", FromJson<string>(aryParm[0]));
-                            if (deviceLlist.Count == 0)
+                            List<Device> deviceList = new DeviceDAL().GetBySQL("Mac = @mac", FromJson<string>(aryParm[0]));
+                            if (deviceList.Count == 0)
                             {
                                 Device device = new Device();
                                 device.Mac = FromJson<string>(aryParm[0]);
@@ -489,8 +488,8 @@ namespace Raltador.Classroom.SOA
                             }
                             else
                             {
-                                deviceLlist[0].Mac = FromJson<string>(aryParm[0]);
-                                new DeviceDAL().Update(deviceLlist[0]);
+                                deviceList[0].Mac = FromJson<string>(aryParm[0]);
+                                new DeviceDAL().Update(deviceList[0]);
                             }
                             studentList[0].Class = new ClassDAL().GetBySQL(String.Format("t_db_class.Id ='{0}'", studentList[0].Class.Id), true)[0];
                             studentList[0].Class.Grade.School = new SchoolDAL().GetBySQL(String.Format("Id ='{0}'", studentList[0].Class.Grade.School.Id))[0];
@@ -511,7 +510,7 @@ namespace Raltador.Classroom.SOA
                     case "biz/getmemory":
                         lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().FindMemory(FromJson<String>(aryParm[0])));
                     case "biz/getclassimage":
-                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().GetclassImage(FromJson<int>(aryParm[0])));
+                        lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().GetClassImage(FromJson<int>(aryParm[0])));
                     case "biz/closepraise":
                         lock (AndroidGlobal.SyncRoot) return ToJson(new AndroidMethod().ClosePraise(FromJson<String>(aryParm[0])));
                     case "biz/getquestion":
@@ -754,7 +753,7 @@ namespace Raltador.Classroom.SOA
                         return "线程:" + aryParm[0] + "完成";
                     #endregion
                     default:
-                        return "无效API:" + urlTrimSda;
+                        return "无效API:" + urlTrimSoa;
                 }
             }
             catch (Exception e)
