@@ -66,7 +66,7 @@ namespace Raltador.LogLibs
             // BaseDirectory usually ends in a separator, so joining with "\\Log\\" gives a doubled
             // separator, which Windows accepts.
             string fileDir = AppDomain.CurrentDomain.BaseDirectory;
-            string file = string.Empty;
+            string folder = string.Empty;
 
             /**
              * log按年份和月份存储
@@ -91,7 +91,7 @@ namespace Raltador.LogLibs
 
             // The folder path without its trailing separator, used to create the whole
             // year/month/day/category chain in one call.
-            file = fileDir.Substring(0, fileDir.Length - 1);
+            folder = fileDir.Substring(0, fileDir.Length - 1);
 
             //单独通过名字获取文件名称
             if (fileName == null || fileName == string.Empty)
@@ -111,7 +111,7 @@ namespace Raltador.LogLibs
             if (!result)
             {
                 //创建文件夹信息
-                Directory.CreateDirectory(file);
+                Directory.CreateDirectory(folder);
 
                 //创建文件对象信息 
                 using (FileStream stream = new FileStream(fileDir, FileMode.OpenOrCreate))
