@@ -21,7 +21,7 @@ namespace Raltador.SOA.Bridge
         /// <summary>
         /// 运行状态
         /// </summary>
-        private bool _isRuning = false;
+        private bool _isRunning = false;
         /// <summary> 
         /// 定时器执行时间
         /// 8位 * * * * * * * *
@@ -35,9 +35,9 @@ namespace Raltador.SOA.Bridge
         {
             // The loop keeps going until Stop clears this flag or Run throws; each pass sleeps
             // until the next whole second, so no second goes unchecked.
-            _isRuning = true;
+            _isRunning = true;
             DateTime lastRunTime = DateTime.Now;
-            while (_isRuning)
+            while (_isRunning)
             {
                 StopCompleted = false;
                 DateTime nowDateTime = DateTime.Now;
@@ -89,7 +89,7 @@ namespace Raltador.SOA.Bridge
                 }
                 Thread.Sleep(1000 - DateTime.Now.Millisecond);
             }
-            _isRuning = false;
+            _isRunning = false;
             // Set only after the loop exits, so a caller of Stop can poll this to know the loop
             // has ended.
             StopCompleted = true;
@@ -101,7 +101,7 @@ namespace Raltador.SOA.Bridge
         {
             // Takes effect only at the next loop check, which can come after a whole interval
             // sleep.
-            _isRuning = false;
+            _isRunning = false;
         }
 
         /// <summary>

@@ -45,29 +45,29 @@ namespace Raltador.SOA.Bridge.Models
                 return false;
 
             // The header is big-endian: bytes 0x01 0x2C give 300 bytes of body.
-            int num = (int)this.Buffer[0] * 256 + (int)this.Buffer[1];
+            int bodyLength = this.Buffer[0] * 256 + this.Buffer[1];
             // Two bytes cannot go above 65535, so this branch never resets the buffer.
-            if (num > 65535)
+            if (bodyLength > 65535)
             {
                 this.DataCount = 0;
                 return false;
             }
-            if (num + PackageBuffer.PackageHeaderLength > this.DataCount)
+            if (bodyLength + PackageBuffer.PackageHeaderLength > this.DataCount)
                 return false;
 
             // The count includes the two header bytes: a 300-byte body gives 302.
-            count = num + PackageBuffer.PackageHeaderLength;
+            count = bodyLength + PackageBuffer.PackageHeaderLength;
             return true;
         }
         public void ClearFirstPackage()
         {
             if (this.DataCount <= PackageBuffer.PackageHeaderLength) return;
-            int num = (int)this.Buffer[0] * 256 + (int)this.Buffer[1];
+            int bodyLength = this.Buffer[0] * 256 + this.Buffer[1];
             // When the length reaches the buffer size, DataCount goes to 0 and Clear then returns
             // at once without a copy.
-            if (num > 65535 || num >= this.Buffer.Length)
+            if (bodyLength > 65535 || bodyLength >= this.Buffer.Length)
                 this.DataCount = 0;
-            this.Clear(num + PackageBuffer.PackageHeaderLength);
+            this.Clear(bodyLength + PackageBuffer.PackageHeaderLength);
         }
         public void Clear()
         {
@@ -105,9 +105,9 @@ namespace Raltador.SOA.Bridge.Models
                 // Grows by twice the shortfall on top of the current size: a 1024-byte buffer that
                 // needs 100 more becomes 1224.
                 int size = this.Buffer.Length + needCount * 2;
-                byte[] buffer1 = new byte[size];
-                System.Buffer.BlockCopy(this.Buffer, 0, buffer1, 0, this.DataCount);
-                this.Buffer = buffer1;
+                byte[] newBuffer = new byte[size];
+                System.Buffer.BlockCopy(this.Buffer, 0, newBuffer, 0, this.DataCount);
+                this.Buffer = newBuffer;
             }
             if (addLengthHeader)
             {

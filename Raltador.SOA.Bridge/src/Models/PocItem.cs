@@ -48,11 +48,11 @@ namespace Raltador.SOA.Bridge.Models
         /// <param name="buffer"></param>
         /// <param name="offset"></param>
         /// <param name="count"></param>
-        /// <param name="addLengthHerader">是否添加长度头</param>
-        public void ParseSendBuffer(byte[] buffer, int offset, int count, bool addLengthHerader = false)
+        /// <param name="addLengthHeader">是否添加长度头</param>
+        public void ParseSendBuffer(byte[] buffer, int offset, int count, bool addLengthHeader = false)
         {
             // UserToken must be set before this is called, otherwise it throws.
-            this.UserToken.SendPackageBuffer.WriteBuffer(buffer, offset, count, addLengthHerader);
+            this.UserToken.SendPackageBuffer.WriteBuffer(buffer, offset, count, addLengthHeader);
         }
         /// <summary>
         /// 解析接收包
