@@ -105,7 +105,7 @@ namespace Raltador.DBHelpers.Interfaces
                     if (property.DeclaringType.IsClass && property.PropertyType.Module.Name != typeof(object).Module.Name)
                     {
                         string ctableName = GetTableName(property.PropertyType);
-                        string cKeyeName = GetKeyFieldName(ctableName);
+                        string cKeyName = GetKeyFieldName(ctableName);
                         string tempName = GetFieldsAsFields(property.PropertyType, "t_" + property.Name);
                         if (tempName != null)
                             SQLSelect += ("," + tempName);
@@ -113,7 +113,7 @@ namespace Raltador.DBHelpers.Interfaces
                         // used when recording the child's column aliases. The two must stay in
                         // step or DataTableToEntity cannot map the child columns.
                         SQLFrom += " LEFT JOIN " + this._leftParentheses + ctableName + this._rightParentheses + " t_" + property.Name + " ON t_" + tableName + "." + this._leftParentheses
-                                   + property.Name + this._rightParentheses + " = t_" + property.Name + "." + this._leftParentheses + cKeyeName + this._rightParentheses;
+                                   + property.Name + this._rightParentheses + " = t_" + property.Name + "." + this._leftParentheses + cKeyName + this._rightParentheses;
                     }
                 }
             }
@@ -144,7 +144,7 @@ namespace Raltador.DBHelpers.Interfaces
             return list;
         }
 
-        private void SetPropertity(object entity, string entityName, DataRow row, List<object> chiledEntityList)
+        private void SetProperty(object entity, string entityName, DataRow row, List<object> childEntityList)
         {
             Type entityType = entity.GetType();
             PropertyInfo[] pList = entityType.GetProperties();
@@ -204,23 +204,23 @@ namespace Raltador.DBHelpers.Interfaces
                     // GetConstructor otherwise returns null and Invoke fails.
                     object objValue = property.PropertyType.GetConstructor(new Type[0]).Invoke(null);
                     //吧对象推入到列表
-                    if (chiledEntityList != null)
-                        chiledEntityList.Add(objValue);
-                    Type chiledEntityType = objValue.GetType(); //子类的Type
+                    if (childEntityList != null)
+                        childEntityList.Add(objValue);
+                    Type childEntityType = objValue.GetType(); //子类的Type
                     // The child type must have a property named exactly like its table's key
                     // field. Otherwise this is null and the next comparison throws a
                     // NullReferenceException.
-                    PropertyInfo chiledEntityProperty = chiledEntityType.GetProperty(kName);//子类的主键信息
+                    PropertyInfo childEntityProperty = childEntityType.GetProperty(kName);//子类的主键信息
                     Type dataValueType = row[rowName].GetType();
 
                     // The match is exact, so an Int32 key property will not accept an Int64 column
                     // value. Nullable key properties are rejected too.
-                    if (chiledEntityProperty.PropertyType != dataValueType)
+                    if (childEntityProperty.PropertyType != dataValueType)
                     {
                         throw new Exception(entityType.FullName + "." + property.Name +
-                            "." + kName + " 属性是 " + chiledEntityProperty.PropertyType.FullName + " ，无法与数据库表 " + cName + " 字段 " + property.Name + " 类型 " + dataValueType.FullName + " 进行匹配。");
+                            "." + kName + " 属性是 " + childEntityProperty.PropertyType.FullName + " ，无法与数据库表 " + cName + " 字段 " + property.Name + " 类型 " + dataValueType.FullName + " 进行匹配。");
                     }
-                    chiledEntityProperty.SetValue(objValue, row[rowName], null);//设置子类主键值
+                    childEntityProperty.SetValue(objValue, row[rowName], null);//设置子类主键值
                     property.SetValue(entity, objValue, null);   //设置整个对象类的子类属性值
                 }
             }
@@ -266,7 +266,7 @@ namespace Raltador.DBHelpers.Interfaces
 
                 // If a key was already seen, the stored alias is reused. The same table prefix and
                 // property therefore always map to the same alias for the life of this instance,
-                // and SetPropertity depends on that to find its column.
+                // and SetProperty depends on that to find its column.
                 if (!this._sqlAsList.ContainsKey(key))
                     this._sqlAsList.Add(key, value);
 
@@ -290,7 +290,7 @@ namespace Raltador.DBHelpers.Interfaces
         internal List<T> DataTableToEntity<T>(DataTable dt, string entityName, bool getChildData) where T : class,new()
         {
             List<T> entityList = new List<T>();
-            List<object> chiledEntityList = new List<object>();
+            List<object> childEntityList = new List<object>();
             foreach (DataRow row in dt.Rows)
             {
                 try
@@ -299,7 +299,7 @@ namespace Raltador.DBHelpers.Interfaces
                     T entity = new T();
                     Type entityType = entity.GetType();
                     //通过反射设置当前类属性
-                    this.SetPropertity(entity, entityName, row, chiledEntityList);
+                    this.SetProperty(entity, entityName, row, childEntityList);
 
                     if (getChildData)
                     {
@@ -315,20 +315,20 @@ namespace Raltador.DBHelpers.Interfaces
                                 continue;
                             }
 
-                            // This test checks PropertyType.IsClass, while SetPropertity and
+                            // This test checks PropertyType.IsClass, while SetProperty and
                             // GetSelectCommand check DeclaringType.IsClass. The same property can
                             // therefore be judged a child in one place but not the other.
                             if (property.PropertyType.IsClass && property.PropertyType.Module.Name != typeof(object).Module.Name)
                             {
                                 object objValue = entityType.GetProperty(property.Name).GetValue(entity, null);
                                 if (objValue != null)
-                                    this.SetPropertity(objValue, property.Name, row, null);
+                                    this.SetProperty(objValue, property.Name, row, null);
                             }
                         }
                     }
                     // The child list is reset for each row, so it never carries objects from one
                     // row into the next.
-                    chiledEntityList.Clear();
+                    childEntityList.Clear();
                     entityList.Add(entity);
                 }
                 catch (Exception)
@@ -367,7 +367,7 @@ namespace Raltador.DBHelpers.Interfaces
         /// <param name="entity"></param>
         /// <param name="isUpdate">是否为更新操作</param>
         /// <returns></returns>
-        public List<Models.Parameter> GetParaemters<T>(T entity, bool isUpdate) where T : class, new()
+        public List<Models.Parameter> GetParameters<T>(T entity, bool isUpdate) where T : class, new()
         {
             List<Models.Parameter> listValue = new List<Models.Parameter>();
 
@@ -452,9 +452,9 @@ namespace Raltador.DBHelpers.Interfaces
             return listValue;
         }
 
-        public string GetFieldNames(List<PropertyInfo> propertieList, ExecuteType executeType, string prefix)
+        public string GetFieldNames(List<PropertyInfo> propertyList, ExecuteType executeType, string prefix)
         {
-            return GetFieldNames(propertieList, executeType, prefix, true);
+            return GetFieldNames(propertyList, executeType, prefix, true);
         }
 
         /// <summary>
@@ -463,14 +463,14 @@ namespace Raltador.DBHelpers.Interfaces
         /// marker, or the fixed Insert/UpdateValue expression when one is set. It throws on an
         /// empty property list and returns an empty string when every column is skipped.
         /// </summary>
-        public string GetFieldNames(List<PropertyInfo> propertieList, ExecuteType executeType, string prefix, bool addKeyParentheses)
+        public string GetFieldNames(List<PropertyInfo> propertyList, ExecuteType executeType, string prefix, bool addKeyParentheses)
         {
             string names = string.Empty;
 
-            if (propertieList.Count == 0)
+            if (propertyList.Count == 0)
                 throw new Exception("传入的类型不包含任何属性，解析终止");
 
-            foreach (PropertyInfo property in propertieList)
+            foreach (PropertyInfo property in propertyList)
             {
                 object[] fieldInfos = property.GetCustomAttributes(typeof(FieldInfoAttribute), true);
                 FieldInfoAttribute fieldInfo = fieldInfos.Length == 0 ? null : (FieldInfoAttribute)fieldInfos[0];
@@ -550,9 +550,9 @@ namespace Raltador.DBHelpers.Interfaces
             return GetKeyFieldName(tableName);
         }
 
-        public string GetFieldNames(List<PropertyInfo> propertieList, ExecuteType type)
+        public string GetFieldNames(List<PropertyInfo> propertyList, ExecuteType type)
         {
-            return GetFieldNames(propertieList, type, string.Empty, true);
+            return GetFieldNames(propertyList, type, string.Empty, true);
         }
 
         public string GetTableName(Type type)
@@ -599,7 +599,7 @@ namespace Raltador.DBHelpers.Interfaces
             return list;
         }
 
-        public List<T> ExexuteAsList<T>(string commandText, params Parameter[] parameters)
+        public List<T> ExecuteAsList<T>(string commandText, params Parameter[] parameters)
         {
             DataTable dataTable = ExecuteAsDataTable(commandText, parameters);
             List<T> list = new List<T>();
@@ -1034,21 +1034,21 @@ namespace Raltador.DBHelpers.Interfaces
             string tableName = this.GetTableName<T>();
             //按照字母顺序将列表中的字段进行排序
 
-            List<PropertyInfo> propertieList = new List<PropertyInfo>(typeof(T).GetProperties());
+            List<PropertyInfo> propertyList = new List<PropertyInfo>(typeof(T).GetProperties());
             // Properties are sorted by name so that the column list and the parameter list come
-            // out in the same order. GetParaemters sorts its parameters by name as well.
+            // out in the same order. GetParameters sorts its parameters by name as well.
             SortReverser<PropertyInfo> sort = new SortReverser<PropertyInfo>(typeof(PropertyInfo),
                 "Name", SortReverserInfo.Direction.ASC);
-            propertieList.Sort(sort);
+            propertyList.Sort(sort);
 
             //执行插入后的SQL语句组织
             //方式：INSERT INTO Rule_group([Description],[Link],[State],[Sort],[id],[Name]) VALUES (@Description,@Link,@State,@Sort,@id,@Name)
             string sql = string.Format("INSERT INTO " + this._leftParentheses + "{0}" + this._rightParentheses + "({1}) VALUES({2})",
                 tableName,
-                GetFieldNames(propertieList, ExecuteType.Insert), //见实体类转换为插入后的表达方式，Name
-                GetFieldNames(propertieList, ExecuteType.Insert, this._parameterSymbol, false));    //将字段转换为参数，@Name，@Decription
+                GetFieldNames(propertyList, ExecuteType.Insert), //见实体类转换为插入后的表达方式，Name
+                GetFieldNames(propertyList, ExecuteType.Insert, this._parameterSymbol, false));    //将字段转换为参数，@Name，@Decription
                                                                              //参数值由实体属性传入。
-            List<Models.Parameter> listValue = GetParaemters<T>(entity, false);
+            List<Models.Parameter> listValue = GetParameters<T>(entity, false);
 
             try
             {
@@ -1101,11 +1101,11 @@ namespace Raltador.DBHelpers.Interfaces
             // ArgumentOutOfRangeException.
             strValue = strValue.Substring(0, strValue.Length - 1);
             // The WHERE clause binds the key through a parameter named after the key field. That
-            // only works if GetParaemters produced a parameter with that name, meaning the key
+            // only works if GetParameters produced a parameter with that name, meaning the key
             // property or its FieldInfo Name is named exactly like the key field.
             string sql = string.Format("Update " + this._leftParentheses + "{0}" + this._rightParentheses + " SET {1} WHERE " + this._leftParentheses + "{2}" + this._rightParentheses + " = " + this._parameterSymbol + "{2}", tableName, strValue, GetKeyFieldName<T>());
             //替换SQL中的参数为实体类中的值
-            List<Models.Parameter> listValue = GetParaemters<T>(entity, true);
+            List<Models.Parameter> listValue = GetParameters<T>(entity, true);
             try
             {
                 return ExecuteNonQuery(sql, listValue.ToArray()) > 0;
@@ -1121,13 +1121,13 @@ namespace Raltador.DBHelpers.Interfaces
         public bool Delete<T>(object keyValue) where T : class, new()
         {
             string tableName = this.GetTableName<T>();
-            string KeyName = this.GetKeyFieldName<T>();
+            string keyName = this.GetKeyFieldName<T>();
             // The key column is not quoted here, unlike in Update, so a key name that is a
             // reserved word needs quoting by the database itself.
-            string sql = string.Format("DELETE FROM " + this._leftParentheses + "{0}" + this._rightParentheses + " WHERE {1} = " + this._parameterSymbol + "{1}", tableName, KeyName);
+            string sql = string.Format("DELETE FROM " + this._leftParentheses + "{0}" + this._rightParentheses + " WHERE {1} = " + this._parameterSymbol + "{1}", tableName, keyName);
             try
             {
-                return ExecuteNonQuery(sql, new Parameter[] { new Parameter(this._parameterSymbol + KeyName, keyValue) }) > 0;
+                return ExecuteNonQuery(sql, new Parameter[] { new Parameter(this._parameterSymbol + keyName, keyValue) }) > 0;
             }
             catch (Exception ex)
             {

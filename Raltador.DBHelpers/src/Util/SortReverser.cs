@@ -60,8 +60,7 @@ namespace Raltador.DBHelpers.Util
         }
         void Swap(ref object x, ref object y)
         {
-            object temp = null;
-            temp = x;
+            object temp = x;
             x = y;
             y = temp;
         }
