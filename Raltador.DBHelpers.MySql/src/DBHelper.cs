@@ -151,7 +151,7 @@ namespace Raltador.DBHelpers.MySql
 
             if (_sqlTran == null)
             {
-                int i = 0;
+                int affectedRows = 0;
                 conn.Open();
                 try
                 {
@@ -159,7 +159,7 @@ namespace Raltador.DBHelpers.MySql
 
                     AddParameter(cmd, parameters);
 
-                    i = cmd.ExecuteNonQuery();
+                    affectedRows = cmd.ExecuteNonQuery();
                     LastInsertedId = cmd.LastInsertedId;
                 }
                 finally
@@ -168,24 +168,24 @@ namespace Raltador.DBHelpers.MySql
                     conn.Dispose();
                 }
 
-                return i;
+                return affectedRows;
 
             }
             else
             {
-                int i = 0;
+                int affectedRows = 0;
                 MySqlCommand cmd = new MySqlCommand(commandText, _connTran);
 
                 cmd.Transaction = _sqlTran;
 
                 AddParameter(cmd, parameters);
 
-                i = cmd.ExecuteNonQuery();
+                affectedRows = cmd.ExecuteNonQuery();
                 LastInsertedId = cmd.LastInsertedId;
 
                 conn.Dispose();
 
-                return i;
+                return affectedRows;
 
             }
         }
@@ -270,9 +270,9 @@ namespace Raltador.DBHelpers.MySql
             try
             {
                 MySqlCommand cmd = new MySqlCommand("SELECT * FROM `" + tableName + "` WHERE 1=2", conn);
-                MySqlDataAdapter myda = new MySqlDataAdapter(cmd);
-                myda.MissingSchemaAction = MissingSchemaAction.AddWithKey;
-                myda.Fill(dt);//这里将创建数据表dt的架构
+                MySqlDataAdapter adapter = new MySqlDataAdapter(cmd);
+                adapter.MissingSchemaAction = MissingSchemaAction.AddWithKey;
+                adapter.Fill(dt);//这里将创建数据表dt的架构
             }
             catch (Exception ex)
             {
@@ -284,14 +284,11 @@ namespace Raltador.DBHelpers.MySql
                 conn.Dispose();
             }
 
-            string keyName = null;
             DataColumn[] columns = dt.PrimaryKey;
             if (columns.Length == 0)
                 throw new Exception("未在表 " + tableName + " 中找到主键，请确认该表是否有主键？");
 
-            keyName = columns[0].ColumnName;
-
-            return keyName;
+            return columns[0].ColumnName;
 
         }
         #endregion
@@ -404,10 +401,10 @@ namespace Raltador.DBHelpers.MySql
                 foreach (var item in pis)
                 {
                     object[] attribs = item.GetCustomAttributes(typeof(FieldInfoAttribute), true);
-                    FieldInfoAttribute attr1 = attribs.Length == 0 ? null : (FieldInfoAttribute)attribs[0];
-                    if (attr1 != null && attr1.Filter)//非表字段
+                    FieldInfoAttribute fieldInfo = attribs.Length == 0 ? null : (FieldInfoAttribute)attribs[0];
+                    if (fieldInfo != null && fieldInfo.Filter)//非表字段
                         continue;
-                    if (attr1 != null && !attr1.CanSelect) continue;//不允许将该字段作为查询条件
+                    if (fieldInfo != null && !fieldInfo.CanSelect) continue;//不允许将该字段作为查询条件
                     //字段
                     fieldNames += "," + item.Name;
                 }
