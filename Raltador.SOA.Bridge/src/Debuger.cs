@@ -63,7 +63,7 @@ namespace Raltador.SOA.Bridge
         /// <summary>
         /// 打印DEBUGER到控件
         /// </summary>
-        /// <param name="ms">内容</param>
+        /// <param name="msg">内容</param>
         /// <param name="type">类型 1:INFO 2:ERROR</param>
         private static void PrintDebugerInfo(string msg, int type)
         {
