@@ -15,7 +15,7 @@ using Raltador.Classroom.DAL;
 using Raltador.Classroom.DAL.Rbac;
 using Raltador.Classroom.DAL.Db;
 using Raltador.Classroom.DAL.Biz;
-using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.DAL.Transfer;
 
 namespace Raltador.Classroom.SOA
 {

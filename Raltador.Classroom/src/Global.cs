@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
-using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.DAL.Transfer;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.SOA;
 using Raltador.LogLibs;

@@ -6,7 +6,7 @@ using System.Net;
 using System.Threading;
 using System.Xml.Linq;
 using Raltador.Classroom.DAL;
-using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.DAL.Transfer;
 using Raltador.Classroom.Model.Db;
 using Xunit;
 using static Raltador.Classroom.Tests.SoaCommandTests;

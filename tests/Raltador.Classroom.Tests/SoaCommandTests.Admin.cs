@@ -6,7 +6,7 @@ using System.Text;
 using Raltador.Classroom.DAL;
 using Raltador.Classroom.DAL.Biz;
 using Raltador.Classroom.DAL.Db;
-using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.DAL.Transfer;
 using Raltador.Classroom.Model.Biz;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.Model.Rbac;

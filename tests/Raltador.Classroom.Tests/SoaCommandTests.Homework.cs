@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Raltador.Classroom.DAL;
 using Raltador.Classroom.DAL.Biz;
-using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.DAL.Transfer;
 using Raltador.Classroom.DAL.Util;
 using Raltador.Classroom.Model.Biz;
 using Raltador.Classroom.Model.Db;

@@ -11,7 +11,7 @@ using NPOI.XSSF.UserModel;
 using Raltador.Classroom.DAL;
 using Raltador.Classroom.DAL.Biz;
 using Raltador.Classroom.DAL.Db;
-using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.DAL.Transfer;
 using Raltador.Classroom.Model;
 using Raltador.Classroom.Model.Biz;
 using Raltador.Classroom.Model.Db;

@@ -4,7 +4,7 @@ using System.Linq;
 using Raltador.Classroom.Model;
 using Raltador.Classroom.Model.Biz;
 using Raltador.DBHelpers;
-using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.DAL.Transfer;
 using Raltador.DBHelpers.Models;
 using MySql.Data.MySqlClient;
 using Raltador.DBHelpers.Interfaces;

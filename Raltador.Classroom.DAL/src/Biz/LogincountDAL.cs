@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Raltador.Classroom.DAL.Rbac;
-using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.DAL.Transfer;
 using Raltador.Classroom.Model.Biz;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.Model.Rbac;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Raltador.Classroom.Model.Db;
 using System.Data;
 using Raltador.Classroom.Model.Biz;
-using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.DAL.Transfer;
 using Raltador.Classroom.DAL.Util;
 using Raltador.SOA.Bridge;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.DAL.Transfer;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.Model.Rbac;
 

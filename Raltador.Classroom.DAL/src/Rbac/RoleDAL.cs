@@ -2,7 +2,7 @@ using System;
 using Raltador.Classroom.Model.Rbac;
 using Raltador.Classroom.DAL.Base;
 using Raltador.DBHelpers.MySql;
-using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.DAL.Transfer;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.DAL.Db;
 

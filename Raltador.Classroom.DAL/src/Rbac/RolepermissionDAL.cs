@@ -5,7 +5,7 @@ using Raltador.Classroom.Model.Rbac;
 using Raltador.DBHelpers.Interfaces;
 using Raltador.DBHelpers.Models;
 using Raltador.Classroom.DAL;
-using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.DAL.Transfer;
 
 namespace Raltador.Classroom.DAL.Rbac
 {

@@ -16,9 +16,9 @@ namespace Raltador.Classroom.DAL.Rbac
             return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
-        public Transfer_.UserData Login(string code, string pass)
+        public Transfer.UserData Login(string code, string pass)
         {
-            Transfer_.UserData data = new Transfer_.UserData();
+            Transfer.UserData data = new Transfer.UserData();
             data.Message = String.Empty;
             
             List<User> list = _dbh.GetBySQL<User>(string.Format("Code = '{0}'", EscapeSql(code)));
@@ -215,9 +215,9 @@ namespace Raltador.Classroom.DAL.Rbac
         }
 
 
-        public Transfer_.Bool AddUser(string code, string pass, Userinfo info, List<int> roleList, List<int> permissionList)
+        public Transfer.Bool AddUser(string code, string pass, Userinfo info, List<int> roleList, List<int> permissionList)
         {
-            Transfer_.Bool data = new Transfer_.Bool();
+            Transfer.Bool data = new Transfer.Bool();
             try
             {
                 //检查账号
@@ -279,9 +279,9 @@ namespace Raltador.Classroom.DAL.Rbac
             return data;
         }
 
-        public Transfer_.Bool DeleteUser(string code)
+        public Transfer.Bool DeleteUser(string code)
         {
-            Transfer_.Bool data = new Transfer_.Bool();
+            Transfer.Bool data = new Transfer.Bool();
             try
             {
                 List<User> list = _dbh.GetBySQL<User>(string.Format("Code ='{0}'", EscapeSql(code)));
@@ -311,9 +311,9 @@ namespace Raltador.Classroom.DAL.Rbac
             return data;
         }
 
-        public Transfer_.Bool UpdateUser(string code,string pass, Userinfo info, List<int> roleList, List<int> permissionList)
+        public Transfer.Bool UpdateUser(string code,string pass, Userinfo info, List<int> roleList, List<int> permissionList)
         {
-            Transfer_.Bool data = new Transfer_.Bool();
+            Transfer.Bool data = new Transfer.Bool();
             try
             {
                 if (code == "admin")
@@ -376,9 +376,9 @@ namespace Raltador.Classroom.DAL.Rbac
         /// </summary>
         /// <param name="userid"></param>
         /// <param name="startorstop"></param> 
-        public Transfer_.Bool StartOrStopUser(int userid, bool startorstop)
+        public Transfer.Bool StartOrStopUser(int userid, bool startorstop)
         {
-            Transfer_.Bool data = new Transfer_.Bool();
+            Transfer.Bool data = new Transfer.Bool();
 
             string sql = string.Format("UPDATE `db_userinfo` SET `IsDisabled`='{0}' WHERE User ='{1}'", startorstop ? 0 : 1, userid);
             if (_dbh.ExecuteNonQuery(sql)>0)

@@ -6,9 +6,9 @@ namespace Raltador.Classroom.DAL.Rbac
 {
     public class UserpermissionDAL : BaseDAL<Userpermission>
     {
-        public Transfer_.Bool UpdatePermission(int id, List<int> permissionList)
+        public Transfer.Bool UpdatePermission(int id, List<int> permissionList)
         {
-            Transfer_.Bool data = new Transfer_.Bool();
+            Transfer.Bool data = new Transfer.Bool();
             //删除与重新添加同在一个事务中
             _dbh.TransactionBegin();
             try

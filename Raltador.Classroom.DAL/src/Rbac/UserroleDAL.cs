@@ -6,9 +6,9 @@ namespace Raltador.Classroom.DAL.Rbac
 {
     public class UserroleDAL : BaseDAL<Userrole>
     {
-        public Transfer_.Bool UpdateUserRole(int id, List<int> roleList)
+        public Transfer.Bool UpdateUserRole(int id, List<int> roleList)
         {
-            Transfer_.Bool data = new Transfer_.Bool();
+            Transfer.Bool data = new Transfer.Bool();
             //删除与重新添加同在一个事务中
             _dbh.TransactionBegin();
             try

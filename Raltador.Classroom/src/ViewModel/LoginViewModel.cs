@@ -1,5 +1,5 @@
 using System.Windows.Controls;
-using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.DAL.Transfer;
 using Raltador.Classroom.DAL.Util;
 using Raltador.Classroom.Util;
 using Raltador.Mvvm;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Raltador.Classroom.Model.Rbac;
 using Raltador.Classroom.Model.Db;
 
-namespace Raltador.Classroom.DAL.Transfer_
+namespace Raltador.Classroom.DAL.Transfer
 {
     public class UserData : Raltador.Classroom.DAL.Base.BaseMessage
     {

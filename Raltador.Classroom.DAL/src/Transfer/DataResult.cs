@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Raltador.Classroom.DAL.Transfer_
+namespace Raltador.Classroom.DAL.Transfer
 {
     /// <summary>
     /// 表示数据查询结果的数据传输对象。

@@ -1,4 +1,4 @@
-namespace Raltador.Classroom.DAL.Transfer_
+namespace Raltador.Classroom.DAL.Transfer
 {
     public class Bool : Raltador.Classroom.DAL.Base.BaseMessage
     {       
