@@ -5,7 +5,6 @@ using Newtonsoft.Json.Linq;
 using Raltador.Classroom.DAL.Db;
 using Raltador.Classroom.DAL.Rbac;
 using Raltador.Classroom.DAL.Util;
-using Raltador.Classroom.DAL.Utils;
 using Raltador.Classroom.Model.Db;
 using Raltador.Classroom.Model.Rbac;
 

@@ -6,7 +6,7 @@ using System.IO;
 using System.Net;
 using System.Security.Cryptography;
 
-namespace Raltador.Classroom.DAL.Utils
+namespace Raltador.Classroom.DAL.Util
 {
     public static class General
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace Raltador.Classroom.DAL.Utils
+namespace Raltador.Classroom.DAL.Util
 {
     public static class GetTimeStamp
     {
