@@ -191,9 +191,9 @@ namespace Raltador.Classroom.Tests
 
             List<StatisticsClass> score = Post<List<StatisticsClass>>("outweb/stclssworkscore", work.Id);
             Assert.Equal(new[] { ("q1", 2, 1, 2m), ("q2", 1, 0, 0m) }, score.Select(e => (e.Name, e.Count, e.TrueCount, e.Point)));
-            ClassworkDAL.OutWebAfertClass listed = Post<DataResult<ClassworkDAL.OutWebAfertClass>>("outweb/afterclasswork", 10, 1, _tag, _tag, null, 0).DataList.Single();
+            ClassworkDAL.OutWebAfterClass listed = Post<DataResult<ClassworkDAL.OutWebAfterClass>>("outweb/afterclasswork", 10, 1, _tag, _tag, null, 0).DataList.Single();
             Assert.Equal((5d, 2, 2, "1.00", "已批中"), (listed.Point, listed.QuestionCount, listed.PathCount, listed.AvgPoint, listed.Status));
-            Assert.Equal("0.00%", Post<DataResult<ClassworkDAL.OutWebAfertClass>>("outweb/afterclasswork", 10, 1, _tag, _tag, students[0].OriginalId, 1).DataList.Single().ReRate);
+            Assert.Equal("0.00%", Post<DataResult<ClassworkDAL.OutWebAfterClass>>("outweb/afterclasswork", 10, 1, _tag, _tag, students[0].OriginalId, 1).DataList.Single().ReRate);
         }
 
         [Fact]

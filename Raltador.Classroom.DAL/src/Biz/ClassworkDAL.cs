@@ -623,8 +623,8 @@ Order By t1.CreateTime Desc";
                             item.JudgmentTrue = questionList[i].JudgmentTrue;
                             item.Point = questionList[i].Point;
                             item.AnswerCount = questionList[i].AnswerCount;
-                            item.ResourceList = new List<AfertClassQuestionResource>();
-                            AfertClassQuestionResource item2 = new AfertClassQuestionResource();
+                            item.ResourceList = new List<AfterClassQuestionResource>();
+                            AfterClassQuestionResource item2 = new AfterClassQuestionResource();
                             item2.Id = resourceList2[0].Id;
                             item2.StudendOId = studentOid;
                             item2.Answer = resourceList2[0].Answer;
@@ -665,8 +665,8 @@ Order By t1.CreateTime Desc";
                             item.JudgmentTrue = questionList[i].JudgmentTrue;
                             item.Point = questionList[i].Point;
                             item.AnswerCount = questionList[i].AnswerCount;
-                            item.ResourceList = new List<AfertClassQuestionResource>();
-                            AfertClassQuestionResource item2 = new AfertClassQuestionResource();
+                            item.ResourceList = new List<AfterClassQuestionResource>();
+                            AfterClassQuestionResource item2 = new AfterClassQuestionResource();
                             item2.Id = resourceList2[0].Id;
                             item2.StudendOId = studentOid;
                             item2.Answer = resourceList2[0].Answer;
@@ -832,9 +832,9 @@ Order By t1.CreateTime Desc";
         /// <param name="studentOid"></param>
         /// <param name="childData"></param>
         /// <returns></returns>
-        public DataResult<OutWebAfertClass> GetAfterClassWork(int pagesize, int pageindex, string classOid, string userOid, string studentOid,int childData)
+        public DataResult<OutWebAfterClass> GetAfterClassWork(int pagesize, int pageindex, string classOid, string userOid, string studentOid,int childData)
         {
-            DataResult<OutWebAfertClass> dataResult = new DataResult<OutWebAfertClass>();
+            DataResult<OutWebAfterClass> dataResult = new DataResult<OutWebAfterClass>();
             try
             {
                 int studentId = 0;
@@ -855,7 +855,7 @@ Order By t1.CreateTime Desc";
                     countstudent = r == null ? 0 : int.Parse(r.ToString());
                 }
 
-                dataResult.DataList = new List<OutWebAfertClass>();
+                dataResult.DataList = new List<OutWebAfterClass>();
 
                 int count = 0;
                 string sort = "";
@@ -880,7 +880,7 @@ Order By t1.CreateTime Desc";
                 List<Classwork> overallList = worklist.FindAll(delegate(Classwork e) { return e.Type == "OVERALL"; });
                 string ids = string.Empty;
                 List<Questionsend> questionList = new List<Questionsend>();
-                List<AfertClassQuestionResource> resourceList = new List<AfertClassQuestionResource>();
+                List<AfterClassQuestionResource> resourceList = new List<AfterClassQuestionResource>();
                 foreach (var item in overallList)
                 {
                     ids += "'" + item.Id + "',";
@@ -900,12 +900,12 @@ Order By t1.CreateTime Desc";
                     qids = qids.Substring(0, qids.Length - 1);
                     string sqlQuestion = "";
                     sqlQuestion = string.Format("SELECT t1.Id, t2.Name as Studend, t2.OriginalId as StudendOId, t1.ResourcePath, t1.Answer, t1.Judge, t1.GetPoint,t1.ReAnswer,t1.ReJudge,t1.RePoint,t1.EditTime, t3.AnswerCount,t1.QuestionSend,t1.Classwork FROM `db_resource` as t1 LEFT JOIN db_studend as t2 ON t1.Studend = t2.Id LEFT JOIN biz_questionsend as t3 ON t1.QuestionSend = t3.Id WHERE t1.QuestionSend IN({0})", qids);
-                    resourceList = _dbh.ExecuteAsEntityList<AfertClassQuestionResource>(sqlQuestion);
+                    resourceList = _dbh.ExecuteAsEntityList<AfterClassQuestionResource>(sqlQuestion);
                 }
 
                 string cids = string.Empty;
                 List<Classwork> classList = worklist.FindAll(delegate(Classwork e) { return e.Type != "OVERALL"; });
-                List<AfertClassResource> listresource = new List<AfertClassResource>();
+                List<AfterClassResource> listresource = new List<AfterClassResource>();
                 foreach (var item in classList)
                 {
                     cids += "'" + item.Id + "',";
@@ -915,21 +915,21 @@ Order By t1.CreateTime Desc";
                     cids = cids.Substring(0, cids.Length - 1);
                     string sqlclasswork = "";
                     sqlclasswork = string.Format("SELECT t1.Id, t2.Name as Studend,t2.OriginalId as StudendOId, t1.ResourcePath, t1.EditTime,t1.Classwork FROM `db_resource` as t1 LEFT JOIN db_studend as t2 ON t1.Studend = t2.Id WHERE t1.Classwork IN({0})", cids);
-                    listresource = _dbh.ExecuteAsEntityList<AfertClassResource>(sqlclasswork);
+                    listresource = _dbh.ExecuteAsEntityList<AfterClassResource>(sqlclasswork);
                 }
 
                 if (childData == 0)
                 {
                     foreach (var item in worklist)
                     {
-                        OutWebAfertClass data = new OutWebAfertClass();
+                        OutWebAfterClass data = new OutWebAfterClass();
                         data.Id = item.Id;
                         data.Name = item.Name;
                         data.Type = item.Type;
                         data.Mp3Path = item.Mp3Path;
                         data.CreateTime = item.CreateTime;
                         data.QuestionList = new List<AfterQuestion>();
-                        data.ResourceList = new List<AfertClassResource>();
+                        data.ResourceList = new List<AfterClassResource>();
                         if (item.Type == "OVERALL")
                         {
                             data.Point = 0;
@@ -943,9 +943,9 @@ Order By t1.CreateTime Desc";
                             foreach (var question in questions)
                             {
                                 data.Point += double.Parse(question.Point.ToString());
-                                List<AfertClassQuestionResource> resources = resourceList.FindAll(delegate(AfertClassQuestionResource e) { return e.Classwork == item.Id && e.QuestionSend == question.Id; });
-                                edit += resources.FindAll(delegate(AfertClassQuestionResource e) { return e.EditTime != null; }).Count;
-                                if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfertClassQuestionResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
+                                List<AfterClassQuestionResource> resources = resourceList.FindAll(delegate(AfterClassQuestionResource e) { return e.Classwork == item.Id && e.QuestionSend == question.Id; });
+                                edit += resources.FindAll(delegate(AfterClassQuestionResource e) { return e.EditTime != null; }).Count;
+                                if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfterClassQuestionResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
                                 foreach (var qr in resources)
                                 {
                                     if (qr.GetPoint != null)
@@ -996,12 +996,12 @@ Order By t1.CreateTime Desc";
                             data.PathCount = 0;
                             data.AvgPoint = "0";
                             int thispath = 0;
-                            List<AfertClassResource> resources = listresource.FindAll(delegate(AfertClassResource e) { return e.Classwork == item.Id; });
+                            List<AfterClassResource> resources = listresource.FindAll(delegate(AfterClassResource e) { return e.Classwork == item.Id; });
                             var group = from x in resources
                                         group x by x.StudendOId;
                             data.PathCount = group.ToList().Count;
-                            int checklist = resources.FindAll(delegate(AfertClassResource e) { return e.EditTime != null; }).Count;
-                            if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfertClassResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
+                            int checklist = resources.FindAll(delegate(AfterClassResource e) { return e.EditTime != null; }).Count;
+                            if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfterClassResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
                             if (string.IsNullOrEmpty(studentOid))
                             {
                                 if (checklist == 0)
@@ -1036,14 +1036,14 @@ Order By t1.CreateTime Desc";
                 {
                     foreach (var item in worklist)
                     {
-                        OutWebAfertClass data = new OutWebAfertClass();
+                        OutWebAfterClass data = new OutWebAfterClass();
                         data.Id = item.Id;
                         data.Name = item.Name;
                         data.Type = item.Type;
                         data.Mp3Path = item.Mp3Path;
                         data.CreateTime = item.CreateTime;
                         data.QuestionList = new List<AfterQuestion>();
-                        data.ResourceList = new List<AfertClassResource>();
+                        data.ResourceList = new List<AfterClassResource>();
                         if (item.Type == "OVERALL")
                         {
                             data.Point = 0;
@@ -1057,9 +1057,9 @@ Order By t1.CreateTime Desc";
                             foreach (var question in questions)
                             {
                                 data.Point += double.Parse(question.Point.ToString());
-                                List<AfertClassQuestionResource> resources = resourceList.FindAll(delegate(AfertClassQuestionResource e) { return e.Classwork == item.Id && e.QuestionSend == question.Id; });
-                                edit += resources.FindAll(delegate(AfertClassQuestionResource e) { return e.EditTime != null; }).Count;
-                                if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfertClassQuestionResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
+                                List<AfterClassQuestionResource> resources = resourceList.FindAll(delegate(AfterClassQuestionResource e) { return e.Classwork == item.Id && e.QuestionSend == question.Id; });
+                                edit += resources.FindAll(delegate(AfterClassQuestionResource e) { return e.EditTime != null; }).Count;
+                                if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfterClassQuestionResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
                                 foreach (var qr in resources)
                                 {
                                     if (qr.GetPoint != null)
@@ -1081,7 +1081,7 @@ Order By t1.CreateTime Desc";
                                 qdetail.JudgmentTrue = question.JudgmentTrue;
                                 qdetail.Point = question.Point;
                                 qdetail.AnswerCount = question.AnswerCount;
-                                if (!string.IsNullOrEmpty(studentOid)) qdetail.ResourceList = resources.FindAll(delegate(AfertClassQuestionResource e) { return e.StudendOId == studentOid; });
+                                if (!string.IsNullOrEmpty(studentOid)) qdetail.ResourceList = resources.FindAll(delegate(AfterClassQuestionResource e) { return e.StudendOId == studentOid; });
                                 else qdetail.ResourceList = resources;
                                 data.QuestionList.Add(qdetail);
                             }
@@ -1147,14 +1147,14 @@ Order By t1.CreateTime Desc";
                             data.PathCount = 0;
                             data.AvgPoint = "0";
                             int thispath = 0;
-                            List<AfertClassResource> resources = listresource.FindAll(delegate(AfertClassResource e) { return e.Classwork == item.Id; });
+                            List<AfterClassResource> resources = listresource.FindAll(delegate(AfterClassResource e) { return e.Classwork == item.Id; });
                             var group = from x in resources
                                         group x by x.StudendOId;
                             data.PathCount = group.ToList().Count;
-                            if (!string.IsNullOrEmpty(studentOid)) data.ResourceList = resources.FindAll(delegate(AfertClassResource e) { return e.StudendOId == studentOid; });
+                            if (!string.IsNullOrEmpty(studentOid)) data.ResourceList = resources.FindAll(delegate(AfterClassResource e) { return e.StudendOId == studentOid; });
                             else data.ResourceList = resources;
-                            int checklist = resources.FindAll(delegate(AfertClassResource e) { return e.EditTime != null; }).Count;
-                            if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfertClassResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
+                            int checklist = resources.FindAll(delegate(AfterClassResource e) { return e.EditTime != null; }).Count;
+                            if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfterClassResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
                             if (string.IsNullOrEmpty(studentOid))
                             {
                                 if (checklist == 0)
@@ -1189,7 +1189,7 @@ Order By t1.CreateTime Desc";
             }
             catch (Exception)
             {
-                return new DataResult<OutWebAfertClass>();
+                return new DataResult<OutWebAfterClass>();
             }
             return dataResult;
         }
@@ -1391,7 +1391,7 @@ Order By t1.CreateTime Desc";
             public string HasRecovery { get; set; }
         }
 
-        public class OutWebAfertClass
+        public class OutWebAfterClass
         {
             public int Id { get; set; }
             public string Name { get; set; }
@@ -1407,7 +1407,7 @@ Order By t1.CreateTime Desc";
             public double? RePoint { get; set; }
             public string ReRate { get; set; }
             public List<AfterQuestion> QuestionList { get; set; }
-            public List<AfertClassResource> ResourceList { get; set; }
+            public List<AfterClassResource> ResourceList { get; set; }
         }
 
         public class AfterQuestion
@@ -1421,10 +1421,10 @@ Order By t1.CreateTime Desc";
             public bool JudgmentTrue { get; set; }
             public decimal Point { get; set; }
             public int AnswerCount { get; set; }
-            public List<AfertClassQuestionResource> ResourceList { get; set; }
+            public List<AfterClassQuestionResource> ResourceList { get; set; }
         }
 
-        public class AfertClassQuestionResource
+        public class AfterClassQuestionResource
         {
             public int Id { get; set; }
             public string Studend { get; set; }
@@ -1441,7 +1441,7 @@ Order By t1.CreateTime Desc";
             public int Classwork { get; set; }
         }
 
-        public class AfertClassResource
+        public class AfterClassResource
         {
             public int Id { get; set; }
             public string Studend { get; set; }
