@@ -77,7 +77,7 @@ namespace Raltador.Classroom.DAL.Biz
         public List<StatisticsClass> StatisticsStudentSourceRe(int studentworkId)
         {
             List<Questionsend> questions = Questions("Studendwork", studentworkId);
-            List<Resource> resources = questions.Count == 0 ? new List<Resource>() : new ResourceDAL().GetSrudentWorkResourceAsList(studentworkId.ToString(), Ids(questions));
+            List<Resource> resources = questions.Count == 0 ? new List<Resource>() : new ResourceDAL().GetStudentWorkResourceAsList(studentworkId.ToString(), Ids(questions));
             return ByStudent(questions, resources, true);
         }
 

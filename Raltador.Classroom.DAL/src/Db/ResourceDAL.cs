@@ -241,11 +241,11 @@ namespace Raltador.Classroom.DAL.Db
         /// <summary>
         /// 根据学生作业Id和作业里面的题目ID‘，’分割,获得结果集
         /// </summary>
-        /// <param name="stidentworkid">学生作业ID</param>
+        /// <param name="studentworkid">学生作业ID</param>
         /// <param name="questionin">Questionsend In ”，“分割，有引号</param>
-        public List<Resource> GetSrudentWorkResourceAsList(string stidentworkid, string questionin)
+        public List<Resource> GetStudentWorkResourceAsList(string studentworkid, string questionin)
         {
-            string sql = string.Format(@"SELECT t1.Id as resId,t2.Id as stuId,t2.Name as stuName,t2.OriginalId as stuOId,t1.Answer as resAnswer,t1.GetPoint as resGetPoint,t1.Judge as resJudge,t1.studend as resStudend,t1.Questionsend as resQuestionsend,t1.Classwork as resClasswork,t1.Studendwork as resStudendwork,t1.ResourcePath as resResourcePath,t1.CreateTime as resCreateTime,t1.EditTime as resEditTime,t1.Mp3Path as resMp3Path,t1.ReAnswer as resReAnswer,t1.ReJudge as resReJudge,t1.RePoint as resRePoint FROM `db_resource` as t1 LEFT JOIN db_studend as t2 ON t1.studend = t2.Id WHERE t1.StudendWork = '{0}' And t1.QuestionSend In({1}) Order By t1.Id", EscapeSql(stidentworkid), QuoteInList(questionin));
+            string sql = string.Format(@"SELECT t1.Id as resId,t2.Id as stuId,t2.Name as stuName,t2.OriginalId as stuOId,t1.Answer as resAnswer,t1.GetPoint as resGetPoint,t1.Judge as resJudge,t1.studend as resStudend,t1.Questionsend as resQuestionsend,t1.Classwork as resClasswork,t1.Studendwork as resStudendwork,t1.ResourcePath as resResourcePath,t1.CreateTime as resCreateTime,t1.EditTime as resEditTime,t1.Mp3Path as resMp3Path,t1.ReAnswer as resReAnswer,t1.ReJudge as resReJudge,t1.RePoint as resRePoint FROM `db_resource` as t1 LEFT JOIN db_studend as t2 ON t1.studend = t2.Id WHERE t1.StudendWork = '{0}' And t1.QuestionSend In({1}) Order By t1.Id", EscapeSql(studentworkid), QuoteInList(questionin));
             DataTable dt = _dbh.ExecuteAsDataTable(sql);
             List<Resource> li = new List<Resource>();
             foreach (DataRow row in dt.Rows)
