@@ -60,12 +60,12 @@ namespace Raltador.Classroom.DAL.Rbac
                         }
                     }
 
-                    List<Userrole> list1 = _dbh.GetBySQL<Userrole>(string.Format("t_rbac_userrole.User = '{0}'", data.User.Id), true);
+                    List<Userrole> userRoleList = _dbh.GetBySQL<Userrole>(string.Format("t_rbac_userrole.User = '{0}'", data.User.Id), true);
                     
                     data.Role = new List<Role>();
-                    if (list1.Count != 0)
+                    if (userRoleList.Count != 0)
                     {
-                        foreach (Userrole item in list1)
+                        foreach (Userrole item in userRoleList)
                         {
                             data.Role.Add(item.Role);
                         }
@@ -81,10 +81,10 @@ namespace Raltador.Classroom.DAL.Rbac
                     else
                     {
                         //用户所有权限
-                        List<Userpermission> list3 = _dbh.GetBySQL<Userpermission>(string.Format("t_rbac_userpermission.User = '{0}'", data.User.Id), true);
-                        if (list3.Count != 0)
+                        List<Userpermission> userPermissionList = _dbh.GetBySQL<Userpermission>(string.Format("t_rbac_userpermission.User = '{0}'", data.User.Id), true);
+                        if (userPermissionList.Count != 0)
                         {
-                            foreach (Userpermission userPermission in list3)
+                            foreach (Userpermission userPermission in userPermissionList)
                             {
                                 Permission perm = data.Permission.Find(e => e.Id == userPermission.Permission.Id);
                                 if (perm != null)
@@ -100,8 +100,8 @@ namespace Raltador.Classroom.DAL.Rbac
                         foreach (Role r in data.Role)
                         {
                             //角色所有权限
-                            List<Rolepermission> list2 = _dbh.GetBySQL<Rolepermission>(string.Format("t_rbac_rolepermission.Role = '{0}'", r.Id), true);
-                            foreach (Rolepermission rolePermission in list2)
+                            List<Rolepermission> rolePermissionList = _dbh.GetBySQL<Rolepermission>(string.Format("t_rbac_rolepermission.Role = '{0}'", r.Id), true);
+                            foreach (Rolepermission rolePermission in rolePermissionList)
                             {
                                 Permission perm = data.Permission.Find(e => e.Id == rolePermission.Permission.Id);
                                 if (perm != null)
@@ -162,10 +162,10 @@ namespace Raltador.Classroom.DAL.Rbac
             {
                 //更新班主任名称
                 int id = new UserDAL().GetTeacherCode(user.OriginalId);                
-                List<Userinfo> _userinfo = new UserinfoDAL().GetBySQL(string.Format("User = '{0}'", id));
-                if (_userinfo.Count!=0)
+                List<Userinfo> userinfoList = new UserinfoDAL().GetBySQL(string.Format("User = '{0}'", id));
+                if (userinfoList.Count!=0)
                 {
-                    Userinfo temp = _userinfo[0];
+                    Userinfo temp = userinfoList[0];
                     temp.Name = userinfo.Name;
                     if (new UserinfoDAL().Update(temp))
                     {
@@ -234,8 +234,7 @@ namespace Raltador.Classroom.DAL.Rbac
                     user.Pass = Util.Md5.MD5(pass);
 
                     user.CreateTime = DateTime.Now;
-                    bool flag = _dbh.Insert<User>(user);
-                    if (flag)
+                    if (_dbh.Insert<User>(user))
                     {
                         User userTemp = _dbh.GetBySQL<User>(string.Format("Code ='{0}'", EscapeSql(code)))[0];
 
