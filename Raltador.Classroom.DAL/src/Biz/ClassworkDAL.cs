@@ -48,20 +48,16 @@ namespace Raltador.Classroom.DAL.Biz
         //适用于课堂板书 头部图片base64存放在ImageBase64 返回文件名在ImagePath;
         public Classwork AddReturn(Classwork classwork)
         {
-            DateTime time = DateTime.Now;
-
-            classwork.CreateTime = time;
+            classwork.CreateTime = DateTime.Now;
             if (!string.IsNullOrEmpty(classwork.ImagePath) && !string.IsNullOrEmpty(classwork.ImageBase64))
                 classwork.ImagePath = FileUtil.UploadFile(classwork.ImageBase64, classwork.ImagePath);
 
-            bool flag = _dbh.Insert<Classwork>(classwork);
-            if (flag)
+            if (_dbh.Insert<Classwork>(classwork))
             {
                 List<Classwork> list = _dbh.GetBySQL<Classwork>("Id = @Id", classwork.Id);
                 if (list.Count != 0)
                 {
-                    Classwork item = list[0];
-                    return item;
+                    return list[0];
                 }
                 else
                     return null;
@@ -79,16 +75,14 @@ namespace Raltador.Classroom.DAL.Biz
         {
             try
             {
-                DateTime time = DateTime.Now;
-                classwork.CreateTime = time;
+                classwork.CreateTime = DateTime.Now;
                 List<QuestionBank> bank = _dbh.GetBySQL<QuestionBank>(string.Format("Id = '{0}'", questionBank.Id));
                 if (bank != null && bank.Count != 0)
                 {
                     questionBank = bank[0];
                 }
                 classwork.Mp3Path = questionBank.Mp3Path;
-                bool flag = _dbh.Insert<Classwork>(classwork);
-                if (flag)
+                if (_dbh.Insert<Classwork>(classwork))
                 {
                     List<Classwork> list = _dbh.GetBySQL<Classwork>("Id = @Id", classwork.Id);
                     if (list.Count != 0)
@@ -98,19 +92,18 @@ namespace Raltador.Classroom.DAL.Biz
                             questionBank.Id));
                         foreach (var item in question)
                         {
-                            Questionsend item2 = new Questionsend();
-                            item2.ChooseTrue = item.ChooseTrue;
-                            item2.Classwork = classworkitem;
-                            item2.Image = item.Image;
-                            item2.JudgmentTrue = item.JudgmentTrue;
-                            item2.MultipleChoice = item.MultipleChoice;
-                            item2.Name = item.Name;
-                            item2.Point = item.Point;
-                            item2.Sort = item.Sort;
-                            item2.Type = item.Type;
-                            item2.AnswerCount = item.AnswerCount;
-                            bool flag2 = _dbh.Insert<Questionsend>(item2);
-                            if (!flag2)
+                            Questionsend send = new Questionsend();
+                            send.ChooseTrue = item.ChooseTrue;
+                            send.Classwork = classworkitem;
+                            send.Image = item.Image;
+                            send.JudgmentTrue = item.JudgmentTrue;
+                            send.MultipleChoice = item.MultipleChoice;
+                            send.Name = item.Name;
+                            send.Point = item.Point;
+                            send.Sort = item.Sort;
+                            send.Type = item.Type;
+                            send.AnswerCount = item.AnswerCount;
+                            if (!_dbh.Insert<Questionsend>(send))
                             {
                                 return false;
                             }
@@ -143,8 +136,7 @@ And t1.CreateTime > '{2}'
 Order By t1.CreateTime Desc";
 
             sql = string.Format(sql, classId, studentId, DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss"));
-            List<ClassWorkData> list = _dbh.ExecuteAsEntityList<ClassWorkData>(sql);
-            return list;
+            return _dbh.ExecuteAsEntityList<ClassWorkData>(sql);
         }
 
         public class ClassWorkData
@@ -230,9 +222,7 @@ Order By t1.CreateTime Desc";
         {
             string sql = "SELECT t1.*, ( SELECT if( COUNT(*)> 0, '已回复', '未回复' ) FROM db_resource Where Classwork = t1.ID) as 'HasRecovery' FROM `biz_classwork` as t1 WHERE t1.Class = '{0}' And t1.CreateUser = '{1}' And t1.Type ='STUDENT' And t1.CreateTime >='{2}' Order by t1.Id DESC";
             sql = string.Format(sql, classId, EscapeSql(createUser), DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss"));
-            List<ClassworkStudent> list = _dbh.ExecuteAsEntityList<ClassworkStudent>(sql);
-
-            return list;
+            return _dbh.ExecuteAsEntityList<ClassworkStudent>(sql);
         }
 
         /// <summary>
@@ -244,9 +234,7 @@ Order By t1.CreateTime Desc";
         {
             string sql = "SELECT t1.*, ( SELECT if( COUNT(*)> 0, '已回复', '未回复' ) FROM db_resource Where Classwork = t1.ID) as 'HasRecovery' FROM `biz_classwork` as t1 WHERE t1.CreateUser Like '%{0}%' And t1.Type ='STUDENT' And t1.CreateTime >='{1}' Order by t1.Id DESC";
             sql = string.Format(sql, EscapeSql(stairs), DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss"));
-            List<ClassworkStudent> list = _dbh.ExecuteAsEntityList<ClassworkStudent>(sql);
-
-            return list;
+            return _dbh.ExecuteAsEntityList<ClassworkStudent>(sql);
         }
 
         /// <summary>
@@ -696,8 +684,7 @@ Order By t1.CreateTime Desc";
         /// <returns></returns>
         public List<Resource> GetClassOverAllResource(int classworkId, int questionId, int studentId)
         {
-            List<Resource> resourceList = _dbh.GetBySQL<Resource>(string.Format("ClassWork = '{0}' And QuestionSend ='{1}' And Studend ='{2}'", classworkId, questionId, studentId));
-            return resourceList;
+            return _dbh.GetBySQL<Resource>(string.Format("ClassWork = '{0}' And QuestionSend ='{1}' And Studend ='{2}'", classworkId, questionId, studentId));
         }
 
         /// <summary>
@@ -1226,9 +1213,7 @@ Order By t1.CreateTime Desc";
                     if (!string.IsNullOrEmpty(resource.ResourcePath) && !string.IsNullOrEmpty(resource.ResourceBase64))
                         resource.ResourcePath = FileUtil.UploadFile(resource.ResourceBase64, resource.ResourcePath);
 
-                    DateTime time = DateTime.Now;
-                    
-                    resource.CreateTime = time;
+                    resource.CreateTime = DateTime.Now;
                     bool result = _dbh.Insert<Resource>(resource);
                     
                     if (!result)
