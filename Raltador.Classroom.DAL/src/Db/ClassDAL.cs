@@ -42,10 +42,10 @@ namespace Raltador.Classroom.DAL.Db
             foreach (Class c in list)
             {
                 string sql2 = string.Format("SELECT * From `db_grade` Where id = '{0}'", c.Grade.Id);
-                List<Grade> list2 = _dbh.ExecuteAsEntityList<Grade>(sql2);
-                if (list2.Count != 0)
+                List<Grade> gradeList = _dbh.ExecuteAsEntityList<Grade>(sql2);
+                if (gradeList.Count != 0)
                 {
-                    c.Grade = list2[0];
+                    c.Grade = gradeList[0];
                 }
             }
 
@@ -66,10 +66,10 @@ namespace Raltador.Classroom.DAL.Db
             foreach (Class c in list)
             {
                 string sql2 = string.Format("SELECT * From `db_grade` Where id = '{0}'", c.Grade.Id);
-                List<Grade> list2 = _dbh.ExecuteAsEntityList<Grade>(sql2);
-                if (list2.Count != 0)
+                List<Grade> gradeList = _dbh.ExecuteAsEntityList<Grade>(sql2);
+                if (gradeList.Count != 0)
                 {
-                    c.Grade = list2[0];
+                    c.Grade = gradeList[0];
                 }
             }
 
@@ -78,11 +78,11 @@ namespace Raltador.Classroom.DAL.Db
 
         public List<Class> GetClassByGradeAndUserId(int userId)
         {
-            List<User> us =_dbh.GetBySQL<User>(string.Format("Id = '{0}'", userId));
+            List<User> users =_dbh.GetBySQL<User>(string.Format("Id = '{0}'", userId));
             string filter = "1=2";
-            if (us.Count != 0)
+            if (users.Count != 0)
             {
-                if (us[0].Code == "admin")
+                if (users[0].Code == "admin")
                 {
                     filter = "1=1";
                 }
@@ -98,10 +98,10 @@ namespace Raltador.Classroom.DAL.Db
             foreach (Class c in list)
             {
                 string sql2 = string.Format("SELECT * From `db_grade` Where id = '{0}'", c.Grade.Id);
-                List<Grade> list2 = _dbh.ExecuteAsEntityList<Grade>(sql2);
-                if (list2.Count != 0)
+                List<Grade> gradeList = _dbh.ExecuteAsEntityList<Grade>(sql2);
+                if (gradeList.Count != 0)
                 {
-                    c.Grade = list2[0];
+                    c.Grade = gradeList[0];
                 }
             }
 

@@ -42,11 +42,11 @@ namespace Raltador.Classroom.DAL.Db
 
         public void DeleteBankByuser(string useroid)
         {
-            List<QuestionBank> _list = _dbh.GetBySQL<QuestionBank>(string.Format("CreateUser = '{0}'", EscapeSql(useroid)));
+            List<QuestionBank> bankList = _dbh.GetBySQL<QuestionBank>(string.Format("CreateUser = '{0}'", EscapeSql(useroid)));
            
 
             string ids = string.Empty;
-            foreach (QuestionBank q in _list)
+            foreach (QuestionBank q in bankList)
             {
                 ids += "'" + q.Id + "',";
             }

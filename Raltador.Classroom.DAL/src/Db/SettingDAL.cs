@@ -18,7 +18,6 @@ namespace Raltador.Classroom.DAL.Db
         /// <returns>是否修改成功</returns>
         public bool UpdateSetting(List<Setting> list)
         {
-            bool b;
             foreach (Setting set in list)
             {
                 if (set.Name == "Logo")
@@ -31,8 +30,7 @@ namespace Raltador.Classroom.DAL.Db
                 }
             }
             
-            b = new SettingDAL().Updates(list);
-            return b;
+            return new SettingDAL().Updates(list);
         }
 
         public bool UpdateCityWeather(string s)

@@ -144,8 +144,7 @@ namespace Raltador.Classroom.DAL.Db
             {
                 condition += string.Format(" And Id Not IN({0})", tmp_str);
             }
-            var list = _dbh.GetBySQL<Studend>(condition);
-            return list;
+            return _dbh.GetBySQL<Studend>(condition);
         }
         #endregion
 
@@ -172,7 +171,7 @@ namespace Raltador.Classroom.DAL.Db
         public void DeleteStudentByClassId(int classid)
         {
             string sqltext = string.Format("DELETE FROM `db_studend` WHERE Class='{0}'", classid);
-           int i = _dbh.ExecuteNonQuery(sqltext);
+           _dbh.ExecuteNonQuery(sqltext);
         }
         #endregion
 

@@ -35,9 +35,9 @@ namespace Raltador.Classroom.DAL.Db
                     UploadModel uploadM = JsonConvert.DeserializeObject<UploadModel>(json1);
                     //旧题库的删除与新题库的导入同在一个事务中，中途失败则全部回滚
                     _dbh.TransactionBegin();
-                    var bankstr = _dbh.GetBySQL<QuestionBank>(string.Format("CreateUser = '{0}' And SchoolId = '{1}' And GradeId = '{2}' And SubJectId = '{3}'", EscapeSql(uploadM.useroid), EscapeSql(uploadM.ShoolId), EscapeSql(uploadM.gradeId), EscapeSql(uploadM.subjectId)));
+                    var oldBanks = _dbh.GetBySQL<QuestionBank>(string.Format("CreateUser = '{0}' And SchoolId = '{1}' And GradeId = '{2}' And SubJectId = '{3}'", EscapeSql(uploadM.useroid), EscapeSql(uploadM.ShoolId), EscapeSql(uploadM.gradeId), EscapeSql(uploadM.subjectId)));
                     string bankids = string.Empty;
-                    foreach (var item in bankstr)
+                    foreach (var item in oldBanks)
                     {
                         bankids += "'" + item.Id + "',";
                     }
@@ -77,10 +77,10 @@ namespace Raltador.Classroom.DAL.Db
                         int q = _dbh.ExecuteNonQuery(sql);
                         if (q > 0)
                         {
-                            var bankstr11 = _dbh.GetBySQL<QuestionBank>("Id = @Id", _dbh.LastInsertedId);
-                            if (bankstr11 != null && bankstr11.Count != 0)
+                            var newBanks = _dbh.GetBySQL<QuestionBank>("Id = @Id", _dbh.LastInsertedId);
+                            if (newBanks != null && newBanks.Count != 0)
                             {
-                                var _QuestionBank = bankstr11[0];
+                                var newBank = newBanks[0];
                                 foreach (Item item2 in item1.child.DataList)
                                 {
                                     Question question = new Question();
@@ -90,9 +90,9 @@ namespace Raltador.Classroom.DAL.Db
                                     question.ChooseTrue = item2.ChooseTrue;
                                     question.AnswerCount = item2.AnswerCount;
                                     question.JudgmentTrue = item2.JudgmentTrue;
-                                    question.Point = (decimal)(item2.Point);
+                                    question.Point = item2.Point;
                                     question.Sort = item2.Sort;
-                                    question.QuestionBank = new QuestionBank() { Id = _QuestionBank.Id };
+                                    question.QuestionBank = new QuestionBank() { Id = newBank.Id };
                                     string ImagePath = "Upload/" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + Path.GetExtension(item2.Image);
                                     if (HttpDownload(item2.Image, Environment.CurrentDirectory + "/" + ImagePath))
                                     {
@@ -146,11 +146,11 @@ namespace Raltador.Classroom.DAL.Db
                 using HttpWebResponse response = request.GetResponse() as HttpWebResponse;
                 using System.IO.Stream stream = response.GetResponseStream();
                 byte[] bs = new byte[1024];
-                int num1 = stream.Read(bs, 0, bs.Length);
-                while (num1 > 0)
+                int readCount = stream.Read(bs, 0, bs.Length);
+                while (readCount > 0)
                 {
-                    fs.Write(bs, 0, num1);
-                    num1 = stream.Read(bs, 0, bs.Length);
+                    fs.Write(bs, 0, readCount);
+                    readCount = stream.Read(bs, 0, bs.Length);
                 }
                 fs.Close();
                 stream.Close();

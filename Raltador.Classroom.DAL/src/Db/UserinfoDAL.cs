@@ -51,8 +51,7 @@ namespace Raltador.Classroom.DAL.Db
         public List<GetUserData> GetNotSetTeacher(string flag)
         {
             string str = string.Format("SELECT t2.`Id`, t2.`Code`, t1.`Name`, t2.`CreateTime`,t1.`IsDisabled` FROM `db_userinfo` as t1 LEFT JOIN `rbac_user` as t2 ON t1.User = t2.Id WHERE User NOT IN ( Select User FROM biz_classteacher Where `{0}` = '1' )", (flag ?? string.Empty).Replace("`", "``"));
-            var list = _dbh.ExecuteAsEntityList<GetUserData>(str);
-            return list;
+            return _dbh.ExecuteAsEntityList<GetUserData>(str);
         }
         /// <summary>
         /// 根据班级获取老师
@@ -62,8 +61,7 @@ namespace Raltador.Classroom.DAL.Db
         public List<GetUserData> GetTeacherByClassTeacher(int classId)
         {
             string str = string.Format("SELECT t3.Id, t3.Code, t1.Name, t3.CreateTime,t1.`IsDisabled` FROM `db_userinfo` as t1 LEFT JOIN biz_classteacher as t2 ON t1.User = t2.User LEFT JOIN rbac_user as t3 ON t1.User = t3.Id WHERE t2.Class ='{0}' And t2.ETeachFlag = '0'", classId);
-            var list = _dbh.ExecuteAsEntityList<GetUserData>(str);
-            return list;
+            return _dbh.ExecuteAsEntityList<GetUserData>(str);
         }
         /// <summary>
         /// 根据id获取用户基本信息
@@ -114,12 +112,12 @@ namespace Raltador.Classroom.DAL.Db
                 foreach (var item in res.Role)
                 {
                     var rolepermissionList = _dbh.GetBySQL<Rolepermission>(string.Format("t_rbac_rolepermission.Role = '{0}'", item.Id), true);
-                    foreach (var itemp in rolepermissionList)
+                    foreach (var rolePermission in rolepermissionList)
                     {
-                        var p11 = res.Permission.Find(e => e.Id == itemp.Permission.Id);
-                        if (p11 == null)
+                        var permission = res.Permission.Find(e => e.Id == rolePermission.Permission.Id);
+                        if (permission == null)
                         {
-                            res.Permission.Add(itemp.Permission);
+                            res.Permission.Add(rolePermission.Permission);
                         }
                     }
                 }
