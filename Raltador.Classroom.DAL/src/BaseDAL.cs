@@ -248,13 +248,11 @@ namespace Raltador.Classroom.DAL
         {
             DataResults<T> dr = new DataResults<T>();
             int rowCount = 0;
-            string counttablename = tablename;
 
-            int count = int.Parse(this.GetTableCount(counttablename, sqlWhere, parameters));
+            int count = int.Parse(this.GetTableCount(tablename, sqlWhere, parameters));
             dr.MaxPage = count / pageSize + ((count % pageSize) == 0 ? 0 : 1);
 
-            var prd = this.GetPageBySQL(pageSize, pageIndex, out rowCount, sqlWhere, parameters);
-            dr.DataList = prd;
+            dr.DataList = this.GetPageBySQL(pageSize, pageIndex, out rowCount, sqlWhere, parameters);
             return dr;
         }
         /// <summary>
@@ -269,13 +267,11 @@ namespace Raltador.Classroom.DAL
         {
             DataResults<T> dr = new DataResults<T>();
             int rowCount = 0;
-            string counttablename = tablename;
             string sqlWhere1 = sqlWhere.Replace("t_" + tablename + ".", "");
-            int count = int.Parse(this.GetTableCount(counttablename, sqlWhere1));
+            int count = int.Parse(this.GetTableCount(tablename, sqlWhere1));
             dr.MaxPage = count / pageSize + ((count % pageSize) == 0 ? 0 : 1);
 
-            var prd = this.GetPageBySQL(pageSize, pageIndex, out rowCount, sqlWhere, getchildata);
-            dr.DataList = prd;
+            dr.DataList = this.GetPageBySQL(pageSize, pageIndex, out rowCount, sqlWhere, getchildata);
             return dr;
         }
     }

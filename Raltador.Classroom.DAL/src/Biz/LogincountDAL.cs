@@ -95,13 +95,13 @@ namespace Raltador.Classroom.DAL.Biz
                 // Returns an empty result with RowCount 0 and no list for an unknown school.
                 return result;
             }
-            int i = 0;
+            int rowCount = 0;
             // Filters on the school's OriginalId, whereas the grade query uses the internal Id.
             string where = string.Format("School = '{0}'", EscapeSql(schoolId));
             // RowCount counts every user row for the school, queried separately from the page, so
             // it can differ from the number of rows the page query returns.
             result.RowCount = int.Parse(new UserDAL().GetTableCount("rbac_user", where));
-            List<User> teachers = _dbh.GetPageBySQL<User>(pageSize, pageIndex, out i, where);
+            List<User> teachers = _dbh.GetPageBySQL<User>(pageSize, pageIndex, out rowCount, where);
             List<ByTeacherData> dataList = new List<ByTeacherData>();
             foreach (User user in teachers)
             {

@@ -15,12 +15,11 @@ namespace Raltador.Classroom.DAL.Util
             try{
                 string url = "http://op.juhe.cn/onebox/weather/query?cityname="+cityCode+"&key=YOUR_JUHE_API_KEY";
                 string data = HttpGet(url);   
-                Root Data = new Root();
-                Data = Newtonsoft.Json.JsonConvert.DeserializeObject<Root>(data);
-                if (Data != null && Data.error_code == 0)
+                Root root = Newtonsoft.Json.JsonConvert.DeserializeObject<Root>(data);
+                if (root != null && root.error_code == 0)
                 {
                     new DAL.Db.SettingDAL().UpdateCityWeather(data);
-                    return Data;
+                    return root;
                 }
                 else
                     return null;
