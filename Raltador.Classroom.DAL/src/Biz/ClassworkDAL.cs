@@ -4,7 +4,7 @@ using System.Linq;
 using Raltador.Classroom.Model;
 using Raltador.Classroom.Model.Biz;
 using Raltador.DBHelpers;
-using Raltador.Classroom.DAL.Transfer_;
+using Raltador.Classroom.DAL.Transfer;
 using Raltador.DBHelpers.Models;
 using MySql.Data.MySqlClient;
 using Raltador.DBHelpers.Interfaces;
@@ -48,20 +48,16 @@ namespace Raltador.Classroom.DAL.Biz
         //适用于课堂板书 头部图片base64存放在ImageBase64 返回文件名在ImagePath;
         public Classwork AddReturn(Classwork classwork)
         {
-            DateTime time = DateTime.Now;
-
-            classwork.CreateTime = time;
+            classwork.CreateTime = DateTime.Now;
             if (!string.IsNullOrEmpty(classwork.ImagePath) && !string.IsNullOrEmpty(classwork.ImageBase64))
                 classwork.ImagePath = FileUtil.UploadFile(classwork.ImageBase64, classwork.ImagePath);
 
-            bool flag = _dbh.Insert<Classwork>(classwork);
-            if (flag)
+            if (_dbh.Insert<Classwork>(classwork))
             {
                 List<Classwork> list = _dbh.GetBySQL<Classwork>("Id = @Id", classwork.Id);
                 if (list.Count != 0)
                 {
-                    Classwork item = list[0];
-                    return item;
+                    return list[0];
                 }
                 else
                     return null;
@@ -79,16 +75,14 @@ namespace Raltador.Classroom.DAL.Biz
         {
             try
             {
-                DateTime time = DateTime.Now;
-                classwork.CreateTime = time;
+                classwork.CreateTime = DateTime.Now;
                 List<QuestionBank> bank = _dbh.GetBySQL<QuestionBank>(string.Format("Id = '{0}'", questionBank.Id));
                 if (bank != null && bank.Count != 0)
                 {
                     questionBank = bank[0];
                 }
                 classwork.Mp3Path = questionBank.Mp3Path;
-                bool flag = _dbh.Insert<Classwork>(classwork);
-                if (flag)
+                if (_dbh.Insert<Classwork>(classwork))
                 {
                     List<Classwork> list = _dbh.GetBySQL<Classwork>("Id = @Id", classwork.Id);
                     if (list.Count != 0)
@@ -98,19 +92,18 @@ namespace Raltador.Classroom.DAL.Biz
                             questionBank.Id));
                         foreach (var item in question)
                         {
-                            Questionsend item2 = new Questionsend();
-                            item2.ChooseTrue = item.ChooseTrue;
-                            item2.Classwork = classworkitem;
-                            item2.Image = item.Image;
-                            item2.JudgmentTrue = item.JudgmentTrue;
-                            item2.MultipleChoice = item.MultipleChoice;
-                            item2.Name = item.Name;
-                            item2.Point = item.Point;
-                            item2.Sort = item.Sort;
-                            item2.Type = item.Type;
-                            item2.AnswerCount = item.AnswerCount;
-                            bool flag2 = _dbh.Insert<Questionsend>(item2);
-                            if (!flag2)
+                            Questionsend send = new Questionsend();
+                            send.ChooseTrue = item.ChooseTrue;
+                            send.Classwork = classworkitem;
+                            send.Image = item.Image;
+                            send.JudgmentTrue = item.JudgmentTrue;
+                            send.MultipleChoice = item.MultipleChoice;
+                            send.Name = item.Name;
+                            send.Point = item.Point;
+                            send.Sort = item.Sort;
+                            send.Type = item.Type;
+                            send.AnswerCount = item.AnswerCount;
+                            if (!_dbh.Insert<Questionsend>(send))
                             {
                                 return false;
                             }
@@ -143,8 +136,7 @@ And t1.CreateTime > '{2}'
 Order By t1.CreateTime Desc";
 
             sql = string.Format(sql, classId, studentId, DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss"));
-            List<ClassWorkData> list = _dbh.ExecuteAsEntityList<ClassWorkData>(sql);
-            return list;
+            return _dbh.ExecuteAsEntityList<ClassWorkData>(sql);
         }
 
         public class ClassWorkData
@@ -230,9 +222,7 @@ Order By t1.CreateTime Desc";
         {
             string sql = "SELECT t1.*, ( SELECT if( COUNT(*)> 0, '已回复', '未回复' ) FROM db_resource Where Classwork = t1.ID) as 'HasRecovery' FROM `biz_classwork` as t1 WHERE t1.Class = '{0}' And t1.CreateUser = '{1}' And t1.Type ='STUDENT' And t1.CreateTime >='{2}' Order by t1.Id DESC";
             sql = string.Format(sql, classId, EscapeSql(createUser), DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss"));
-            List<ClassworkStudent> list = _dbh.ExecuteAsEntityList<ClassworkStudent>(sql);
-
-            return list;
+            return _dbh.ExecuteAsEntityList<ClassworkStudent>(sql);
         }
 
         /// <summary>
@@ -244,9 +234,7 @@ Order By t1.CreateTime Desc";
         {
             string sql = "SELECT t1.*, ( SELECT if( COUNT(*)> 0, '已回复', '未回复' ) FROM db_resource Where Classwork = t1.ID) as 'HasRecovery' FROM `biz_classwork` as t1 WHERE t1.CreateUser Like '%{0}%' And t1.Type ='STUDENT' And t1.CreateTime >='{1}' Order by t1.Id DESC";
             sql = string.Format(sql, EscapeSql(stairs), DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss"));
-            List<ClassworkStudent> list = _dbh.ExecuteAsEntityList<ClassworkStudent>(sql);
-
-            return list;
+            return _dbh.ExecuteAsEntityList<ClassworkStudent>(sql);
         }
 
         /// <summary>
@@ -623,8 +611,8 @@ Order By t1.CreateTime Desc";
                             item.JudgmentTrue = questionList[i].JudgmentTrue;
                             item.Point = questionList[i].Point;
                             item.AnswerCount = questionList[i].AnswerCount;
-                            item.ResourceList = new List<AfertClassQuestionResource>();
-                            AfertClassQuestionResource item2 = new AfertClassQuestionResource();
+                            item.ResourceList = new List<AfterClassQuestionResource>();
+                            AfterClassQuestionResource item2 = new AfterClassQuestionResource();
                             item2.Id = resourceList2[0].Id;
                             item2.StudendOId = studentOid;
                             item2.Answer = resourceList2[0].Answer;
@@ -665,8 +653,8 @@ Order By t1.CreateTime Desc";
                             item.JudgmentTrue = questionList[i].JudgmentTrue;
                             item.Point = questionList[i].Point;
                             item.AnswerCount = questionList[i].AnswerCount;
-                            item.ResourceList = new List<AfertClassQuestionResource>();
-                            AfertClassQuestionResource item2 = new AfertClassQuestionResource();
+                            item.ResourceList = new List<AfterClassQuestionResource>();
+                            AfterClassQuestionResource item2 = new AfterClassQuestionResource();
                             item2.Id = resourceList2[0].Id;
                             item2.StudendOId = studentOid;
                             item2.Answer = resourceList2[0].Answer;
@@ -696,8 +684,7 @@ Order By t1.CreateTime Desc";
         /// <returns></returns>
         public List<Resource> GetClassOverAllResource(int classworkId, int questionId, int studentId)
         {
-            List<Resource> resourceList = _dbh.GetBySQL<Resource>(string.Format("ClassWork = '{0}' And QuestionSend ='{1}' And Studend ='{2}'", classworkId, questionId, studentId));
-            return resourceList;
+            return _dbh.GetBySQL<Resource>(string.Format("ClassWork = '{0}' And QuestionSend ='{1}' And Studend ='{2}'", classworkId, questionId, studentId));
         }
 
         /// <summary>
@@ -832,9 +819,9 @@ Order By t1.CreateTime Desc";
         /// <param name="studentOid"></param>
         /// <param name="childData"></param>
         /// <returns></returns>
-        public DataResult<OutWebAfertClass> GetAfterClassWork(int pagesize, int pageindex, string classOid, string userOid, string studentOid,int childData)
+        public DataResult<OutWebAfterClass> GetAfterClassWork(int pagesize, int pageindex, string classOid, string userOid, string studentOid,int childData)
         {
-            DataResult<OutWebAfertClass> dataResult = new DataResult<OutWebAfertClass>();
+            DataResult<OutWebAfterClass> dataResult = new DataResult<OutWebAfterClass>();
             try
             {
                 int studentId = 0;
@@ -855,7 +842,7 @@ Order By t1.CreateTime Desc";
                     countstudent = r == null ? 0 : int.Parse(r.ToString());
                 }
 
-                dataResult.DataList = new List<OutWebAfertClass>();
+                dataResult.DataList = new List<OutWebAfterClass>();
 
                 int count = 0;
                 string sort = "";
@@ -880,7 +867,7 @@ Order By t1.CreateTime Desc";
                 List<Classwork> overallList = worklist.FindAll(delegate(Classwork e) { return e.Type == "OVERALL"; });
                 string ids = string.Empty;
                 List<Questionsend> questionList = new List<Questionsend>();
-                List<AfertClassQuestionResource> resourceList = new List<AfertClassQuestionResource>();
+                List<AfterClassQuestionResource> resourceList = new List<AfterClassQuestionResource>();
                 foreach (var item in overallList)
                 {
                     ids += "'" + item.Id + "',";
@@ -900,12 +887,12 @@ Order By t1.CreateTime Desc";
                     qids = qids.Substring(0, qids.Length - 1);
                     string sqlQuestion = "";
                     sqlQuestion = string.Format("SELECT t1.Id, t2.Name as Studend, t2.OriginalId as StudendOId, t1.ResourcePath, t1.Answer, t1.Judge, t1.GetPoint,t1.ReAnswer,t1.ReJudge,t1.RePoint,t1.EditTime, t3.AnswerCount,t1.QuestionSend,t1.Classwork FROM `db_resource` as t1 LEFT JOIN db_studend as t2 ON t1.Studend = t2.Id LEFT JOIN biz_questionsend as t3 ON t1.QuestionSend = t3.Id WHERE t1.QuestionSend IN({0})", qids);
-                    resourceList = _dbh.ExecuteAsEntityList<AfertClassQuestionResource>(sqlQuestion);
+                    resourceList = _dbh.ExecuteAsEntityList<AfterClassQuestionResource>(sqlQuestion);
                 }
 
                 string cids = string.Empty;
                 List<Classwork> classList = worklist.FindAll(delegate(Classwork e) { return e.Type != "OVERALL"; });
-                List<AfertClassResource> listresource = new List<AfertClassResource>();
+                List<AfterClassResource> listresource = new List<AfterClassResource>();
                 foreach (var item in classList)
                 {
                     cids += "'" + item.Id + "',";
@@ -915,21 +902,21 @@ Order By t1.CreateTime Desc";
                     cids = cids.Substring(0, cids.Length - 1);
                     string sqlclasswork = "";
                     sqlclasswork = string.Format("SELECT t1.Id, t2.Name as Studend,t2.OriginalId as StudendOId, t1.ResourcePath, t1.EditTime,t1.Classwork FROM `db_resource` as t1 LEFT JOIN db_studend as t2 ON t1.Studend = t2.Id WHERE t1.Classwork IN({0})", cids);
-                    listresource = _dbh.ExecuteAsEntityList<AfertClassResource>(sqlclasswork);
+                    listresource = _dbh.ExecuteAsEntityList<AfterClassResource>(sqlclasswork);
                 }
 
                 if (childData == 0)
                 {
                     foreach (var item in worklist)
                     {
-                        OutWebAfertClass data = new OutWebAfertClass();
+                        OutWebAfterClass data = new OutWebAfterClass();
                         data.Id = item.Id;
                         data.Name = item.Name;
                         data.Type = item.Type;
                         data.Mp3Path = item.Mp3Path;
                         data.CreateTime = item.CreateTime;
                         data.QuestionList = new List<AfterQuestion>();
-                        data.ResourceList = new List<AfertClassResource>();
+                        data.ResourceList = new List<AfterClassResource>();
                         if (item.Type == "OVERALL")
                         {
                             data.Point = 0;
@@ -943,9 +930,9 @@ Order By t1.CreateTime Desc";
                             foreach (var question in questions)
                             {
                                 data.Point += double.Parse(question.Point.ToString());
-                                List<AfertClassQuestionResource> resources = resourceList.FindAll(delegate(AfertClassQuestionResource e) { return e.Classwork == item.Id && e.QuestionSend == question.Id; });
-                                edit += resources.FindAll(delegate(AfertClassQuestionResource e) { return e.EditTime != null; }).Count;
-                                if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfertClassQuestionResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
+                                List<AfterClassQuestionResource> resources = resourceList.FindAll(delegate(AfterClassQuestionResource e) { return e.Classwork == item.Id && e.QuestionSend == question.Id; });
+                                edit += resources.FindAll(delegate(AfterClassQuestionResource e) { return e.EditTime != null; }).Count;
+                                if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfterClassQuestionResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
                                 foreach (var qr in resources)
                                 {
                                     if (qr.GetPoint != null)
@@ -996,12 +983,12 @@ Order By t1.CreateTime Desc";
                             data.PathCount = 0;
                             data.AvgPoint = "0";
                             int thispath = 0;
-                            List<AfertClassResource> resources = listresource.FindAll(delegate(AfertClassResource e) { return e.Classwork == item.Id; });
+                            List<AfterClassResource> resources = listresource.FindAll(delegate(AfterClassResource e) { return e.Classwork == item.Id; });
                             var group = from x in resources
                                         group x by x.StudendOId;
                             data.PathCount = group.ToList().Count;
-                            int checklist = resources.FindAll(delegate(AfertClassResource e) { return e.EditTime != null; }).Count;
-                            if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfertClassResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
+                            int checklist = resources.FindAll(delegate(AfterClassResource e) { return e.EditTime != null; }).Count;
+                            if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfterClassResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
                             if (string.IsNullOrEmpty(studentOid))
                             {
                                 if (checklist == 0)
@@ -1036,14 +1023,14 @@ Order By t1.CreateTime Desc";
                 {
                     foreach (var item in worklist)
                     {
-                        OutWebAfertClass data = new OutWebAfertClass();
+                        OutWebAfterClass data = new OutWebAfterClass();
                         data.Id = item.Id;
                         data.Name = item.Name;
                         data.Type = item.Type;
                         data.Mp3Path = item.Mp3Path;
                         data.CreateTime = item.CreateTime;
                         data.QuestionList = new List<AfterQuestion>();
-                        data.ResourceList = new List<AfertClassResource>();
+                        data.ResourceList = new List<AfterClassResource>();
                         if (item.Type == "OVERALL")
                         {
                             data.Point = 0;
@@ -1057,9 +1044,9 @@ Order By t1.CreateTime Desc";
                             foreach (var question in questions)
                             {
                                 data.Point += double.Parse(question.Point.ToString());
-                                List<AfertClassQuestionResource> resources = resourceList.FindAll(delegate(AfertClassQuestionResource e) { return e.Classwork == item.Id && e.QuestionSend == question.Id; });
-                                edit += resources.FindAll(delegate(AfertClassQuestionResource e) { return e.EditTime != null; }).Count;
-                                if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfertClassQuestionResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
+                                List<AfterClassQuestionResource> resources = resourceList.FindAll(delegate(AfterClassQuestionResource e) { return e.Classwork == item.Id && e.QuestionSend == question.Id; });
+                                edit += resources.FindAll(delegate(AfterClassQuestionResource e) { return e.EditTime != null; }).Count;
+                                if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfterClassQuestionResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
                                 foreach (var qr in resources)
                                 {
                                     if (qr.GetPoint != null)
@@ -1081,7 +1068,7 @@ Order By t1.CreateTime Desc";
                                 qdetail.JudgmentTrue = question.JudgmentTrue;
                                 qdetail.Point = question.Point;
                                 qdetail.AnswerCount = question.AnswerCount;
-                                if (!string.IsNullOrEmpty(studentOid)) qdetail.ResourceList = resources.FindAll(delegate(AfertClassQuestionResource e) { return e.StudendOId == studentOid; });
+                                if (!string.IsNullOrEmpty(studentOid)) qdetail.ResourceList = resources.FindAll(delegate(AfterClassQuestionResource e) { return e.StudendOId == studentOid; });
                                 else qdetail.ResourceList = resources;
                                 data.QuestionList.Add(qdetail);
                             }
@@ -1147,14 +1134,14 @@ Order By t1.CreateTime Desc";
                             data.PathCount = 0;
                             data.AvgPoint = "0";
                             int thispath = 0;
-                            List<AfertClassResource> resources = listresource.FindAll(delegate(AfertClassResource e) { return e.Classwork == item.Id; });
+                            List<AfterClassResource> resources = listresource.FindAll(delegate(AfterClassResource e) { return e.Classwork == item.Id; });
                             var group = from x in resources
                                         group x by x.StudendOId;
                             data.PathCount = group.ToList().Count;
-                            if (!string.IsNullOrEmpty(studentOid)) data.ResourceList = resources.FindAll(delegate(AfertClassResource e) { return e.StudendOId == studentOid; });
+                            if (!string.IsNullOrEmpty(studentOid)) data.ResourceList = resources.FindAll(delegate(AfterClassResource e) { return e.StudendOId == studentOid; });
                             else data.ResourceList = resources;
-                            int checklist = resources.FindAll(delegate(AfertClassResource e) { return e.EditTime != null; }).Count;
-                            if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfertClassResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
+                            int checklist = resources.FindAll(delegate(AfterClassResource e) { return e.EditTime != null; }).Count;
+                            if (!string.IsNullOrEmpty(studentOid)) thispath += resources.FindAll(delegate(AfterClassResource e) { return e.EditTime != null && e.StudendOId == studentOid; }).Count;
                             if (string.IsNullOrEmpty(studentOid))
                             {
                                 if (checklist == 0)
@@ -1189,7 +1176,7 @@ Order By t1.CreateTime Desc";
             }
             catch (Exception)
             {
-                return new DataResult<OutWebAfertClass>();
+                return new DataResult<OutWebAfterClass>();
             }
             return dataResult;
         }
@@ -1226,9 +1213,7 @@ Order By t1.CreateTime Desc";
                     if (!string.IsNullOrEmpty(resource.ResourcePath) && !string.IsNullOrEmpty(resource.ResourceBase64))
                         resource.ResourcePath = FileUtil.UploadFile(resource.ResourceBase64, resource.ResourcePath);
 
-                    DateTime time = DateTime.Now;
-                    
-                    resource.CreateTime = time;
+                    resource.CreateTime = DateTime.Now;
                     bool result = _dbh.Insert<Resource>(resource);
                     
                     if (!result)
@@ -1391,7 +1376,7 @@ Order By t1.CreateTime Desc";
             public string HasRecovery { get; set; }
         }
 
-        public class OutWebAfertClass
+        public class OutWebAfterClass
         {
             public int Id { get; set; }
             public string Name { get; set; }
@@ -1407,7 +1392,7 @@ Order By t1.CreateTime Desc";
             public double? RePoint { get; set; }
             public string ReRate { get; set; }
             public List<AfterQuestion> QuestionList { get; set; }
-            public List<AfertClassResource> ResourceList { get; set; }
+            public List<AfterClassResource> ResourceList { get; set; }
         }
 
         public class AfterQuestion
@@ -1421,10 +1406,10 @@ Order By t1.CreateTime Desc";
             public bool JudgmentTrue { get; set; }
             public decimal Point { get; set; }
             public int AnswerCount { get; set; }
-            public List<AfertClassQuestionResource> ResourceList { get; set; }
+            public List<AfterClassQuestionResource> ResourceList { get; set; }
         }
 
-        public class AfertClassQuestionResource
+        public class AfterClassQuestionResource
         {
             public int Id { get; set; }
             public string Studend { get; set; }
@@ -1441,7 +1426,7 @@ Order By t1.CreateTime Desc";
             public int Classwork { get; set; }
         }
 
-        public class AfertClassResource
+        public class AfterClassResource
         {
             public int Id { get; set; }
             public string Studend { get; set; }
