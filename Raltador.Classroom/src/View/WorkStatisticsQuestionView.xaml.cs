@@ -23,10 +23,10 @@ namespace Raltador.Classroom.View
             DataContext = _model;
             InitializeComponent();
             View = this;
-            this.Loaded += HomeWorkCheckQuestionView_Loaded;
+            this.Loaded += WorkStatisticsQuestionView_Loaded;
         }
 
-        private void HomeWorkCheckQuestionView_Loaded(object sender, RoutedEventArgs e)
+        private void WorkStatisticsQuestionView_Loaded(object sender, RoutedEventArgs e)
         {
             // Sized 60 smaller than the main window, read at load time; later main window resizes
             // are not followed.
