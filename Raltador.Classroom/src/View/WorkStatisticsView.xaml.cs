@@ -34,7 +34,7 @@ namespace Raltador.Classroom.View
             _model = new WorkStatisticsViewModel(send);
             DataContext = _model;
             InitializeComponent();
-            this.Loaded += WorkStatisticsView_Loaded; ;
+            this.Loaded += WorkStatisticsView_Loaded;
             View = this;
 
             // Column index 5 is fixed by the XAML column order; reordering the grid columns
