@@ -15,9 +15,9 @@ namespace Raltador.Classroom.View
     {
         private Studend _student;
 
-        public ShowWindow(Studend sutdent)
+        public ShowWindow(Studend student)
         {
-            _student = sutdent;
+            _student = student;
             InitializeComponent();
             // After going fullscreen, the window copies the main window's size and position.
             WindowMethod.GoFullscreen(this);
@@ -33,8 +33,8 @@ namespace Raltador.Classroom.View
         {
             await Task.Factory.StartNew(() =>
             {
-                var xu = new XmlConfigUtil("config.xml");
-                string ip = xu.Read("ConnIn").Replace("http://", "").Replace(":1236/", "");
+                var config = new XmlConfigUtil("config.xml");
+                string ip = config.Read("ConnIn").Replace("http://", "").Replace(":1236/", "");
                 Ping pingSender = new Ping();
                 // The ping runs on a worker thread so the UI does not block. Playback starts only
                 // when the reply is Success; an unknown host or no network closes the window.
@@ -51,7 +51,7 @@ namespace Raltador.Classroom.View
 
 
                     // The stream on port 554 is named after the student's OriginalId.
-                    bool abc = image.Play("rtsp://" + ip + ":554/stulive_" + this._student.OriginalId + ".sdp");//查看学生直播
+                    image.Play("rtsp://" + ip + ":554/stulive_" + this._student.OriginalId + ".sdp");//查看学生直播
                 }
                 else
                 {
