@@ -56,10 +56,10 @@ namespace Raltador.Classroom.View
             // The page shows the uploaded file's address in the "fileUrl" element. It is copied
             // into Mp3Path before the post so that the saved bank carries it.
             HTMLDocument dom = (HTMLDocument)CamWeb.Document;
-            IHTMLElement Container = dom.getElementById("fileUrl");
-            string geturl = Container.outerText;
+            IHTMLElement fileUrlElement = dom.getElementById("fileUrl");
+            string fileUrl = fileUrlElement.outerText;
             
-            _bank.Mp3Path = geturl;
+            _bank.Mp3Path = fileUrl;
 
             Alert view = new Alert(new MaskView());
             view.Show();
@@ -115,16 +115,16 @@ namespace Raltador.Classroom.View
                 this.Dispatcher.Invoke(new Action(() =>
                     {
                         HTMLDocument dom = (HTMLDocument)CamWeb.Document;
-                        IHTMLElement Container = dom.getElementById("operation");
-                        string attah = Container.outerText;
+                        IHTMLElement operationElement = dom.getElementById("operation");
+                        string operation = operationElement.outerText;
                         // "0" enables Save and Exit, and "1" disables them. Any other text leaves
                         // them as they were.
-                        if (attah == "0")
+                        if (operation == "0")
                         {
                             Save.IsEnabled = true;
                             Exit.IsEnabled = true;
                         }
-                        if (attah == "1")
+                        if (operation == "1")
                         {
                             Save.IsEnabled = false;
                             Exit.IsEnabled = false;
