@@ -142,8 +142,8 @@ namespace Raltador.Classroom.View
             // SaveToImage writes the render into the application base directory, the folder the
             // path below reads it from.
             SaveToImage(InkCanvasList[SelectIndex], "upload.png");
-            string ImagePath = AppDomain.CurrentDomain.BaseDirectory + "\\" + "upload.png";
-            byte[] thumbnailByte =ImageUtil.GetThumbnail(ImagePath,1);
+            string imagePath = AppDomain.CurrentDomain.BaseDirectory + "\\" + "upload.png";
+            byte[] thumbnailByte =ImageUtil.GetThumbnail(imagePath,1);
             // Sends the thumbnail bytes of the current page to the server for this class; only a
             // true reply marks sharing as open.
             bool result = HttpUtil.Post<bool>("biz/insertscreen", Global.ClassId,thumbnailByte);
@@ -201,8 +201,7 @@ namespace Raltador.Classroom.View
         private void InPortImage_Click(object sender, RoutedEventArgs e)
         {
             OpenFileDialog dlg = new OpenFileDialog();
-            var temp = System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory);
-            dlg.InitialDirectory = temp + "\\";
+            dlg.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory) + "\\";
             dlg.Filter = "图像文件|*.png;*.jpg;*.bmp;*gif|所有文件|*.*";
             dlg.RestoreDirectory = true;
             dlg.FilterIndex = 1;
@@ -264,8 +263,8 @@ namespace Raltador.Classroom.View
             newInk.DefaultDrawingAttributes.Width = 3.0f;
             newInk.DefaultDrawingAttributes.Height = 3.0f;
             // An empty Image child is placed first so imported pictures sit under the ink strokes.
-            System.Windows.Controls.Image Image = new System.Windows.Controls.Image();
-            newInk.Children.Add(Image);
+            System.Windows.Controls.Image image = new System.Windows.Controls.Image();
+            newInk.Children.Add(image);
             border.Children.Clear();
             border.Children.Add(newInk);
             InkCanvasList.Add(newInk);
