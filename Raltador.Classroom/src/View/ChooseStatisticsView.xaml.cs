@@ -16,11 +16,11 @@ namespace Raltador.Classroom.View
         private ChooseStatisticsViewModel _model;
 
         /// <summary>
-        /// Type is passed straight to the view model. View holds the latest instance.
+        /// The type is passed straight to the view model. View holds the latest instance.
         /// </summary>
-        public ChooseStatisticsView(Classwork classwork,string Type)
+        public ChooseStatisticsView(Classwork classwork,string type)
         {
-            _model = new ChooseStatisticsViewModel(classwork,Type);
+            _model = new ChooseStatisticsViewModel(classwork,type);
             this.DataContext = _model;
             InitializeComponent();
             this.Loaded += ChooseStatisticsView_Loaded;
