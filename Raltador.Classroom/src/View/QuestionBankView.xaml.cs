@@ -35,9 +35,9 @@ namespace Raltador.Classroom.View
             {
                 return;
             }
-            TreeListViewClass classViewModel = (TreeListViewClass)e.NewValue;
+            TreeListViewClass node = (TreeListViewClass)e.NewValue;
             //按知识点加载七类套题
-            _model.GetQuestionCommand.Execute(classViewModel.Code);
+            _model.GetQuestionCommand.Execute(node.Code);
         }
     }
 }

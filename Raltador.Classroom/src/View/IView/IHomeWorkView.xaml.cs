@@ -43,10 +43,10 @@ namespace Raltador.Classroom.View.IView
             }
             // Every tree item is expected to be a TreeListViewClass; any other item type makes
             // this cast throw.
-            TreeListViewClass classViewModel = (TreeListViewClass)e.NewValue;
+            TreeListViewClass node = (TreeListViewClass)e.NewValue;
 
             // Loads the homework questions for the selected node by its Code.
-            _model.GetQuestionCommand.Execute(classViewModel.Code);
+            _model.GetQuestionCommand.Execute(node.Code);
         }
     }
 }

@@ -33,9 +33,9 @@ namespace Raltador.Classroom.View.WE
             }
             // Every tree item is expected to be a TreeListViewClass; any other item type makes
             // this cast throw.
-            TreeListViewClass classViewModel = (TreeListViewClass)e.NewValue;
+            TreeListViewClass node = (TreeListViewClass)e.NewValue;
             // Loads the videos for the selected node by its Code.
-            _model.GetQuestionCommand.Execute(classViewModel.Code);
+            _model.GetQuestionCommand.Execute(node.Code);
         }
     }
 }
