@@ -71,7 +71,7 @@ namespace Raltador.Classroom.ViewModel
                 MessageBox.Show("请选择分数.", "系统提示", MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
-            var ui = ImageSeeView2.View.inkCanvas;
+            var ui = ImageSeePointView.View.inkCanvas;
             RenderTargetBitmap bmp = new RenderTargetBitmap((int)ui.ActualWidth, (int)ui.ActualHeight, 96, 96, PixelFormats.Pbgra32);
             bmp.Render(ui);
             BitmapEncoder encoder = new PngBitmapEncoder();
@@ -102,8 +102,8 @@ namespace Raltador.Classroom.ViewModel
         /// </summary>
         private void Close(bool result)
         {
-            ((Alert)ImageSeeView2.View.Tag).DialogResult = result;
-            ((Alert)ImageSeeView2.View.Tag).Close();
+            ((Alert)ImageSeePointView.View.Tag).DialogResult = result;
+            ((Alert)ImageSeePointView.View.Tag).Close();
         }
     }
 

@@ -214,7 +214,7 @@ namespace Raltador.Classroom.ViewModel
         {
             if (_send != null)
             {
-                Alert alert = new Alert(new ImageSeeView2(res));
+                Alert alert = new Alert(new ImageSeePointView(res));
                 var dialogResult = alert.ShowDialog();
                 if (dialogResult == true)
                 {

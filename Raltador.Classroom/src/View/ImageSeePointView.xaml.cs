@@ -7,9 +7,9 @@ using System.Windows.Controls;
 namespace Raltador.Classroom.View
 {
     /// <summary>
-    /// ImageSeeView2.xaml 的交互逻辑
+    /// ImageSeePointView.xaml 的交互逻辑
     /// </summary>
-    public partial class ImageSeeView2 : UserControl
+    public partial class ImageSeePointView : UserControl
     {
         #region Model
         private ImageSeeView2Model _model;
@@ -18,10 +18,10 @@ namespace Raltador.Classroom.View
         /// <summary>
         /// Last constructed instance; opening a second viewer replaces it.
         /// </summary>
-        public static ImageSeeView2 View { get; set; }
+        public static ImageSeePointView View { get; set; }
 
         #region ctor
-        public ImageSeeView2(Model.Db.Resource res)
+        public ImageSeePointView(Model.Db.Resource res)
         {
             // Sized before InitializeComponent, from the main window's current size, so this view
             // expects the main window to be laid out already.
@@ -32,7 +32,7 @@ namespace Raltador.Classroom.View
             this.DataContext = _model;
             InitializeComponent();
             View = this;
-            this.Loaded += ImageSeeView2_Loaded;
+            this.Loaded += ImageSeePointView_Loaded;
         }
 
         private void ToggleButton_Click(object sender, RoutedEventArgs e)
@@ -109,7 +109,7 @@ namespace Raltador.Classroom.View
             inkCanvas.Strokes.Clear();
         }
 
-        private void ImageSeeView2_Loaded(object sender, RoutedEventArgs e)
+        private void ImageSeePointView_Loaded(object sender, RoutedEventArgs e)
         {
             // Red is the starting pen colour each time the view loads.
             inkCanvas.DefaultDrawingAttributes.Color = System.Windows.Media.Colors.Red;
