@@ -7,7 +7,7 @@ using Raltador.Classroom.ViewModel.IViewModel;
 namespace Raltador.Classroom.View.IView
 {
     /// <summary>
-    /// iHomeWorkViewEdit.xaml 的交互逻辑
+    /// IHomeWorkViewEdit.xaml 的交互逻辑
     /// </summary>
     public partial class IHomeWorkViewEdit : UserControl
     {
