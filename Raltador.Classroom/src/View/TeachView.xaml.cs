@@ -198,7 +198,7 @@ namespace Raltador.Classroom.View
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void InPortImage_Click(object sender, RoutedEventArgs e)
+        private void ImportImage_Click(object sender, RoutedEventArgs e)
         {
             OpenFileDialog dlg = new OpenFileDialog();
             dlg.InitialDirectory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory) + "\\";
