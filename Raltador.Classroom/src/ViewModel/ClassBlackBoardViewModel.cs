@@ -30,7 +30,7 @@ namespace Raltador.Classroom.ViewModel
             CheckCommand = new MvvmCommand<Classwork>(ExeCheckCommand);
 
             TurnPageCommand = new MvvmCommand<int>(ExeTurnPageCommand);
-            TurnFristPageCommand = new MvvmCommand(ExeTurnFristPageCommand);
+            TurnFirstPageCommand = new MvvmCommand(ExeTurnFirstPageCommand);
             TurnBeforePageCommand = new MvvmCommand(ExeTurnBeforePageCommand);
             TurnNextPageCommand = new MvvmCommand(ExeTurnNextPageCommand);
             TurnLastPageCommand = new MvvmCommand(ExeTurnLastPageCommand);
@@ -123,8 +123,8 @@ namespace Raltador.Classroom.ViewModel
             });
         }
 
-        public MvvmCommand TurnFristPageCommand { get; private set; }
-        private async void ExeTurnFristPageCommand()
+        public MvvmCommand TurnFirstPageCommand { get; private set; }
+        private async void ExeTurnFirstPageCommand()
         {
             await Task.Factory.StartNew(() =>
             {

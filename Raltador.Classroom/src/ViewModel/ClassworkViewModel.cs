@@ -106,7 +106,7 @@ namespace Raltador.Classroom.ViewModel
             CheckImageCommand = new MvvmCommand<Classwork>(ExeCheckImageCommand);
 
             TurnPageCommand = new MvvmCommand<int>(ExeTurnPageCommand);
-            TurnFristPageCommand = new MvvmCommand(ExeTurnFristPageCommand);
+            TurnFirstPageCommand = new MvvmCommand(ExeTurnFirstPageCommand);
             TurnBeforePageCommand = new MvvmCommand(ExeTurnBeforePageCommand);
             TurnNextPageCommand = new MvvmCommand(ExeTurnNextPageCommand);
             TurnLastPageCommand = new MvvmCommand(ExeTurnLastPageCommand);
@@ -200,11 +200,11 @@ namespace Raltador.Classroom.ViewModel
         #endregion
 
         #region 跳转到第一页
-        public MvvmCommand TurnFristPageCommand { get; private set; }
+        public MvvmCommand TurnFirstPageCommand { get; private set; }
         /// <summary>
         /// 跳转到第一页
         /// </summary>
-        private async void ExeTurnFristPageCommand()
+        private async void ExeTurnFirstPageCommand()
         {
             await Task.Factory.StartNew(() => { this.GetPageData(1); });
         }

@@ -13,7 +13,7 @@ namespace Raltador.Classroom.ViewModel
         {
             InitCommand = new MvvmCommand(() => GetPageData(1));
             TurnPageCommand = new MvvmCommand<int>(ExeTurnPageCommand);
-            TurnFristPageCommand = new MvvmCommand(() => GetPageData(1));
+            TurnFirstPageCommand = new MvvmCommand(() => GetPageData(1));
             TurnBeforePageCommand = new MvvmCommand(() => { if (NowPage > 1) GetPageData(NowPage - 1); });
             TurnNextPageCommand = new MvvmCommand(() => { if (NowPage < MaxPage) GetPageData(NowPage + 1); });
             TurnLastPageCommand = new MvvmCommand(() => GetPageData(MaxPage));
@@ -65,7 +65,7 @@ namespace Raltador.Classroom.ViewModel
             GetPageData(turnPage);
         }
 
-        public MvvmCommand TurnFristPageCommand { get; private set; }
+        public MvvmCommand TurnFirstPageCommand { get; private set; }
         public MvvmCommand TurnBeforePageCommand { get; private set; }
         public MvvmCommand TurnNextPageCommand { get; private set; }
         public MvvmCommand TurnLastPageCommand { get; private set; }

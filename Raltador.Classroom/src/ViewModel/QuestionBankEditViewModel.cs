@@ -118,7 +118,7 @@ namespace Raltador.Classroom.ViewModel
             CheckCommand = new MvvmCommand<QuestionBank>(ExeCheckCommand);
 
             TurnPageCommand = new MvvmCommand<int>(ExeTurnPageCommand);
-            TurnFristPageCommand = new MvvmCommand(ExeTurnFristPageCommand);
+            TurnFirstPageCommand = new MvvmCommand(ExeTurnFirstPageCommand);
             TurnBeforePageCommand = new MvvmCommand(ExeTurnBeforePageCommand);
             TurnNextPageCommand = new MvvmCommand(ExeTurnNextPageCommand);
             TurnLastPageCommand = new MvvmCommand(ExeTurnLastPageCommand);
@@ -363,9 +363,9 @@ namespace Raltador.Classroom.ViewModel
             });
         }
 
-        public MvvmCommand TurnFristPageCommand { get; private set; }
+        public MvvmCommand TurnFirstPageCommand { get; private set; }
 
-        private async void ExeTurnFristPageCommand()
+        private async void ExeTurnFirstPageCommand()
         {
             await Task.Factory.StartNew(() =>
             {

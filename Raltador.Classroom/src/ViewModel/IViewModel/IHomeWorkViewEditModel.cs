@@ -25,7 +25,7 @@ namespace Raltador.Classroom.ViewModel.IViewModel
             SelectCommand = new MvvmCommand<QuestionBank>(ExeSelectCommand);
             DoubleClickCommand = new MvvmCommand<QuestionBank>(ExeDoubleClickCommand);
             TurnPageCommand = new MvvmCommand<int>(ExeTurnPageCommand);
-            TurnFristPageCommand = new MvvmCommand(ExeTurnFristPageCommand);
+            TurnFirstPageCommand = new MvvmCommand(ExeTurnFirstPageCommand);
             TurnBeforePageCommand = new MvvmCommand(ExeTurnBeforePageCommand);
             TurnNextPageCommand = new MvvmCommand(ExeTurnNextPageCommand);
             TurnLastPageCommand = new MvvmCommand(ExeTurnLastPageCommand);
@@ -202,8 +202,8 @@ namespace Raltador.Classroom.ViewModel.IViewModel
             });
         }
 
-        public MvvmCommand TurnFristPageCommand { get; private set; }
-        private async void ExeTurnFristPageCommand()
+        public MvvmCommand TurnFirstPageCommand { get; private set; }
+        private async void ExeTurnFirstPageCommand()
         {
             await Task.Factory.StartNew(() =>
             {

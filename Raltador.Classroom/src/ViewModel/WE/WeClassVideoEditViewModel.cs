@@ -31,7 +31,7 @@ namespace Raltador.Classroom.ViewModel.WE
             PlayCommand  = new MvvmCommand<DataItem>(ExePlayCommand);
 
             TurnPageCommand = new MvvmCommand<int>(ExeTurnPageCommand);
-            TurnFristPageCommand = new MvvmCommand(ExeTurnFristPageCommand);
+            TurnFirstPageCommand = new MvvmCommand(ExeTurnFirstPageCommand);
             TurnBeforePageCommand = new MvvmCommand(ExeTurnBeforePageCommand);
             TurnNextPageCommand = new MvvmCommand(ExeTurnNextPageCommand);
             TurnLastPageCommand = new MvvmCommand(ExeTurnLastPageCommand);
@@ -199,8 +199,8 @@ namespace Raltador.Classroom.ViewModel.WE
         }
 
 
-        public MvvmCommand TurnFristPageCommand { get; private set; }
-        private async void ExeTurnFristPageCommand()
+        public MvvmCommand TurnFirstPageCommand { get; private set; }
+        private async void ExeTurnFirstPageCommand()
         {
             await Task.Factory.StartNew(() =>
             {
