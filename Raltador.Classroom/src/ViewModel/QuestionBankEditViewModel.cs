@@ -15,21 +15,21 @@ namespace Raltador.Classroom.ViewModel
 {
     class QuestionBankEditViewModel : MvvmNotify
     {
-        private bool _isAllSerch = false;
+        private bool _isAllSearch = false;
 
-        private string _serchText = string.Empty;
+        private string _lastSearchText = string.Empty;
 
         #region --属性集合--
 
-        private string _SerchText;
+        private string _searchText;
 
-        public string SerchText
+        public string SearchText
         {
-            get { return _SerchText; }
+            get { return _searchText; }
             set
             {
-                _SerchText = value;
-                this.RaisePropertyChanged("SerchText");
+                _searchText = value;
+                this.RaisePropertyChanged("SearchText");
             }
         }
 
@@ -123,7 +123,7 @@ namespace Raltador.Classroom.ViewModel
             TurnNextPageCommand = new MvvmCommand(ExeTurnNextPageCommand);
             TurnLastPageCommand = new MvvmCommand(ExeTurnLastPageCommand);
 
-            SerchCommand = new MvvmCommand<string>(ExeSerchCommand);
+            SearchCommand = new MvvmCommand<string>(ExeSearchCommand);
         }
 
         #endregion
@@ -192,9 +192,9 @@ namespace Raltador.Classroom.ViewModel
                 return;
             }
 
-            if (_isAllSerch)
+            if (_isAllSearch)
             {
-                GetPageDataSerch(this.NowPage, _serchText);
+                GetPageDataSearch(this.NowPage, _lastSearchText);
             }
             else
                 GetPageData(this.NowPage);
@@ -216,9 +216,9 @@ namespace Raltador.Classroom.ViewModel
                 Alert alert = new Alert(add);
                 alert.ShowDialog();
 
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(this.NowPage, _serchText);
+                    GetPageDataSearch(this.NowPage, _lastSearchText);
                 }
                 else
                     GetPageData(this.NowPage);
@@ -242,9 +242,9 @@ namespace Raltador.Classroom.ViewModel
                 var res = HttpUtil.Post<bool>("db/updatequstionbank", tempBank);
                 if (res)
                 {
-                    if (_isAllSerch)
+                    if (_isAllSearch)
                     {
-                        GetPageDataSerch(this.NowPage, _serchText);
+                        GetPageDataSearch(this.NowPage, _lastSearchText);
                     }
                     else
                         GetPageData(this.NowPage);
@@ -271,9 +271,9 @@ namespace Raltador.Classroom.ViewModel
                 var res = HttpUtil.Post<bool>("db/deletequstionbank", bank);
                 if (res)
                 {
-                    if (_isAllSerch)
+                    if (_isAllSearch)
                     {
-                        GetPageDataSerch(this.NowPage, _serchText);
+                        GetPageDataSearch(this.NowPage, _lastSearchText);
                     }
                     else
                         GetPageData(this.NowPage);
@@ -299,9 +299,9 @@ namespace Raltador.Classroom.ViewModel
                 QuestionEditMp3Win win = new QuestionEditMp3Win(bank);
                 win.ShowDialog();
 
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(this.NowPage, _serchText);
+                    GetPageDataSearch(this.NowPage, _lastSearchText);
                 }
                 else
                     GetPageData(this.NowPage);
@@ -353,9 +353,9 @@ namespace Raltador.Classroom.ViewModel
 
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(turnPage, _serchText);
+                    GetPageDataSearch(turnPage, _lastSearchText);
                 }
                 else
                     GetPageData(turnPage);
@@ -369,9 +369,9 @@ namespace Raltador.Classroom.ViewModel
         {
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(1, _serchText);
+                    GetPageDataSearch(1, _lastSearchText);
                 }
                 else
                     GetPageData(1);
@@ -389,9 +389,9 @@ namespace Raltador.Classroom.ViewModel
 
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(this.NowPage, _serchText);
+                    GetPageDataSearch(this.NowPage, _lastSearchText);
                 }
                 else
                     GetPageData(this.NowPage);
@@ -408,9 +408,9 @@ namespace Raltador.Classroom.ViewModel
 
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(this.NowPage, _serchText);
+                    GetPageDataSearch(this.NowPage, _lastSearchText);
                 }
                 else
                     GetPageData(this.NowPage);
@@ -424,24 +424,24 @@ namespace Raltador.Classroom.ViewModel
         {
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(this.MaxPage, _serchText);
+                    GetPageDataSearch(this.MaxPage, _lastSearchText);
                 }
                 else
                     GetPageData(this.MaxPage);
             });
         }
 
-        public MvvmCommand<string> SerchCommand { get; private set; }
+        public MvvmCommand<string> SearchCommand { get; private set; }
 
-        private async void ExeSerchCommand(string serchtext)
+        private async void ExeSearchCommand(string searchText)
         {
-            _isAllSerch = true;
+            _isAllSearch = true;
 
             Alert alert = new Alert(new MaskView());
             alert.Show();
-            await GetPageDataSerch(1, serchtext);
+            await GetPageDataSearch(1, searchText);
             alert.Close();
         }
 
@@ -449,11 +449,11 @@ namespace Raltador.Classroom.ViewModel
         /// 全局搜索
         /// </summary>
         /// <param name="page"></param>
-        /// <param name="serchtext"></param>
-        private async Task GetPageDataSerch(int page, string serchtext)
+        /// <param name="searchText"></param>
+        private async Task GetPageDataSearch(int page, string searchText)
         {
-            _serchText = serchtext;
-            string safeText = (serchtext ?? string.Empty).Replace("'", "''");
+            _lastSearchText = searchText;
+            string safeText = (searchText ?? string.Empty).Replace("'", "''");
 
             await Task.Factory.StartNew(() =>
             {

@@ -30,18 +30,18 @@ namespace Raltador.Classroom.ViewModel.IViewModel
             TurnNextPageCommand = new MvvmCommand(ExeTurnNextPageCommand);
             TurnLastPageCommand = new MvvmCommand(ExeTurnLastPageCommand);
             ExitCommand = new MvvmCommand(ExeExitCommand);
-            SerchCommand = new MvvmCommand<string>(ExeSerchCommand);
+            SearchCommand = new MvvmCommand<string>(ExeSearchCommand);
         }
 
-        private string _SerchText;
+        private string _searchText;
 
-        public string SerchText
+        public string SearchText
         {
-            get { return _SerchText; }
+            get { return _searchText; }
             set
             {
-                _SerchText = value;
-                RaisePropertyChanged("SerchText");
+                _searchText = value;
+                RaisePropertyChanged("SearchText");
             }
         }
 
@@ -193,9 +193,9 @@ namespace Raltador.Classroom.ViewModel.IViewModel
 
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(turnPage, _serchText);
+                    GetPageDataSearch(turnPage, _lastSearchText);
                 }
                 else
                     GetPageData(turnPage);
@@ -207,9 +207,9 @@ namespace Raltador.Classroom.ViewModel.IViewModel
         {
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(1, _serchText);
+                    GetPageDataSearch(1, _lastSearchText);
                 }
                 else
                     GetPageData(1);
@@ -225,9 +225,9 @@ namespace Raltador.Classroom.ViewModel.IViewModel
             this.NowPage -= 1;
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(NowPage, _serchText);
+                    GetPageDataSearch(NowPage, _lastSearchText);
                 }
                 else
                     GetPageData(this.NowPage);
@@ -242,9 +242,9 @@ namespace Raltador.Classroom.ViewModel.IViewModel
             this.NowPage += 1;
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(NowPage, _serchText);
+                    GetPageDataSearch(NowPage, _lastSearchText);
                 }
                 else
                     GetPageData(this.NowPage);
@@ -256,31 +256,31 @@ namespace Raltador.Classroom.ViewModel.IViewModel
         {
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(this.MaxPage, _serchText);
+                    GetPageDataSearch(this.MaxPage, _lastSearchText);
                 }
                 else
                     GetPageData(this.MaxPage);
             });
         }
 
-        public MvvmCommand<string> SerchCommand { get; private set; }
-        private bool _isAllSerch = false;
-        private string _serchText = string.Empty;
-        private async void ExeSerchCommand(string serchtext)
+        public MvvmCommand<string> SearchCommand { get; private set; }
+        private bool _isAllSearch = false;
+        private string _lastSearchText = string.Empty;
+        private async void ExeSearchCommand(string searchText)
         {
-            _isAllSerch = true;
+            _isAllSearch = true;
             var alert = new Alert(new MaskView());
             alert.Show();
-            await GetPageDataSerch(1, serchtext);
+            await GetPageDataSearch(1, searchText);
             alert.Close();
         }
 
-        private async Task GetPageDataSerch(int page, string serchtext)
+        private async Task GetPageDataSearch(int page, string searchText)
         {
-            _serchText = serchtext;
-            var safeText = (serchtext ?? string.Empty).Replace("'", "''");
+            _lastSearchText = searchText;
+            var safeText = (searchText ?? string.Empty).Replace("'", "''");
             await Task.Factory.StartNew(() =>
             {
                 this.NowPage = page;

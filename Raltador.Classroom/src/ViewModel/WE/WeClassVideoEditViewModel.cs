@@ -36,29 +36,29 @@ namespace Raltador.Classroom.ViewModel.WE
             TurnNextPageCommand = new MvvmCommand(ExeTurnNextPageCommand);
             TurnLastPageCommand = new MvvmCommand(ExeTurnLastPageCommand);
 
-            SerchCommand = new MvvmCommand<string>(ExeSerchCommand);
+            SearchCommand = new MvvmCommand<string>(ExeSearchCommand);
         }
 
         /// <summary>
         /// Once a search runs, this stays true, so every paging command after that pages through
         /// search results instead of the chapter list.
         /// </summary>
-        private bool _isAllSerch = false;
-        private string _serchText = string.Empty;
+        private bool _isAllSearch = false;
+        private string _lastSearchText = string.Empty;
 
 
         /// <summary>
-        /// Bound text box value. Requests use _serchText, which is copied only when a search
+        /// Bound text box value. Requests use _lastSearchText, which is copied only when a search
         /// command runs.
         /// </summary>
-        private string _SerchText;
-        public string SerchText
+        private string _searchText;
+        public string SearchText
         {
-            get { return _SerchText; }
+            get { return _searchText; }
             set
             {
-                _SerchText = value;
-                RaisePropertyChanged("SerchText");
+                _searchText = value;
+                RaisePropertyChanged("SearchText");
             }
         }
 
@@ -189,9 +189,9 @@ namespace Raltador.Classroom.ViewModel.WE
 
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(turnPage, _serchText);
+                    GetPageDataSearch(turnPage, _lastSearchText);
                 }
                 else
                     GetPageData(turnPage);
@@ -204,9 +204,9 @@ namespace Raltador.Classroom.ViewModel.WE
         {
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(1, _serchText);
+                    GetPageDataSearch(1, _lastSearchText);
                 }
                 else
                     GetPageData(1);
@@ -223,9 +223,9 @@ namespace Raltador.Classroom.ViewModel.WE
             NowPage -= 1;
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(NowPage, _serchText);
+                    GetPageDataSearch(NowPage, _lastSearchText);
                 }
                 else
                     GetPageData(NowPage);
@@ -242,9 +242,9 @@ namespace Raltador.Classroom.ViewModel.WE
             NowPage += 1;
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(NowPage, _serchText);
+                    GetPageDataSearch(NowPage, _lastSearchText);
                 }
                 else
                     GetPageData(NowPage);
@@ -256,9 +256,9 @@ namespace Raltador.Classroom.ViewModel.WE
         {
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(MaxPage, _serchText);
+                    GetPageDataSearch(MaxPage, _lastSearchText);
                 }
                 else
                     GetPageData(MaxPage);
@@ -266,16 +266,16 @@ namespace Raltador.Classroom.ViewModel.WE
         }
 
 
-        public MvvmCommand<string> SerchCommand { get; private set; }
-        private async void ExeSerchCommand(string serchtext)
+        public MvvmCommand<string> SearchCommand { get; private set; }
+        private async void ExeSearchCommand(string searchText)
         {
-            _serchText = serchtext;
-            _isAllSerch = true;
+            _lastSearchText = searchText;
+            _isAllSearch = true;
 
             // A mask overlay covers the window while the first search page is requested.
             var al = new Alert(new MaskView());
             al.Show();
-            await GetPageDataSerch(1, serchtext);
+            await GetPageDataSearch(1, searchText);
             al.Close();
         }
 
@@ -283,7 +283,7 @@ namespace Raltador.Classroom.ViewModel.WE
         /// Search requests send empty chapter and point, so results cover the whole grade and
         /// subject rather than one chapter.
         /// </summary>
-        private async Task GetPageDataSerch(int page,string serchtext)
+        private async Task GetPageDataSearch(int page,string searchText)
         {
             await Task.Factory.StartNew(() =>
             {
@@ -293,7 +293,7 @@ namespace Raltador.Classroom.ViewModel.WE
 
                 var Data = new External.Video.Response();
 
-                Data = HttpUtil.Post<External.Video.Response>("biz/getalivideolist", Global.SchoolCode, Global.Operator.User.OriginalId,"1",NowPage.ToString(), Global.AllPageSize, _gradeid, _subjectId, "", "", serchtext, _type);
+                Data = HttpUtil.Post<External.Video.Response>("biz/getalivideolist", Global.SchoolCode, Global.Operator.User.OriginalId,"1",NowPage.ToString(), Global.AllPageSize, _gradeid, _subjectId, "", "", searchText, _type);
 
                 // A later page request has set NowPage since; its answer is the one kept.
                 if (Data.retCode == "0" && page == NowPage)
