@@ -109,7 +109,7 @@ namespace Raltador.Classroom.ViewModel
             _type = type;
 
             InitCommand = new MvvmCommand<string>(ExeInitCommand);
-            AddQuestionBanCommand = new MvvmCommand(ExeAddQuestionBanCommand);
+            AddQuestionBankCommand = new MvvmCommand(ExeAddQuestionBankCommand);
             EditCommand = new MvvmCommand<QuestionBank>(ExeEditCommand);
             ShareCommand = new MvvmCommand<QuestionBank>(ExeShareCommand);
             DeleteCommand = new MvvmCommand<QuestionBank>(ExeDeleteCommand);
@@ -160,9 +160,9 @@ namespace Raltador.Classroom.ViewModel
             }
         }
 
-        public MvvmCommand AddQuestionBanCommand { get; private set; }
+        public MvvmCommand AddQuestionBankCommand { get; private set; }
 
-        private void ExeAddQuestionBanCommand()
+        private void ExeAddQuestionBankCommand()
         {
             QuestionBank bank = new QuestionBank
             {
