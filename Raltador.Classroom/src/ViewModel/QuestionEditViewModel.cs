@@ -28,8 +28,8 @@ namespace Raltador.Classroom.ViewModel
             SaveCommand = new MvvmCommand(this.ExeSaveCommand);
             ExitCommand = new MvvmCommand(this.ExeExitCommand);
 
-            IsQuestionChouse = Visibility.Collapsed;
-            IsQuesitonJudge = Visibility.Collapsed;
+            IsQuestionChoose = Visibility.Collapsed;
+            IsQuestionJudge = Visibility.Collapsed;
         }
 
         public QuestionEditViewModel(Question question)
@@ -50,8 +50,8 @@ namespace Raltador.Classroom.ViewModel
             SaveCommand = new MvvmCommand(this.ExeSaveCommand);
             ExitCommand = new MvvmCommand(this.ExeExitCommand);
 
-            IsQuestionChouse = Visibility.Collapsed;
-            IsQuesitonJudge = Visibility.Collapsed;
+            IsQuestionChoose = Visibility.Collapsed;
+            IsQuestionJudge = Visibility.Collapsed;
         }
 
         #region 属性
@@ -85,20 +85,20 @@ namespace Raltador.Classroom.ViewModel
 
                 if (value == "选择题")
                 {
-                    IsQuestionChouse = Visibility.Visible;
-                    IsQuesitonJudge = Visibility.Collapsed;
+                    IsQuestionChoose = Visibility.Visible;
+                    IsQuestionJudge = Visibility.Collapsed;
                 }
 
                 if (value == "判断题")
                 {
-                    IsQuestionChouse = Visibility.Collapsed;
-                    IsQuesitonJudge = Visibility.Visible;
+                    IsQuestionChoose = Visibility.Collapsed;
+                    IsQuestionJudge = Visibility.Visible;
                 }
 
                 if (value == "主观题")
                 {
-                    IsQuestionChouse = Visibility.Collapsed;
-                    IsQuesitonJudge = Visibility.Collapsed;
+                    IsQuestionChoose = Visibility.Collapsed;
+                    IsQuestionJudge = Visibility.Collapsed;
                 }
 
                 RaisePropertyChanged("SelectType");
@@ -170,28 +170,28 @@ namespace Raltador.Classroom.ViewModel
             set { _imagePath = value; RaisePropertyChanged("ImagePath"); }
         }
 
-        private bool _judgmentFasle;
+        private bool _judgmentFalse;
 
-        public bool JudgmentFasle
+        public bool JudgmentFalse
         {
-            get { return _judgmentFasle; }
-            set { _judgmentFasle = value; RaisePropertyChanged("JudgmentFasle"); }
+            get { return _judgmentFalse; }
+            set { _judgmentFalse = value; RaisePropertyChanged("JudgmentFalse"); }
         }
 
-        private Visibility _isQuestionChouse;
+        private Visibility _isQuestionChoose;
 
-        public Visibility IsQuestionChouse
+        public Visibility IsQuestionChoose
         {
-            get { return _isQuestionChouse; }
-            set { _isQuestionChouse = value; RaisePropertyChanged("IsQuestionChouse"); }
+            get { return _isQuestionChoose; }
+            set { _isQuestionChoose = value; RaisePropertyChanged("IsQuestionChoose"); }
         }
 
-        private Visibility _isQuesitonJudge;
+        private Visibility _isQuestionJudge;
 
-        public Visibility IsQuesitonJudge
+        public Visibility IsQuestionJudge
         {
-            get { return _isQuesitonJudge; }
-            set { _isQuesitonJudge = value; RaisePropertyChanged("IsQuesitonJudge"); }
+            get { return _isQuestionJudge; }
+            set { _isQuestionJudge = value; RaisePropertyChanged("IsQuestionJudge"); }
         }
 
 
@@ -211,7 +211,7 @@ namespace Raltador.Classroom.ViewModel
             set
             {
                 _answerCount = value;
-                ShowAnserCount(value);
+                ShowAnswerCount(value);
                 RaisePropertyChanged("AnswerCount");
             }
         }
@@ -314,7 +314,7 @@ namespace Raltador.Classroom.ViewModel
         }
 
 
-        private void ShowAnserCount(int count)
+        private void ShowAnswerCount(int count)
         {
             switch (count)
             {
@@ -728,7 +728,7 @@ namespace Raltador.Classroom.ViewModel
                     Point = Question.Point.ToString();
                     if (!Question.JudgmentTrue)
                     {
-                        JudgmentFasle = true;
+                        JudgmentFalse = true;
                     }
 
                     if (Question.AnswerCount != 0)
