@@ -72,9 +72,9 @@ namespace Raltador.Classroom.ViewModel
         /// <summary>
         /// 执行查看命令
         /// </summary>
-        void ExeCheckCommand(Studend sutdent)
+        void ExeCheckCommand(Studend student)
         {
-            ShowWindow view = new ShowWindow(sutdent);
+            ShowWindow view = new ShowWindow(student);
             view.ShowDialog();
         }
 

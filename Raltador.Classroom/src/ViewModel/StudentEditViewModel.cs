@@ -124,18 +124,18 @@ namespace Raltador.Classroom.ViewModel
         }
 
         // 选择学生
-        private bool _checkSeelctGroupStudent;
+        private bool _checkSelectGroupStudent;
 
         /// <summary>
         /// 选择学生属性
         /// </summary>
-        public bool CheckSeelctGroupStudent
+        public bool CheckSelectGroupStudent
         {
-            get { return _checkSeelctGroupStudent; }
+            get { return _checkSelectGroupStudent; }
 
             set
             {
-                _checkSeelctGroupStudent = value;
+                _checkSelectGroupStudent = value;
 
                 if (value)
                 {
@@ -158,7 +158,7 @@ namespace Raltador.Classroom.ViewModel
                     }
                 }
 
-                RaisePropertyChanged("CheckSeelctGroupStudent");
+                RaisePropertyChanged("CheckSelectGroupStudent");
             }
         }
 
@@ -215,7 +215,7 @@ namespace Raltador.Classroom.ViewModel
                 LoadStudentData();
                 LoadGroupData();
                 CheckSelectStudent    = false;
-                CheckSeelctGroupStudent = false;
+                CheckSelectGroupStudent = false;
             });
         }
 
