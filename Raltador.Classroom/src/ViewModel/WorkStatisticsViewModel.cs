@@ -17,14 +17,14 @@ using Raltador.Classroom.External.SendClassSms;
 namespace Raltador.Classroom.ViewModel
 {
     /// <summary>
-    /// View model for the homework statistics dialog. Each constructor sets only one of _classswork
-    /// or _questionsend, and every request checks _classswork first.
+    /// View model for the homework statistics dialog. Each constructor sets only one of _classwork
+    /// or _questionsend, and every request checks _classwork first.
     /// </summary>
     internal class WorkStatisticsViewModel : MvvmNotify
     {
         public WorkStatisticsViewModel(Classwork classwork)
         {
-            _classswork = classwork;
+            _classwork = classwork;
 
             InitCommand = new MvvmCommand(ExeInitCommand);
 
@@ -37,7 +37,7 @@ namespace Raltador.Classroom.ViewModel
             Refresh4Command = new MvvmCommand(ExeRefresh4Command);
 
             SendMessageCommand = new MvvmCommand(ExeSendMessageCommand);
-            CheckCommnad = new MvvmCommand<WorkData>(ExeCheckCommnad);
+            CheckCommand = new MvvmCommand<WorkData>(ExeCheckCommand);
         }
         /// <summary>
         /// Question-level variant. Its requests send both the parent classwork id and this send's
@@ -59,7 +59,7 @@ namespace Raltador.Classroom.ViewModel
             Refresh4Command = new MvvmCommand(ExeRefresh4Command);
 
             SendMessageCommand = new MvvmCommand(ExeSendMessageCommand);
-            CheckCommnad = new MvvmCommand<WorkData>(ExeCheckCommnad);
+            CheckCommand = new MvvmCommand<WorkData>(ExeCheckCommand);
         }
 
         private string _selectStatus;
@@ -73,7 +73,7 @@ namespace Raltador.Classroom.ViewModel
             }
         }
 
-        public Classwork _classswork { get; set; }
+        public Classwork _classwork { get; set; }
         public Questionsend _questionsend { get; set; }
 
         private ObservableCollection<WorkData> _dataList;
@@ -98,11 +98,11 @@ namespace Raltador.Classroom.ViewModel
             // is built after the await, so DataList is replaced on the calling context.
             await Task.Factory.StartNew(() =>
             {
-                if (_classswork != null)
+                if (_classwork != null)
                 {
                     // The last argument is the status filter. Init always uses "0", the same
                     // filter as Refresh0.
-                    datalist = HttpUtil.Post<List<WorkData>>("biz/workstatistics", Global.ClassId, _classswork.Id, null, "0");
+                    datalist = HttpUtil.Post<List<WorkData>>("biz/workstatistics", Global.ClassId, _classwork.Id, null, "0");
                 }
                 else if (_questionsend != null)
                 {
@@ -125,9 +125,9 @@ namespace Raltador.Classroom.ViewModel
             var datalist = new List<WorkData>();
             await Task.Factory.StartNew(() =>
             {
-                if (_classswork != null)
+                if (_classwork != null)
                 {
-                    datalist = HttpUtil.Post<List<WorkData>>("biz/workstatistics", Global.ClassId, _classswork.Id, null, "0");
+                    datalist = HttpUtil.Post<List<WorkData>>("biz/workstatistics", Global.ClassId, _classwork.Id, null, "0");
                 }
                 else if (_questionsend != null)
                 {
@@ -146,9 +146,9 @@ namespace Raltador.Classroom.ViewModel
             var datalist = new List<WorkData>();
             await Task.Factory.StartNew(() =>
             {
-                if (_classswork != null)
+                if (_classwork != null)
                 {
-                    datalist = HttpUtil.Post<List<WorkData>>("biz/workstatistics", Global.ClassId, _classswork.Id, null, "1");
+                    datalist = HttpUtil.Post<List<WorkData>>("biz/workstatistics", Global.ClassId, _classwork.Id, null, "1");
                 }
                 else if (_questionsend != null)
                 {
@@ -167,9 +167,9 @@ namespace Raltador.Classroom.ViewModel
             var datalist = new List<WorkData>();
             await Task.Factory.StartNew(() =>
             {
-                if (_classswork != null)
+                if (_classwork != null)
                 {
-                    datalist = HttpUtil.Post<List<WorkData>>("biz/workstatistics", Global.ClassId, _classswork.Id, null, "2");
+                    datalist = HttpUtil.Post<List<WorkData>>("biz/workstatistics", Global.ClassId, _classwork.Id, null, "2");
                 }
                 else if (_questionsend != null)
                 {
@@ -188,9 +188,9 @@ namespace Raltador.Classroom.ViewModel
             var datalist = new List<WorkData>();
             await Task.Factory.StartNew(() =>
             {
-                if (_classswork != null)
+                if (_classwork != null)
                 {
-                    datalist = HttpUtil.Post<List<WorkData>>("biz/workstatistics", Global.ClassId, _classswork.Id, null, "3");
+                    datalist = HttpUtil.Post<List<WorkData>>("biz/workstatistics", Global.ClassId, _classwork.Id, null, "3");
                 }
                 else if (_questionsend != null)
                 {
@@ -209,9 +209,9 @@ namespace Raltador.Classroom.ViewModel
             var datalist = new List<WorkData>();
             await Task.Factory.StartNew(() =>
             {
-                if (_classswork != null)
+                if (_classwork != null)
                 {
-                    datalist = HttpUtil.Post<List<WorkData>>("biz/workstatistics", Global.ClassId, _classswork.Id, null, "4");
+                    datalist = HttpUtil.Post<List<WorkData>>("biz/workstatistics", Global.ClassId, _classwork.Id, null, "4");
                 }
                 else if (_questionsend != null)
                 {
@@ -234,12 +234,12 @@ namespace Raltador.Classroom.ViewModel
             string name = string.Empty;
             await Task.Factory.StartNew(() =>
             {
-                if (_classswork != null)
+                if (_classwork != null)
                 {
                     // The name is captured inside the worker so the message text uses the same
                     // source as the request.
-                    name = _classswork.Name;
-                    list = HttpUtil.Post<List<WorkData>>("biz/workstatistics", Global.ClassId, _classswork.Id, null, "2");
+                    name = _classwork.Name;
+                    list = HttpUtil.Post<List<WorkData>>("biz/workstatistics", Global.ClassId, _classwork.Id, null, "2");
                 }
                 else if (_questionsend != null)
                 {
@@ -286,11 +286,11 @@ namespace Raltador.Classroom.ViewModel
             }
         }
 
-        public MvvmCommand<WorkData> CheckCommnad { get; private set; }
+        public MvvmCommand<WorkData> CheckCommand { get; private set; }
         /// <summary>
         /// Rows without a submitted resource open nothing.
         /// </summary>
-        private void ExeCheckCommnad(WorkData data)
+        private void ExeCheckCommand(WorkData data)
         {
             if(data.Resource == null)return;
              var s = new Alert(new ImageSeeView(data.Resource));
