@@ -55,7 +55,7 @@ namespace Raltador.Classroom.View
 
         private void TeachView_Loaded(object sender, RoutedEventArgs e)
         {
-            _model.IintCommand.Execute(null);
+            _model.InitCommand.Execute(null);
             // Loaded can fire again when the control is re-attached; only the first load creates a
             // page, so existing pages are kept.
             if(InkCanvasList.Count < 1)

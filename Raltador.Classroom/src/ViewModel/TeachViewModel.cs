@@ -64,7 +64,7 @@ namespace Raltador.Classroom.ViewModel
         #endregion
         public TeachViewModel()
         {
-            IintCommand = new MvvmCommand(ExeIintCommand);
+            InitCommand = new MvvmCommand(ExeInitCommand);
             PraiseCommand = new MvvmCommand(ExePraiseCommand);//课堂表扬
             QuestionCommand = new MvvmCommand(ExeQuestionCommand);//发起抢答
             SendClassWorkCommand = new MvvmCommand(ExeSendClassWorkCommand);//发起课堂练习
@@ -77,8 +77,8 @@ namespace Raltador.Classroom.ViewModel
 
         #region 页面初始化
 
-        public MvvmCommand IintCommand { get; private set; }
-        private void ExeIintCommand()
+        public MvvmCommand InitCommand { get; private set; }
+        private void ExeInitCommand()
         {
 
         }
