@@ -137,7 +137,7 @@ namespace Raltador.Classroom
             }
             byte[] imageByte = Bitmap2Byte(screenCaputre.Bmp);
 
-            // The TEACH menu command runs first. ImagePath is set only afterwards, so it reaches
+            // The TEACH menu command runs first. ImageBytes is set only afterwards, so it reaches
             // TeachView.View as it stands after the switch.
             MainView.View.MainGrid.Children.Clear();
             Close();
@@ -145,7 +145,7 @@ namespace Raltador.Classroom
             ViewModel.Menu model = new ViewModel.Menu();
             model.FunName = "TEACH";
             MainView.View._model.ClickMenuCommand.Execute(model);
-            TeachView.View._model.ImagePath = imageByte;
+            TeachView.View._model.ImageBytes = imageByte;
         }
         #endregion
 

@@ -208,9 +208,8 @@ namespace Raltador.Classroom.View
             dlg.FilterIndex = 1;
             if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                // The view model receives thumbnail bytes, not the file path, despite the property
-                // name.
-                _model.ImagePath = ImageUtil.GetThumbnail(dlg.FileName, 1);
+                // The view model receives thumbnail bytes, not the file path.
+                _model.ImageBytes = ImageUtil.GetThumbnail(dlg.FileName, 1);
             }
         }
 

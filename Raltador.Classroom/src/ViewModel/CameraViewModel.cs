@@ -88,7 +88,7 @@ namespace Raltador.Classroom.ViewModel
             }
 
             // Assigned before closing the dialog so the frame survives the window teardown.
-            TeachView.View._model.ImagePath = imgBytes;
+            TeachView.View._model.ImageBytes = imgBytes;
 
             ExeExitCommand();
         }

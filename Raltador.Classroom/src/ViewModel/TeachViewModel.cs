@@ -20,13 +20,13 @@ namespace Raltador.Classroom.ViewModel
     public class TeachViewModel : MvvmNotify
     {
         #region 变量
-        private byte[] _imagePath;
-        public byte[] ImagePath
+        private byte[] _imageBytes;
+        public byte[] ImageBytes
         {
-            get { return _imagePath; }
+            get { return _imageBytes; }
             set
             {
-                _imagePath = value;
+                _imageBytes = value;
                 if (value != null)
                 {
                     BitmapImage bitmap = new BitmapImage();
@@ -44,7 +44,7 @@ namespace Raltador.Classroom.ViewModel
                     }
 
                 }
-                RaisePropertyChanged("ImagePath");
+                RaisePropertyChanged("ImageBytes");
             }
         }
 
