@@ -117,15 +117,15 @@ namespace Raltador.Classroom.ViewModel
                 this.RaisePropertyChanged("Min");
             }
         }
-        private int _sen;
+        private int _sec;
 
-        public int Sen
+        public int Sec
         {
-            get { return _sen; }
+            get { return _sec; }
             set
             {
-                _sen = value;
-                this.RaisePropertyChanged("Sen");
+                _sec = value;
+                this.RaisePropertyChanged("Sec");
             }
         }
         private bool _trueA;
@@ -196,7 +196,7 @@ namespace Raltador.Classroom.ViewModel
         {
             AlertCount = 0;
             Min = 0;
-            Sen = 0;
+            Sec = 0;
             IsSelect = true;
             Question = new ClassQuestion();
             InitCommand = new MvvmCommand(ExeInitCommand);
@@ -225,7 +225,7 @@ namespace Raltador.Classroom.ViewModel
         private void ExePraiseCommand()
         {
             Min = 0;
-            Sen = 0;
+            Sec = 0;
 
             //插入一条作业信息
             Classwork work = new Classwork();
@@ -292,13 +292,13 @@ namespace Raltador.Classroom.ViewModel
                             AnswerData = new ObservableCollection<ClassAnswer>(list);
                             AlertCount = AnswerData.Count;
                             //start
-                            if (Sen < 60)
+                            if (Sec < 60)
                             {
-                                Sen++;
+                                Sec++;
                             }
-                            if (Sen >= 60)
+                            if (Sec >= 60)
                             {
-                                Sen = 0;
+                                Sec = 0;
                                 Min++;
                             }
                             Thread.Sleep(1000);

@@ -46,15 +46,15 @@ namespace Raltador.Classroom.ViewModel
                 this.RaisePropertyChanged("Min");
             }
         }
-        private int _sen;
+        private int _sec;
 
-        public int Sen
+        public int Sec
         {
-            get { return _sen; }
+            get { return _sec; }
             set
             {
-                _sen = value;
-                this.RaisePropertyChanged("Sen");
+                _sec = value;
+                this.RaisePropertyChanged("Sec");
             }
         }
         #endregion
@@ -63,7 +63,7 @@ namespace Raltador.Classroom.ViewModel
         public RandomViewModel()
         {
             Min = 0;
-            Sen = 0;
+            Sec = 0;
             InitCommand = new MvvmCommand(ExeInitCommand);
             RandomCommand = new MvvmCommand(ExeRandomCommand);
             ExitCommand = new MvvmCommand(ExeExitCommand);
@@ -104,7 +104,7 @@ namespace Raltador.Classroom.ViewModel
         {
             //初始化一些参数
             Min = 0;
-            Sen = 0;
+            Sec = 0;
             isopen = true;
             //发送抢答射频
             bool reRange = HttpUtil.Post<bool>("biz/sendquickanswer", Global.ClassId);
@@ -123,16 +123,16 @@ namespace Raltador.Classroom.ViewModel
                             isopen = false;
                             break;
                         }
-                        if (Sen < 60)
+                        if (Sec < 60)
                         {
-                            Sen++;
+                            Sec++;
                         }
-                        if (Sen >= 60)
+                        if (Sec >= 60)
                         {
-                            Sen = 0;
+                            Sec = 0;
                             Min++;
                         }
-                        GetName = Min + ":" + Sen;
+                        GetName = Min + ":" + Sec;
                         System.Threading.Thread.Sleep(1000);
                     }
 
