@@ -65,7 +65,7 @@ namespace Raltador.Classroom.ViewModel
             // process is killed on both paths, even if closing the handle throws.
             if (MessageBox.Show("是否要关闭广播?", "系统提示", MessageBoxButton.OKCancel, MessageBoxImage.Question) == MessageBoxResult.OK)
             {
-                bool flag = HttpUtil.Post<bool>("biz/closeclassvideo", new object[] { Global.ClassId });
+                HttpUtil.Post<bool>("biz/closeclassvideo", new object[] { Global.ClassId });
                 try
                 {
                     p.Close();
@@ -99,7 +99,7 @@ namespace Raltador.Classroom.ViewModel
                 // ffmpeg writes its log to stderr. Reading it asynchronously keeps the pipe from
                 // filling up and stalling ffmpeg.
                 p.BeginErrorReadLine();
-                bool flag = HttpUtil.Post<bool>("biz/openclassvideo", new object[] { Global.ClassId });
+                HttpUtil.Post<bool>("biz/openclassvideo", new object[] { Global.ClassId });
            
         }
         private void Output(object sendProcess, DataReceivedEventArgs output)

@@ -217,16 +217,16 @@ namespace Raltador.Classroom.ViewModel
                 Global.ClassMacId = classmacData[0].Id;
                 Global.GradeId    = classmacData[0].Class.Grade.Id;
 
-                var gg = HttpUtil.Post<List<Grade>>("db/getgradepc", string.Format("Id = '{0}'", Global.GradeId));
-                if (gg != null && gg.Count != 0)
+                var grades = HttpUtil.Post<List<Grade>>("db/getgradepc", string.Format("Id = '{0}'", Global.GradeId));
+                if (grades != null && grades.Count != 0)
                 {
-                    Global.GradeOId = gg[0].OriginalId;
+                    Global.GradeOId = grades[0].OriginalId;
                 }
 
                 Global.ClassId  = classmacData[0].Class.Id;
                 Global.ClassOId = classmacData[0].Class.OriginalId;
 
-                var isOkStat = HttpUtil.Post<bool>("db/updateserverstudata", classmacData[0].Class.OriginalId, Global.ClassId);
+                HttpUtil.Post<bool>("db/updateserverstudata", classmacData[0].Class.OriginalId, Global.ClassId);
             }
 
             // 获取班级学生
