@@ -155,13 +155,12 @@ namespace Raltador.Classroom.ViewModel.WE
         public MvvmCommand<DataItem> PlayCommand { get; private set; }
         private void ExePlayCommand(DataItem item)
         {
-            var m = new External.VideoPlayAuth.Response();
             // Playback needs a per-file auth token from the server. The player is only opened when
             // retCode is "0", and it receives that token.
-            m = HttpUtil.Post<External.VideoPlayAuth.Response>("biz/getalivideoplayauth", Global.SchoolCode, Global.Operator.User.OriginalId, "1", item.fileId);
-            if (m.retCode == "0")
+            var auth = HttpUtil.Post<External.VideoPlayAuth.Response>("biz/getalivideoplayauth", Global.SchoolCode, Global.Operator.User.OriginalId, "1", item.fileId);
+            if (auth.retCode == "0")
             {
-                var v = new WeClassPlayVideoView(item.fileId, m.result.playAuth);
+                var v = new WeClassPlayVideoView(item.fileId, auth.result.playAuth);
                 v.ShowDialog();
             }
             else
@@ -291,17 +290,15 @@ namespace Raltador.Classroom.ViewModel.WE
                 // the request fails.
                 NowPage = page;
 
-                var Data = new External.Video.Response();
-
-                Data = HttpUtil.Post<External.Video.Response>("biz/getalivideolist", Global.SchoolCode, Global.Operator.User.OriginalId,"1",NowPage.ToString(), Global.AllPageSize, _gradeid, _subjectId, "", "", searchText, _type);
+                var data = HttpUtil.Post<External.Video.Response>("biz/getalivideolist", Global.SchoolCode, Global.Operator.User.OriginalId,"1",NowPage.ToString(), Global.AllPageSize, _gradeid, _subjectId, "", "", searchText, _type);
 
                 // A later page request has set NowPage since; its answer is the one kept.
-                if (Data.retCode == "0" && page == NowPage)
+                if (data.retCode == "0" && page == NowPage)
                 {
                     // The page count comes from the server's pageCount on every fetch. DataList is
                     // replaced whole, not merged.
-                    MaxPage = Data.result.pageCount;
-                    DataList = new ObservableCollection<DataItem>(Data.result.Datas);
+                    MaxPage = data.result.pageCount;
+                    DataList = new ObservableCollection<DataItem>(data.result.Datas);
                 }
             });
         }
@@ -313,17 +310,15 @@ namespace Raltador.Classroom.ViewModel.WE
             {
                 NowPage = page;
 
-                var Data = new External.Video.Response();
-
                 // Page number and Global.AllPageSize select the slice; a non-"0" retCode leaves
                 // the current list and MaxPage as they were.
-                Data = HttpUtil.Post<External.Video.Response>("biz/getalivideolist", Global.SchoolCode, Global.Operator.User.OriginalId, "1", NowPage.ToString(), Global.AllPageSize,_gradeid,_subjectId,_chapterId,_pointId,"",_type);
+                var data = HttpUtil.Post<External.Video.Response>("biz/getalivideolist", Global.SchoolCode, Global.Operator.User.OriginalId, "1", NowPage.ToString(), Global.AllPageSize,_gradeid,_subjectId,_chapterId,_pointId,"",_type);
 
                 // A later page request has set NowPage since; its answer is the one kept.
-                if (Data.retCode == "0" && page == NowPage)
+                if (data.retCode == "0" && page == NowPage)
                 {
-                    MaxPage = Data.result.pageCount;
-                    DataList = new ObservableCollection<DataItem>(Data.result.Datas);
+                    MaxPage = data.result.pageCount;
+                    DataList = new ObservableCollection<DataItem>(data.result.Datas);
                 }
             });
         }

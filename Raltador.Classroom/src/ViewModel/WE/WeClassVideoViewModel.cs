@@ -204,7 +204,7 @@ namespace Raltador.Classroom.ViewModel.WE
 
         private async void SetPointData(Chapter chapter)
         {
-            var List = new List<CoursePoint>();
+            var pointList = new List<CoursePoint>();
             await Task.Factory.StartNew(() =>
             {
                 if (chapter == null)
@@ -215,10 +215,10 @@ namespace Raltador.Classroom.ViewModel.WE
                 {
                     return;
                 }
-                List = HttpUtil.Post<List<CoursePoint>>("db/getcoursepoint", string.Format("ChapterId = '{0}' And CourseId = '{1}' Order by PointId", chapter.ChapterId, SelectSubject.CourseId));
+                pointList = HttpUtil.Post<List<CoursePoint>>("db/getcoursepoint", string.Format("ChapterId = '{0}' And CourseId = '{1}' Order by PointId", chapter.ChapterId, SelectSubject.CourseId));
             });
             var treeList = new List<TreeListViewClass>();
-            foreach (var item in List)
+            foreach (var item in pointList)
             {
                 var root = new TreeListViewClass();
                 root.Code = item.PointId;
