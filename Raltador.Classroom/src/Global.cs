@@ -62,7 +62,6 @@ namespace Raltador.Classroom
         /// </summary>
         public static void KillProcess(string processName)
         {
-            Process myproc = new Process();
             //得到所有打开的进程   
             try
             {

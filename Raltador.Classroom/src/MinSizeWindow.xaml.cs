@@ -100,7 +100,6 @@ namespace Raltador.Classroom
         {
             lastSize = new System.Windows.Size(e.Bmp.Width, e.Bmp.Height);
             Show();
-            BitmapSource bitmap = e.Bmp;
             Clipboard.SetImage(e.Bmp);
         }
 
