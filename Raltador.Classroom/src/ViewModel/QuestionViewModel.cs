@@ -269,15 +269,15 @@ namespace Raltador.Classroom.ViewModel
             }
             TeachView.View.UploadImage_Click(null, null);
             var path = AppDomain.CurrentDomain.BaseDirectory + "\\upload.png";
-            byte[] th = ImageUtil.GetThumbnail(path, 1);
+            byte[] thumbnail = ImageUtil.GetThumbnail(path, 1);
             work.ImagePath = path;
-            work.ImageBase64 = System.Convert.ToBase64String(th);
+            work.ImageBase64 = System.Convert.ToBase64String(thumbnail);
             work.Type = "CLASSROOM";
             Classwork cw = HttpUtil.Post<Classwork>("biz/addclassworkandreturn", work);
             Question.ClassWorkId = cw.Id;
             //发送问题数据
-            bool da = HttpUtil.Post<bool>("biz/addquestion", Global.ClassId, Question);
-            if (da)
+            bool sent = HttpUtil.Post<bool>("biz/addquestion", Global.ClassId, Question);
+            if (sent)
             {
                 if (token == null)
                 {

@@ -107,8 +107,8 @@ namespace Raltador.Classroom.ViewModel
             Sec = 0;
             isopen = true;
             //发送抢答射频
-            bool reRange = HttpUtil.Post<bool>("biz/sendquickanswer", Global.ClassId);
-            if (reRange)
+            bool sent = HttpUtil.Post<bool>("biz/sendquickanswer", Global.ClassId);
+            if (sent)
             {
                 Task.Factory.StartNew(() =>
                 {

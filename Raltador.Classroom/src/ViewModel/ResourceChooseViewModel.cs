@@ -219,8 +219,8 @@ namespace Raltador.Classroom.ViewModel
                     item.GetPoint = 0;
                 }
             }
-            bool re = HttpUtil.Post<bool>("db/updateresourcelistnoimage", ResourceData.ToList());
-            if (re)
+            bool result = HttpUtil.Post<bool>("db/updateresourcelistnoimage", ResourceData.ToList());
+            if (result)
             {
                 MessageBox.Show("批阅成功.", "系统提示", MessageBoxButton.OK, MessageBoxImage.None);
             }

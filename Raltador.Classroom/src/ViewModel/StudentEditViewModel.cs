@@ -233,7 +233,7 @@ namespace Raltador.Classroom.ViewModel
         /// </summary>
         void ExeSetGroupCommand()
         {
-            var  ids = new List<Groupstudend>();
+            var  groupStudents = new List<Groupstudend>();
             foreach (var item in StudentData)
             {
                 if (item.Selected)
@@ -241,11 +241,11 @@ namespace Raltador.Classroom.ViewModel
                     var g = new Groupstudend();
                     g.ClassGroup = Classgroup;
                     g.Studend    = item;
-                    ids.Add(g);
+                    groupStudents.Add(g);
                 }
             }
 
-            var data = HttpUtil.Post<bool>("db/addgroupstudent", ids);
+            var data = HttpUtil.Post<bool>("db/addgroupstudent", groupStudents);
             if (data)
             {
                 ExeInitCommand();
