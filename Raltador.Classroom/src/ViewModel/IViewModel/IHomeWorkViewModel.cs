@@ -176,21 +176,21 @@ namespace Raltador.Classroom.ViewModel.IViewModel
 
                 //根据章节Code查询不同类型题目
                 //课程试题练习
-                string cource = SelectSubject.CourseId;
+                string course = SelectSubject.CourseId;
                 string chapter = SelectChapter.ChapterId;
-                IHomeWorkView.View.STLX.Children.Add(new IHomeWorkViewEdit(cource, chapter, chapterCode, "STLX", SelectGrade.OriginalId));
+                IHomeWorkView.View.STLX.Children.Add(new IHomeWorkViewEdit(course, chapter, chapterCode, "STLX", SelectGrade.OriginalId));
                 //课后作业
-                IHomeWorkView.View.KHZY.Children.Add(new IHomeWorkViewEdit(cource, chapter, chapterCode, "KHZY", SelectGrade.OriginalId));
+                IHomeWorkView.View.KHZY.Children.Add(new IHomeWorkViewEdit(course, chapter, chapterCode, "KHZY", SelectGrade.OriginalId));
                 //单元测验
-                IHomeWorkView.View.DYCY.Children.Add(new IHomeWorkViewEdit(cource, chapter, chapterCode, "DYCY", SelectGrade.OriginalId));
+                IHomeWorkView.View.DYCY.Children.Add(new IHomeWorkViewEdit(course, chapter, chapterCode, "DYCY", SelectGrade.OriginalId));
                 //预课时间
-                IHomeWorkView.View.YKSJ.Children.Add(new IHomeWorkViewEdit(cource, chapter, chapterCode, "YKSJ", SelectGrade.OriginalId));
+                IHomeWorkView.View.YKSJ.Children.Add(new IHomeWorkViewEdit(course, chapter, chapterCode, "YKSJ", SelectGrade.OriginalId));
                 //前章时间
-                IHomeWorkView.View.QZSJ.Children.Add(new IHomeWorkViewEdit(cource, chapter, chapterCode, "QZSJ", SelectGrade.OriginalId));
+                IHomeWorkView.View.QZSJ.Children.Add(new IHomeWorkViewEdit(course, chapter, chapterCode, "QZSJ", SelectGrade.OriginalId));
                 //前面时间
-                IHomeWorkView.View.QMSJ.Children.Add(new IHomeWorkViewEdit(cource, chapter, chapterCode, "QMSJ", SelectGrade.OriginalId));
+                IHomeWorkView.View.QMSJ.Children.Add(new IHomeWorkViewEdit(course, chapter, chapterCode, "QMSJ", SelectGrade.OriginalId));
                 //正课时间
-                IHomeWorkView.View.ZKSJ.Children.Add(new IHomeWorkViewEdit(cource, chapter, chapterCode, "ZKSJ", SelectGrade.OriginalId));
+                IHomeWorkView.View.ZKSJ.Children.Add(new IHomeWorkViewEdit(course, chapter, chapterCode, "ZKSJ", SelectGrade.OriginalId));
             });
 
         }
