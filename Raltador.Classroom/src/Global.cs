@@ -53,7 +53,7 @@ namespace Raltador.Classroom
 
         public static TeachView teachView { get; set; }
 
-        public static int ClassWork { get; set; }
+        public static int BlackBoardClassWorkId { get; set; }
 
         /// <summary>
         /// Kills every process with this name, given without the extension. Any failure is wrapped

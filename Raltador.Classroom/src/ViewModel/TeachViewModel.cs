@@ -193,7 +193,7 @@ namespace Raltador.Classroom.ViewModel
         private void ExeSaveBoardCommand()
         {
             //获取API数据
-            if (Global.ClassWork == 0)
+            if (Global.BlackBoardClassWorkId == 0)
             {
                 Classwork classwork = new Classwork();
                 classwork.Class = new Class() { Id = Global.ClassId };
@@ -211,14 +211,14 @@ namespace Raltador.Classroom.ViewModel
                     List<Classwork> list = HttpUtil.Post<List<Classwork>>("biz/getglasswork", whereStr);
                     if (list != null && list.Count > 0)
                     {
-                        Global.ClassWork = list[0].Id;
+                        Global.BlackBoardClassWorkId = list[0].Id;
 
                         SaveToImage(TeachView.View.InkCanvasList[TeachView.View.SelectIndex], "upload.png");
                         string resourcePath = AppDomain.CurrentDomain.BaseDirectory + "\\upload.png";
                         byte[] bytes = ImageUtil.GetThumbnail(resourcePath, 0.8);
 
                         Resource resource = new Resource();
-                        resource.Classwork = new Classwork() { Id = Global.ClassWork };
+                        resource.Classwork = new Classwork() { Id = Global.BlackBoardClassWorkId };
                         resource.ResourcePath = resourcePath;
                         resource.ResourceBase64 = Convert.ToBase64String(bytes);
 
@@ -246,7 +246,7 @@ namespace Raltador.Classroom.ViewModel
                 byte[] bytes = ImageUtil.GetThumbnail(resourcePath, 0.8);
 
                 Resource resource = new Resource();
-                resource.Classwork = new Classwork() { Id = Global.ClassWork };
+                resource.Classwork = new Classwork() { Id = Global.BlackBoardClassWorkId };
                 resource.ResourcePath = resourcePath;
                 resource.ResourceBase64 = Convert.ToBase64String(bytes);
 
