@@ -250,7 +250,7 @@ namespace Raltador.Classroom.ViewModel
         private async void SetPointData(Chapter chapter)
         {
 
-            List<CoursePoint> List = new List<CoursePoint>();
+            List<CoursePoint> pointList = new List<CoursePoint>();
 
             //选中章节查询
             await Task.Factory.StartNew(() =>
@@ -259,7 +259,7 @@ namespace Raltador.Classroom.ViewModel
 
                 if (SelectSubject == null) return;
 
-                List = HttpUtil.Post<List<CoursePoint>>("db/getcoursepoint",
+                pointList = HttpUtil.Post<List<CoursePoint>>("db/getcoursepoint",
                     string.Format("ChapterId = '{0}' And CourseId = '{1}' Order by PointId", chapter.ChapterId,
                         SelectSubject.CourseId));
             });
@@ -267,7 +267,7 @@ namespace Raltador.Classroom.ViewModel
             //组装数据
             List<TreeListViewClass> treeList = new List<TreeListViewClass>();
 
-            foreach (CoursePoint item in List)
+            foreach (CoursePoint item in pointList)
             {
                 TreeListViewClass root = new TreeListViewClass();
                 root.Code = item.PointId;
