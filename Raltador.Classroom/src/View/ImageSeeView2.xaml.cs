@@ -12,7 +12,7 @@ namespace Raltador.Classroom.View
     public partial class ImageSeeView2 : UserControl
     {
         #region Model
-        private ImageSeeView2Model _model;
+        private ImageSeePointViewModel _model;
         #endregion
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace Raltador.Classroom.View
             // expects the main window to be laid out already.
             this.Width = MainWindow.Wind.ActualWidth - 60;
             this.Height = MainWindow.Wind.ActualHeight - 60;
-            _model = new ImageSeeView2Model(res);
+            _model = new ImageSeePointViewModel(res);
 
             this.DataContext = _model;
             InitializeComponent();

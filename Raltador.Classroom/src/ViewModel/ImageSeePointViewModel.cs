@@ -17,11 +17,11 @@ namespace Raltador.Classroom.ViewModel
     /// <summary>
     /// 主观题批阅ViewModel:在学生答题图片上批注并给分,保存批注后的图片与得分
     /// </summary>
-    internal class ImageSeeView2Model : MvvmNotify
+    internal class ImageSeePointViewModel : MvvmNotify
     {
         private Resource _res;
 
-        public ImageSeeView2Model(Resource res)
+        public ImageSeePointViewModel(Resource res)
         {
             _res = res;
             ImagePath = Global.Url + res.ResourcePath;
