@@ -55,7 +55,7 @@ namespace Raltador.Classroom.View
 
         private void TeachView_Loaded(object sender, RoutedEventArgs e)
         {
-            _model.IintCommand.Execute(null);
+            _model.InitCommand.Execute(null);
             // Loaded can fire again when the control is re-attached; only the first load creates a
             // page, so existing pages are kept.
             if(InkCanvasList.Count < 1)
@@ -207,9 +207,8 @@ namespace Raltador.Classroom.View
             dlg.FilterIndex = 1;
             if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
-                // The view model receives thumbnail bytes, not the file path, despite the property
-                // name.
-                _model.ImagePath = ImageUtil.GetThumbnail(dlg.FileName, 1);
+                // The view model receives thumbnail bytes, not the file path.
+                _model.ImageBytes = ImageUtil.GetThumbnail(dlg.FileName, 1);
             }
         }
 

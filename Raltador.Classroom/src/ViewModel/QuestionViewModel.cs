@@ -117,15 +117,15 @@ namespace Raltador.Classroom.ViewModel
                 this.RaisePropertyChanged("Min");
             }
         }
-        private int _sen;
+        private int _sec;
 
-        public int Sen
+        public int Sec
         {
-            get { return _sen; }
+            get { return _sec; }
             set
             {
-                _sen = value;
-                this.RaisePropertyChanged("Sen");
+                _sec = value;
+                this.RaisePropertyChanged("Sec");
             }
         }
         private bool _trueA;
@@ -196,7 +196,7 @@ namespace Raltador.Classroom.ViewModel
         {
             AlertCount = 0;
             Min = 0;
-            Sen = 0;
+            Sec = 0;
             IsSelect = true;
             Question = new ClassQuestion();
             InitCommand = new MvvmCommand(ExeInitCommand);
@@ -225,7 +225,7 @@ namespace Raltador.Classroom.ViewModel
         private void ExePraiseCommand()
         {
             Min = 0;
-            Sen = 0;
+            Sec = 0;
 
             //插入一条作业信息
             Classwork work = new Classwork();
@@ -269,15 +269,15 @@ namespace Raltador.Classroom.ViewModel
             }
             TeachView.View.UploadImage_Click(null, null);
             var path = AppDomain.CurrentDomain.BaseDirectory + "\\upload.png";
-            byte[] th = ImageUtil.GetThumbnail(path, 1);
+            byte[] thumbnail = ImageUtil.GetThumbnail(path, 1);
             work.ImagePath = path;
-            work.ImageBase64 = System.Convert.ToBase64String(th);
+            work.ImageBase64 = System.Convert.ToBase64String(thumbnail);
             work.Type = "CLASSROOM";
             Classwork cw = HttpUtil.Post<Classwork>("biz/addclassworkandreturn", work);
             Question.ClassWorkId = cw.Id;
             //发送问题数据
-            bool da = HttpUtil.Post<bool>("biz/addquestion", Global.ClassId, Question);
-            if (da)
+            bool sent = HttpUtil.Post<bool>("biz/addquestion", Global.ClassId, Question);
+            if (sent)
             {
                 if (token == null)
                 {
@@ -292,13 +292,13 @@ namespace Raltador.Classroom.ViewModel
                             AnswerData = new ObservableCollection<ClassAnswer>(list);
                             AlertCount = AnswerData.Count;
                             //start
-                            if (Sen < 60)
+                            if (Sec < 60)
                             {
-                                Sen++;
+                                Sec++;
                             }
-                            if (Sen >= 60)
+                            if (Sec >= 60)
                             {
-                                Sen = 0;
+                                Sec = 0;
                                 Min++;
                             }
                             Thread.Sleep(1000);

@@ -124,18 +124,18 @@ namespace Raltador.Classroom.ViewModel
         }
 
         // 选择学生
-        private bool _checkSeelctGroupStudent;
+        private bool _checkSelectGroupStudent;
 
         /// <summary>
         /// 选择学生属性
         /// </summary>
-        public bool CheckSeelctGroupStudent
+        public bool CheckSelectGroupStudent
         {
-            get { return _checkSeelctGroupStudent; }
+            get { return _checkSelectGroupStudent; }
 
             set
             {
-                _checkSeelctGroupStudent = value;
+                _checkSelectGroupStudent = value;
 
                 if (value)
                 {
@@ -158,7 +158,7 @@ namespace Raltador.Classroom.ViewModel
                     }
                 }
 
-                RaisePropertyChanged("CheckSeelctGroupStudent");
+                RaisePropertyChanged("CheckSelectGroupStudent");
             }
         }
 
@@ -215,7 +215,7 @@ namespace Raltador.Classroom.ViewModel
                 LoadStudentData();
                 LoadGroupData();
                 CheckSelectStudent    = false;
-                CheckSeelctGroupStudent = false;
+                CheckSelectGroupStudent = false;
             });
         }
 
@@ -233,7 +233,7 @@ namespace Raltador.Classroom.ViewModel
         /// </summary>
         void ExeSetGroupCommand()
         {
-            var  ids = new List<Groupstudend>();
+            var  groupStudents = new List<Groupstudend>();
             foreach (var item in StudentData)
             {
                 if (item.Selected)
@@ -241,11 +241,11 @@ namespace Raltador.Classroom.ViewModel
                     var g = new Groupstudend();
                     g.ClassGroup = Classgroup;
                     g.Studend    = item;
-                    ids.Add(g);
+                    groupStudents.Add(g);
                 }
             }
 
-            var data = HttpUtil.Post<bool>("db/addgroupstudent", ids);
+            var data = HttpUtil.Post<bool>("db/addgroupstudent", groupStudents);
             if (data)
             {
                 ExeInitCommand();

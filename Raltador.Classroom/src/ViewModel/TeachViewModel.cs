@@ -20,13 +20,13 @@ namespace Raltador.Classroom.ViewModel
     public class TeachViewModel : MvvmNotify
     {
         #region 变量
-        private byte[] _imagePath;
-        public byte[] ImagePath
+        private byte[] _imageBytes;
+        public byte[] ImageBytes
         {
-            get { return _imagePath; }
+            get { return _imageBytes; }
             set
             {
-                _imagePath = value;
+                _imageBytes = value;
                 if (value != null)
                 {
                     BitmapImage bitmap = new BitmapImage();
@@ -44,7 +44,7 @@ namespace Raltador.Classroom.ViewModel
                     }
 
                 }
-                RaisePropertyChanged("ImagePath");
+                RaisePropertyChanged("ImageBytes");
             }
         }
 
@@ -64,7 +64,7 @@ namespace Raltador.Classroom.ViewModel
         #endregion
         public TeachViewModel()
         {
-            IintCommand = new MvvmCommand(ExeIintCommand);
+            InitCommand = new MvvmCommand(ExeInitCommand);
             PraiseCommand = new MvvmCommand(ExePraiseCommand);//课堂表扬
             QuestionCommand = new MvvmCommand(ExeQuestionCommand);//发起抢答
             SendClassWorkCommand = new MvvmCommand(ExeSendClassWorkCommand);//发起课堂练习
@@ -77,8 +77,8 @@ namespace Raltador.Classroom.ViewModel
 
         #region 页面初始化
 
-        public MvvmCommand IintCommand { get; private set; }
-        private void ExeIintCommand()
+        public MvvmCommand InitCommand { get; private set; }
+        private void ExeInitCommand()
         {
 
         }
@@ -193,7 +193,7 @@ namespace Raltador.Classroom.ViewModel
         private void ExeSaveBoardCommand()
         {
             //获取API数据
-            if (Global.ClassWork == 0)
+            if (Global.BlackBoardClassWorkId == 0)
             {
                 Classwork classwork = new Classwork();
                 classwork.Class = new Class() { Id = Global.ClassId };
@@ -211,14 +211,14 @@ namespace Raltador.Classroom.ViewModel
                     List<Classwork> list = HttpUtil.Post<List<Classwork>>("biz/getglasswork", whereStr);
                     if (list != null && list.Count > 0)
                     {
-                        Global.ClassWork = list[0].Id;
+                        Global.BlackBoardClassWorkId = list[0].Id;
 
                         SaveToImage(TeachView.View.InkCanvasList[TeachView.View.SelectIndex], "upload.png");
                         string resourcePath = AppDomain.CurrentDomain.BaseDirectory + "\\upload.png";
                         byte[] bytes = ImageUtil.GetThumbnail(resourcePath, 0.8);
 
                         Resource resource = new Resource();
-                        resource.Classwork = new Classwork() { Id = Global.ClassWork };
+                        resource.Classwork = new Classwork() { Id = Global.BlackBoardClassWorkId };
                         resource.ResourcePath = resourcePath;
                         resource.ResourceBase64 = Convert.ToBase64String(bytes);
 
@@ -246,7 +246,7 @@ namespace Raltador.Classroom.ViewModel
                 byte[] bytes = ImageUtil.GetThumbnail(resourcePath, 0.8);
 
                 Resource resource = new Resource();
-                resource.Classwork = new Classwork() { Id = Global.ClassWork };
+                resource.Classwork = new Classwork() { Id = Global.BlackBoardClassWorkId };
                 resource.ResourcePath = resourcePath;
                 resource.ResourceBase64 = Convert.ToBase64String(bytes);
 

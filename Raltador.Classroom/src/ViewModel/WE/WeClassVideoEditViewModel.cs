@@ -31,34 +31,34 @@ namespace Raltador.Classroom.ViewModel.WE
             PlayCommand  = new MvvmCommand<DataItem>(ExePlayCommand);
 
             TurnPageCommand = new MvvmCommand<int>(ExeTurnPageCommand);
-            TurnFristPageCommand = new MvvmCommand(ExeTurnFristPageCommand);
+            TurnFirstPageCommand = new MvvmCommand(ExeTurnFirstPageCommand);
             TurnBeforePageCommand = new MvvmCommand(ExeTurnBeforePageCommand);
             TurnNextPageCommand = new MvvmCommand(ExeTurnNextPageCommand);
             TurnLastPageCommand = new MvvmCommand(ExeTurnLastPageCommand);
 
-            SerchCommand = new MvvmCommand<string>(ExeSerchCommand);
+            SearchCommand = new MvvmCommand<string>(ExeSearchCommand);
         }
 
         /// <summary>
         /// Once a search runs, this stays true, so every paging command after that pages through
         /// search results instead of the chapter list.
         /// </summary>
-        private bool _isAllSerch = false;
-        private string _serchText = string.Empty;
+        private bool _isAllSearch = false;
+        private string _lastSearchText = string.Empty;
 
 
         /// <summary>
-        /// Bound text box value. Requests use _serchText, which is copied only when a search
+        /// Bound text box value. Requests use _lastSearchText, which is copied only when a search
         /// command runs.
         /// </summary>
-        private string _SerchText;
-        public string SerchText
+        private string _searchText;
+        public string SearchText
         {
-            get { return _SerchText; }
+            get { return _searchText; }
             set
             {
-                _SerchText = value;
-                RaisePropertyChanged("SerchText");
+                _searchText = value;
+                RaisePropertyChanged("SearchText");
             }
         }
 
@@ -155,13 +155,12 @@ namespace Raltador.Classroom.ViewModel.WE
         public MvvmCommand<DataItem> PlayCommand { get; private set; }
         private void ExePlayCommand(DataItem item)
         {
-            var m = new External.VideoPlayAuth.Response();
             // Playback needs a per-file auth token from the server. The player is only opened when
             // retCode is "0", and it receives that token.
-            m = HttpUtil.Post<External.VideoPlayAuth.Response>("biz/getalivideoplayauth", Global.SchoolCode, Global.Operator.User.OriginalId, "1", item.fileId);
-            if (m.retCode == "0")
+            var auth = HttpUtil.Post<External.VideoPlayAuth.Response>("biz/getalivideoplayauth", Global.SchoolCode, Global.Operator.User.OriginalId, "1", item.fileId);
+            if (auth.retCode == "0")
             {
-                var v = new WeClassPlayVideoView(item.fileId, m.result.playAuth);
+                var v = new WeClassPlayVideoView(item.fileId, auth.result.playAuth);
                 v.ShowDialog();
             }
             else
@@ -189,9 +188,9 @@ namespace Raltador.Classroom.ViewModel.WE
 
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(turnPage, _serchText);
+                    GetPageDataSearch(turnPage, _lastSearchText);
                 }
                 else
                     GetPageData(turnPage);
@@ -199,14 +198,14 @@ namespace Raltador.Classroom.ViewModel.WE
         }
 
 
-        public MvvmCommand TurnFristPageCommand { get; private set; }
-        private async void ExeTurnFristPageCommand()
+        public MvvmCommand TurnFirstPageCommand { get; private set; }
+        private async void ExeTurnFirstPageCommand()
         {
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(1, _serchText);
+                    GetPageDataSearch(1, _lastSearchText);
                 }
                 else
                     GetPageData(1);
@@ -223,9 +222,9 @@ namespace Raltador.Classroom.ViewModel.WE
             NowPage -= 1;
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(NowPage, _serchText);
+                    GetPageDataSearch(NowPage, _lastSearchText);
                 }
                 else
                     GetPageData(NowPage);
@@ -242,9 +241,9 @@ namespace Raltador.Classroom.ViewModel.WE
             NowPage += 1;
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(NowPage, _serchText);
+                    GetPageDataSearch(NowPage, _lastSearchText);
                 }
                 else
                     GetPageData(NowPage);
@@ -256,9 +255,9 @@ namespace Raltador.Classroom.ViewModel.WE
         {
             await Task.Factory.StartNew(() =>
             {
-                if (_isAllSerch)
+                if (_isAllSearch)
                 {
-                    GetPageDataSerch(MaxPage, _serchText);
+                    GetPageDataSearch(MaxPage, _lastSearchText);
                 }
                 else
                     GetPageData(MaxPage);
@@ -266,16 +265,16 @@ namespace Raltador.Classroom.ViewModel.WE
         }
 
 
-        public MvvmCommand<string> SerchCommand { get; private set; }
-        private async void ExeSerchCommand(string serchtext)
+        public MvvmCommand<string> SearchCommand { get; private set; }
+        private async void ExeSearchCommand(string searchText)
         {
-            _serchText = serchtext;
-            _isAllSerch = true;
+            _lastSearchText = searchText;
+            _isAllSearch = true;
 
             // A mask overlay covers the window while the first search page is requested.
             var al = new Alert(new MaskView());
             al.Show();
-            await GetPageDataSerch(1, serchtext);
+            await GetPageDataSearch(1, searchText);
             al.Close();
         }
 
@@ -283,7 +282,7 @@ namespace Raltador.Classroom.ViewModel.WE
         /// Search requests send empty chapter and point, so results cover the whole grade and
         /// subject rather than one chapter.
         /// </summary>
-        private async Task GetPageDataSerch(int page,string serchtext)
+        private async Task GetPageDataSearch(int page,string searchText)
         {
             await Task.Factory.StartNew(() =>
             {
@@ -291,17 +290,15 @@ namespace Raltador.Classroom.ViewModel.WE
                 // the request fails.
                 NowPage = page;
 
-                var Data = new External.Video.Response();
-
-                Data = HttpUtil.Post<External.Video.Response>("biz/getalivideolist", Global.SchoolCode, Global.Operator.User.OriginalId,"1",NowPage.ToString(), Global.AllPageSize, _gradeid, _subjectId, "", "", serchtext, _type);
+                var data = HttpUtil.Post<External.Video.Response>("biz/getalivideolist", Global.SchoolCode, Global.Operator.User.OriginalId,"1",NowPage.ToString(), Global.AllPageSize, _gradeid, _subjectId, "", "", searchText, _type);
 
                 // A later page request has set NowPage since; its answer is the one kept.
-                if (Data.retCode == "0" && page == NowPage)
+                if (data.retCode == "0" && page == NowPage)
                 {
                     // The page count comes from the server's pageCount on every fetch. DataList is
                     // replaced whole, not merged.
-                    MaxPage = Data.result.pageCount;
-                    DataList = new ObservableCollection<DataItem>(Data.result.Datas);
+                    MaxPage = data.result.pageCount;
+                    DataList = new ObservableCollection<DataItem>(data.result.Datas);
                 }
             });
         }
@@ -313,17 +310,15 @@ namespace Raltador.Classroom.ViewModel.WE
             {
                 NowPage = page;
 
-                var Data = new External.Video.Response();
-
                 // Page number and Global.AllPageSize select the slice; a non-"0" retCode leaves
                 // the current list and MaxPage as they were.
-                Data = HttpUtil.Post<External.Video.Response>("biz/getalivideolist", Global.SchoolCode, Global.Operator.User.OriginalId, "1", NowPage.ToString(), Global.AllPageSize,_gradeid,_subjectId,_chapterId,_pointId,"",_type);
+                var data = HttpUtil.Post<External.Video.Response>("biz/getalivideolist", Global.SchoolCode, Global.Operator.User.OriginalId, "1", NowPage.ToString(), Global.AllPageSize,_gradeid,_subjectId,_chapterId,_pointId,"",_type);
 
                 // A later page request has set NowPage since; its answer is the one kept.
-                if (Data.retCode == "0" && page == NowPage)
+                if (data.retCode == "0" && page == NowPage)
                 {
-                    MaxPage = Data.result.pageCount;
-                    DataList = new ObservableCollection<DataItem>(Data.result.Datas);
+                    MaxPage = data.result.pageCount;
+                    DataList = new ObservableCollection<DataItem>(data.result.Datas);
                 }
             });
         }
