@@ -401,11 +401,11 @@ Order By t1.CreateTime Desc";
             List<Resource> resourceList = _dbh.ExecuteAsEntityList<Resource>(sql);
             foreach (var question in questionList)
             {
-                List<Resource> resourceList2 = resourceList.FindAll(delegate(Resource e) { return e.Questionsend.Id == question.Id; });
-                if (resourceList2 != null && resourceList2.Count != 0)
+                List<Resource> questionResources = resourceList.FindAll(delegate(Resource e) { return e.Questionsend.Id == question.Id; });
+                if (questionResources != null && questionResources.Count != 0)
                 {
                     question.Status = "已作答";
-                    if (resourceList2[0].EditTime != null)
+                    if (questionResources[0].EditTime != null)
                     {
                         question.EditStatus = "已批阅";
                     }
@@ -447,13 +447,13 @@ Order By t1.CreateTime Desc";
             List<Resource> resourceList = _dbh.ExecuteAsEntityList<Resource>(sql);
             for (int i = 0; i < questionList.Count; i++)
             {
-                List<Resource> resourceList2 = resourceList.FindAll(delegate(Resource e) { return e.Questionsend.Id == questionList[i].Id; });
+                List<Resource> questionResources = resourceList.FindAll(delegate(Resource e) { return e.Questionsend.Id == questionList[i].Id; });
 
                 if (questionList[i].Type == "选择题")
                 {
-                    if (resourceList2 != null && resourceList2.Count != 0)
+                    if (questionResources != null && questionResources.Count != 0)
                     {
-                        if (questionList[i].ChooseTrue == resourceList2[0].Answer)
+                        if (questionList[i].ChooseTrue == questionResources[0].Answer)
                         {
                             questionList.Remove(questionList[i]);
                             i = i - 1;
@@ -465,9 +465,9 @@ Order By t1.CreateTime Desc";
 
                 if (questionList[i].Type == "判断题")
                 {
-                    if (resourceList2 != null && resourceList2.Count != 0)
+                    if (questionResources != null && questionResources.Count != 0)
                     {
-                        if (questionList[i].JudgmentTrue == resourceList2[0].Judge)
+                        if (questionList[i].JudgmentTrue == questionResources[0].Judge)
                         {
                             questionList.Remove(questionList[i]);
                             i = i - 1;
@@ -510,13 +510,13 @@ Order By t1.CreateTime Desc";
             List<Resource> resourceList = _dbh.ExecuteAsEntityList<Resource>(sql);
             for (int i = 0; i < questionList.Count; i++)
             {
-                List<Resource> resourceList2 = resourceList.FindAll(delegate(Resource e) { return e.Questionsend.Id == questionList[i].Id; });
+                List<Resource> questionResources = resourceList.FindAll(delegate(Resource e) { return e.Questionsend.Id == questionList[i].Id; });
 
                 if (questionList[i].Type == "选择题")
                 {
-                    if (resourceList2 != null && resourceList2.Count != 0)
+                    if (questionResources != null && questionResources.Count != 0)
                     {
-                        if (questionList[i].ChooseTrue == resourceList2[0].Answer)
+                        if (questionList[i].ChooseTrue == questionResources[0].Answer)
                         {
                             questionList.Remove(questionList[i]);
                             i = i - 1;
@@ -528,9 +528,9 @@ Order By t1.CreateTime Desc";
 
                 if (questionList[i].Type == "判断题")
                 {
-                    if (resourceList2 != null && resourceList2.Count != 0)
+                    if (questionResources != null && questionResources.Count != 0)
                     {
-                        if (questionList[i].JudgmentTrue == resourceList2[0].Judge)
+                        if (questionList[i].JudgmentTrue == questionResources[0].Judge)
                         {
                             questionList.Remove(questionList[i]);
                             i = i - 1;
@@ -587,13 +587,13 @@ Order By t1.CreateTime Desc";
                     i = i - 1;
                     continue;
                 }
-                List<Resource> resourceList2 = resourceList.FindAll(delegate(Resource e) { return e.Questionsend.Id == questionList[i].Id; });
+                List<Resource> questionResources = resourceList.FindAll(delegate(Resource e) { return e.Questionsend.Id == questionList[i].Id; });
 
                 if (questionList[i].Type == "选择题")
                 {
-                    if (resourceList2 != null && resourceList2.Count != 0)
+                    if (questionResources != null && questionResources.Count != 0)
                     {
-                        if (questionList[i].ChooseTrue == resourceList2[0].Answer)
+                        if (questionList[i].ChooseTrue == questionResources[0].Answer)
                         {
                             questionList.Remove(questionList[i]);
                             i = i - 1;
@@ -612,19 +612,19 @@ Order By t1.CreateTime Desc";
                             item.Point = questionList[i].Point;
                             item.AnswerCount = questionList[i].AnswerCount;
                             item.ResourceList = new List<AfterClassQuestionResource>();
-                            AfterClassQuestionResource item2 = new AfterClassQuestionResource();
-                            item2.Id = resourceList2[0].Id;
-                            item2.StudendOId = studentOid;
-                            item2.Answer = resourceList2[0].Answer;
-                            item2.Judge = resourceList2[0].Judge;
-                            item2.GetPoint = resourceList2[0].GetPoint;
-                            item2.ReAnswer = resourceList2[0].ReAnswer;
-                            item2.ReJudge = resourceList2[0].ReJudge;
-                            item2.RePoint = resourceList2[0].RePoint;
-                            item2.EditTime = resourceList2[0].EditTime;
-                            item2.QuestionSend = questionList[i].Id;
-                            item2.Classwork = resourceList2[0].Classwork.Id;
-                            item.ResourceList.Add(item2);
+                            AfterClassQuestionResource answerResource = new AfterClassQuestionResource();
+                            answerResource.Id = questionResources[0].Id;
+                            answerResource.StudendOId = studentOid;
+                            answerResource.Answer = questionResources[0].Answer;
+                            answerResource.Judge = questionResources[0].Judge;
+                            answerResource.GetPoint = questionResources[0].GetPoint;
+                            answerResource.ReAnswer = questionResources[0].ReAnswer;
+                            answerResource.ReJudge = questionResources[0].ReJudge;
+                            answerResource.RePoint = questionResources[0].RePoint;
+                            answerResource.EditTime = questionResources[0].EditTime;
+                            answerResource.QuestionSend = questionList[i].Id;
+                            answerResource.Classwork = questionResources[0].Classwork.Id;
+                            item.ResourceList.Add(answerResource);
                             newList.Add(item);
                         }
                     }
@@ -633,9 +633,9 @@ Order By t1.CreateTime Desc";
 
                 if (questionList[i].Type == "判断题")
                 {
-                    if (resourceList2 != null && resourceList2.Count != 0)
+                    if (questionResources != null && questionResources.Count != 0)
                     {
-                        if (questionList[i].JudgmentTrue == resourceList2[0].Judge)
+                        if (questionList[i].JudgmentTrue == questionResources[0].Judge)
                         {
                             questionList.Remove(questionList[i]);
                             i = i - 1;
@@ -654,19 +654,19 @@ Order By t1.CreateTime Desc";
                             item.Point = questionList[i].Point;
                             item.AnswerCount = questionList[i].AnswerCount;
                             item.ResourceList = new List<AfterClassQuestionResource>();
-                            AfterClassQuestionResource item2 = new AfterClassQuestionResource();
-                            item2.Id = resourceList2[0].Id;
-                            item2.StudendOId = studentOid;
-                            item2.Answer = resourceList2[0].Answer;
-                            item2.Judge = resourceList2[0].Judge;
-                            item2.GetPoint = resourceList2[0].GetPoint;
-                            item2.ReAnswer = resourceList2[0].ReAnswer;
-                            item2.ReJudge = resourceList2[0].ReJudge;
-                            item2.RePoint = resourceList2[0].RePoint;
-                            item2.EditTime = resourceList2[0].EditTime;
-                            item2.QuestionSend = questionList[i].Id;
-                            item2.Classwork = resourceList2[0].Classwork.Id;
-                            item.ResourceList.Add(item2);
+                            AfterClassQuestionResource answerResource = new AfterClassQuestionResource();
+                            answerResource.Id = questionResources[0].Id;
+                            answerResource.StudendOId = studentOid;
+                            answerResource.Answer = questionResources[0].Answer;
+                            answerResource.Judge = questionResources[0].Judge;
+                            answerResource.GetPoint = questionResources[0].GetPoint;
+                            answerResource.ReAnswer = questionResources[0].ReAnswer;
+                            answerResource.ReJudge = questionResources[0].ReJudge;
+                            answerResource.RePoint = questionResources[0].RePoint;
+                            answerResource.EditTime = questionResources[0].EditTime;
+                            answerResource.QuestionSend = questionList[i].Id;
+                            answerResource.Classwork = questionResources[0].Classwork.Id;
+                            item.ResourceList.Add(answerResource);
                             newList.Add(item);
                         }
                     }
