@@ -42,7 +42,7 @@ namespace Raltador.Classroom.DAL
             _appKey = config.Read("AppKey");
             string timeStamp = GetTimeStamp.Get();
             string nonce = Guid.NewGuid().ToString("N");
-            string sign = General.Sha1HEx(General.GetSign(new string[] { _appKey, config.Read("AppSecret"), timeStamp, nonce }));
+            string sign = General.Sha1Hex(General.GetSign(new string[] { _appKey, config.Read("AppSecret"), timeStamp, nonce }));
             string json = General.HttpGet(string.Format("{0}token?appKey={1}&timeStamp={2}&nonce={3}&sign={4}", _url, Uri.EscapeDataString(_appKey), timeStamp, nonce, sign));
             _accessToken = json == string.Empty ? string.Empty : JsonConvert.DeserializeObject<External.AccessToken.Response>(json).result ?? string.Empty;
         }
@@ -205,7 +205,7 @@ namespace Raltador.Classroom.DAL
             {
                 new UserDAL().Delete(user.Id);
                 new UserinfoDAL().DeleteSql(user.Id);
-                new QuestionBankDAL().DeleteBankByuser(user.OriginalId);
+                new QuestionBankDAL().DeleteBankByUser(user.OriginalId);
             }
         }
 

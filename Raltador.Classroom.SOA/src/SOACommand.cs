@@ -561,9 +561,9 @@ namespace Raltador.Classroom.SOA
                         classwork.Type = "STUDENT";
                         return ToJson(new ClassworkDAL().AddClassWork(classwork));
                     case "db/getclassworkbystudent":
-                        return ToJson(new ClassworkDAL().Getclassworkbystudent(FromJson<int>(aryParm[0]), FromJson<string>(aryParm[1])));
+                        return ToJson(new ClassworkDAL().GetClassworkByStudent(FromJson<int>(aryParm[0]), FromJson<string>(aryParm[1])));
                     case "db/getclassworkbyclass":
-                        return ToJson(new ClassworkDAL().GetclassworkbyStairs(FromJson<string>(aryParm[0])));
+                        return ToJson(new ClassworkDAL().GetClassworkByStairs(FromJson<string>(aryParm[0])));
                     case "db/getschoolsubject":
                         return ToJson(new SubjectDAL().GetBySQL("SchoolOriginalId = @school", FromJson<string>(aryParm[0])));
                     case "biz/androidopenvideo":

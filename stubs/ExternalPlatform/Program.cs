@@ -1,6 +1,6 @@
 // ExternalPlatform: a small stand-in for the outside school platform that ExternalDAL (003) talks to.
 // It issues an access token for the app key and secret of its data file (the request signed as
-// General.GetSign/Sha1HEx sign it), checks that token on every later call, and answers each request
+// General.GetSign/Sha1Hex sign it), checks that token on every later call, and answers each request
 // of 004's shapes from its data file: the lists under their paths filtered by the query fields the
 // items carry, the video list also by a keyword in its titles and paged, a play auth for a known
 // video, and an SMS send by what was sent.

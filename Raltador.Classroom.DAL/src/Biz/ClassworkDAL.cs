@@ -218,7 +218,7 @@ Order By t1.CreateTime Desc";
         /// <param name="classId"></param>
         /// <param name="createUser"></param>
         /// <returns></returns>
-        public List<ClassworkStudent> Getclassworkbystudent(int classId, string createUser)
+        public List<ClassworkStudent> GetClassworkByStudent(int classId, string createUser)
         {
             string sql = "SELECT t1.*, ( SELECT if( COUNT(*)> 0, '已回复', '未回复' ) FROM db_resource Where Classwork = t1.ID) as 'HasRecovery' FROM `biz_classwork` as t1 WHERE t1.Class = '{0}' And t1.CreateUser = '{1}' And t1.Type ='STUDENT' And t1.CreateTime >='{2}' Order by t1.Id DESC";
             sql = string.Format(sql, classId, EscapeSql(createUser), DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss"));
@@ -230,7 +230,7 @@ Order By t1.CreateTime Desc";
         /// </summary>
         /// <param name="stairs"></param>
         /// <returns></returns>
-        public List<ClassworkStudent> GetclassworkbyStairs(string stairs)
+        public List<ClassworkStudent> GetClassworkByStairs(string stairs)
         {
             string sql = "SELECT t1.*, ( SELECT if( COUNT(*)> 0, '已回复', '未回复' ) FROM db_resource Where Classwork = t1.ID) as 'HasRecovery' FROM `biz_classwork` as t1 WHERE t1.CreateUser Like '%{0}%' And t1.Type ='STUDENT' And t1.CreateTime >='{1}' Order by t1.Id DESC";
             sql = string.Format(sql, EscapeSql(stairs), DateTime.Now.AddDays(-30).ToString("yyyy-MM-dd HH:mm:ss"));

@@ -40,7 +40,7 @@ namespace Raltador.Classroom.DAL.Db
         }
 
 
-        public void DeleteBankByuser(string useroid)
+        public void DeleteBankByUser(string useroid)
         {
             List<QuestionBank> bankList = _dbh.GetBySQL<QuestionBank>(string.Format("CreateUser = '{0}'", EscapeSql(useroid)));
            

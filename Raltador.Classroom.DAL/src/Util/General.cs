@@ -33,7 +33,7 @@ namespace Raltador.Classroom.DAL.Util
         /// </summary>
         /// <param name="parametersStr">连接后的字符串</param>
         /// <returns></returns>
-        public static string Sha1HEx(string parametersStr)
+        public static string Sha1Hex(string parametersStr)
         {
             //把得到的字符串转换成byte[]
             ASCIIEncoding encoding = new ASCIIEncoding();
