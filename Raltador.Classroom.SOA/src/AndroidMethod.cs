@@ -278,7 +278,7 @@ namespace Raltador.Classroom.SOA
                 }
                 if (finded.Question.Type == "JUDGMENT")
                 {
-                    res.Judge = answer.Answer == "对" ? true :false;
+                    res.Judge = answer.Answer == "对";
                 }
 
                 bool added = new ResourceDAL().AddResource(res);
